@@ -1,0 +1,199 @@
+#region Using
+using System.Collections.Generic;
+using System.Resources;
+using System.Windows.Forms;
+using DevExpress.XtraTreeList;
+
+using torneTec.Common.TreeView;
+using torneTec.Common.Foundation.GUIDataStructures;
+using torneTec.Common.Foundation.GUIDataStructures.ViewController;
+using torneTec.Common.Foundation.GUIInterfaces;
+using torneTec.Common.Foundation.BasicDataStructureInterfaces;
+using torneTec.Common.Foundation.BasicDataStructures.Containers;
+using torneTec.ConfigurationDesk.ConfigurationManagerViews.Properties;
+using torneTec.ConfigurationDesk.HCSAccess.ChangeData;
+using torneTec.ConfigurationDesk.HCSAccess.DataModelAccess;
+using torneTec.HostCoreServer.SystemConfiguration;
+using torneTec.ConfigurationDesk.HCSAccess.XMLInterpreter;
+#endregion
+
+namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
+{
+  public class DSBaseViewControllerKey : SimpleViewControllerKey
+  {
+    #region Variables
+    private BaseWindow m_EventOriginator;
+    #endregion Variables
+
+    #region Constructor
+    public DSBaseViewControllerKey( BaseWindow Originator)
+    {
+      m_EventOriginator = Originator;
+
+      this.KeyDownFunctor = DefautKeyDown;
+      this.KeyPressFunctor = DefautKeyPress;
+      this.KeyUpFunctor = DefautKeyUp;
+    }
+    #endregion Constructor
+
+    #region defaults
+
+    /// <summary>
+    /// default Function to handle KeyDown Events for TreeView-Controls
+    /// </summary>
+    private void DefautKeyDown( object sender, ViewControllerEventArgs eA)
+    {
+      KeyEventArgs oKeyArgs = eA.OriginalEventArgs as KeyEventArgs;
+      oKeyArgs.Handled = true;
+      TreeView<object> treeSender = sender as TreeView<object>;
+      DSMDIGraphicalView graphicalView = m_EventOriginator as DSMDIGraphicalView;
+      
+      if ( oKeyArgs.Control )
+      {
+        switch ( oKeyArgs.KeyValue)
+        {
+          case (int) Keys.C:
+            #region
+            ISelectionProvider<object> rootBase = sender as ISelectionProvider<object>;
+            if (rootBase == null)
+              return;
+
+            IReadSet<object> selectionReadSet = rootBase.SelectionReadSet;
+            if (selectionReadSet == null)
+              return;
+
+            if (selectionReadSet.Count == 0)
+              return;
+
+            Set<object> set = new Set<object>();
+            set.Add(selectionReadSet);
+            CopyPaste.AddDataToClipboard(set);
+          #endregion
+            return;
+          case (int)Keys.V:
+            IEnumerable<object> data = CopyPaste.GetDataFromClipboard() as IEnumerable<object>;
+            if (data == null)
+              return;
+            if (graphicalView == null)
+              return;
+            torneTec.ConfigurationDesk.HCSAccess.ChangeData.SystemConfigurationChanger.DropOnWorkingView( graphicalView.UsedWorkingView, data, m_EventOriginator.ConfigurationController.SystemConfiguration);
+            return;
+          default:
+            break;
+        }
+      }
+
+      #region
+      switch ( oKeyArgs.KeyValue)
+      {
+        case (int) Keys.Enter:
+          IEnumerable<object> idc3 = null;
+          if (treeSender != null)
+          {
+            idc3 = treeSender.SelectionReadSet;
+
+            if (treeSender.SelectionReadSet.Count > 1)
+              break;
+
+            if (m_EventOriginator.ViewID == ( int) EnumViewID.Arrangeview)
+            {
+              m_EventOriginator.ConfigurationController.WindowManager.BringWorkingAreaToForce(treeSender.SelectionReadSet);
+              return;
+            }
+
+            IEnumerator<object> idc3Enum = idc3.GetEnumerator();
+            if (idc3Enum.MoveNext())
+            {
+              m_EventOriginator.ConfigurationController.Configure(idc3Enum.Current, Resources.ResourceManager.GetString("CONFIG_MGR", m_EventOriginator.ConfigurationController.Language));
+            }
+          }
+          return;
+        case (int) Keys.Delete:
+          if ((treeSender != null) && (m_EventOriginator.ViewID == (int) EnumViewID.Arrangeview))
+          {
+            ICollection<IArrangement> deletableArrangemnets = new List<IArrangement>();
+            if (treeSender == null)
+              return;
+
+            foreach (object selectedObjs in treeSender.SelectionReadSet)
+            {
+              var selectObject = selectedObjs as IArrangement;
+              if (selectObject != null)
+              {
+                deletableArrangemnets.Add(selectObject);
+              }
+            }
+
+            foreach (IArrangement arrangementToDel in deletableArrangemnets)
+            {
+              if ((arrangementToDel != null) && 
+                ((arrangementToDel.Name != DataModel.GlobalWorkingViewName) && 
+                (arrangementToDel.Name != DataModel.TemporaryWorkingViewName)))
+              {
+                SystemConfigurationChanger.DeleteWorkingView( m_EventOriginator.ConfigurationController.SystemConfiguration, arrangementToDel);
+              }
+              
+            }
+          }
+          return;
+        case (int) Keys.Apps:
+          //show context menu
+          if ( (treeSender != null))
+          {
+            ContextMenuStrip cms = treeSender.ViewController.ContextMenu(sender, eA);
+            if (cms != null)
+            {
+              TreeList testTre = ((TreeViewBase)treeSender).TreeViewImplementation as TreeList;
+              System.Drawing.Point points = DsConfigurationController.GetContextMenuTopLeftForDevExpressBrowser(testTre);
+              cms.Show(testTre, points);
+            }
+          }
+          return;
+        case (int) Keys.Insert:
+          if (m_EventOriginator.ViewID == (int) EnumViewID.Arrangeview)
+          {              
+            torneTec.ConfigurationDesk.HCSAccess.ChangeData.SystemConfigurationChanger.CreateWorkingView(m_EventOriginator.ConfigurationController.SystemConfiguration, "");
+          }
+          return;
+        case (int) Keys.F2:
+          if (m_EventOriginator.ViewID == (int) EnumViewID.Arrangeview)
+          {
+            try
+            {
+              m_EventOriginator.ConfigurationController.WindowManager.WorkingViews.enableEditor = true;
+                
+              TreeList testTre = treeSender.TreeViewImplementation as TreeList;
+              testTre.ShowEditor();
+            }
+            finally
+            {                
+              m_EventOriginator.ConfigurationController.WindowManager.WorkingViews.enableEditor = false;
+            }
+          }
+          return;
+        default:
+          break;
+      }
+      #endregion
+      oKeyArgs.Handled = false;
+      DefaultViewControllerKey<object>.DefaultKeyDownEventHandler(sender, eA, "ConfigurationManager.DSBaseViewControllerKey");
+    }
+
+    /// <summary>
+    /// default Function to handle KeyPress Events for TreeView-Controls
+    /// </summary>
+    private void DefautKeyPress( object sender, ViewControllerEventArgs eA)
+    {
+      DefaultViewControllerKey<object>.DefaultKeyPressEventHandler(sender, eA, "ConfigurationManager.DSBaseViewControllerKey");
+    }
+
+    /// <summary>
+    /// default Function to handle KeyUp Events for TreeView-Controls
+    /// </summary>
+    private void DefautKeyUp( object sender, ViewControllerEventArgs eA)
+    {
+      DefaultViewControllerKey<object>.DefaultKeyUpEventHandler(sender, eA, "ConfigurationManager.DSBaseViewControllerKey");
+    }
+    #endregion defaults
+  }
+}
