@@ -78,7 +78,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                 if (it.MoveNext())
                 {
                     // only for working areas
-                    if (m_EventOriginator.ViewID == BaseViewType.WorkingViewType)
+                    if (m_EventOriginator.ViewID == (int)WND_PURPOSE.WorkingViewManager)
                     {
                         m_EventOriginator.ConfigurationController.WindowManager.BringWorkingAreaToForce(treeView.SelectionReadSet);
                     }

@@ -208,8 +208,8 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 		{
 			try
 			{
-				Marshal.ReleaseComObject(WindowFactory);
-				Marshal.ReleaseComObject(WindowController);
+				DsConfigurationController.ReleaseComObject(WindowFactory);
+				DsConfigurationController.ReleaseComObject(WindowController);
 				
 				//dispose subWindows
 				if(this.ChannelList != null)
@@ -650,7 +650,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 					writer.WriteStartElement("Wws");
 
                     //acquisition view
-                    if (this.ConfigurationController.ApplicationType == (int)AppType.AppTypeRCP && this.channelList != null)
+                    if (this.ConfigurationController.ApplicationType == (int)DsConfigurationController.AppType.PSSC && this.channelList != null)
                     {
                         writer.WriteStartElement("Cst");
                         writer.WriteStartAttribute("VNe");
@@ -660,7 +660,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                         this.channelList.Serialize(writer);
                         writer.WriteEndElement();
                     }
-                    else if (this.ConfigurationController.ApplicationType == (int)AppType.AppTypeCD)
+                    else if (this.ConfigurationController.ApplicationType == (int)DsConfigurationController.AppType.HIL)
                     {
                         //cfgtreewindows
                         if (this.CfgTreeList != null && this.CfgTreeList.Count > 0)
@@ -717,7 +717,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                         DeSerializeWindows(windowstree);
                         windowstree.Close();
 
-                        if (this.m_topWnd != null && this.ConfigurationController.ApplicationType == (int)AppType.AppTypeCD)
+                        if (this.m_topWnd != null && this.ConfigurationController.ApplicationType == (int)DsConfigurationController.AppType.HIL)
                         {
                             DSMDIGraphicalView wArea = this.m_topWnd as DSMDIGraphicalView;
                             if (this.workingViews != null)

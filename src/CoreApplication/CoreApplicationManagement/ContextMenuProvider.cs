@@ -237,12 +237,12 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 
          SystemConfigurationChangerMenuItems.PsscApplicationFunctor =
              new Functor<bool>(
-                 () => { return m_cfgController.ApplicationType == ApplicationTypeKind.Pssc; }
+                 () => { return m_cfgController.ApplicationType == (int)DsConfigurationController.AppType.PSSC; }
              );
 
          SystemConfigurationChangerMenuItems.HilApplicationFunctor =
              new Functor<bool>(
-                 () => { return m_cfgController.ApplicationType == ApplicationTypeKind.Hil; }
+                 () => { return m_cfgController.ApplicationType == (int)DsConfigurationController.AppType.HIL; }
              );
 
          SystemConfigurationChangerMenuItems.SetPropertyMenuIconFunctor =
@@ -293,7 +293,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
       object AddShowInTableMenuItems(XmlNode node, Interpreter interp)
       {
          object menu = interp.GetMenu(node);
-         if (m_cfgController.ApplicationType == ApplicationTypeKind.Pssc)
+         if (m_cfgController.ApplicationType == (int)DsConfigurationController.AppType.PSSC)
          {
             return menu;
          }

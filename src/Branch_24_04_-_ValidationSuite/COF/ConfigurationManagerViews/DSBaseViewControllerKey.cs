@@ -95,7 +95,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             if (treeSender.SelectionReadSet.Count > 1)
               break;
 
-            if (m_EventOriginator.ViewID == ( int) EnumViewID.Arrangeview)
+            if (m_EventOriginator.ViewID == ( int) WND_PURPOSE.WorkingViewManager)
             {
               m_EventOriginator.ConfigurationController.WindowManager.BringWorkingAreaToForce(treeSender.SelectionReadSet);
               return;
@@ -109,7 +109,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
           }
           return;
         case (int) Keys.Delete:
-          if ((treeSender != null) && (m_EventOriginator.ViewID == (int) EnumViewID.Arrangeview))
+          if ((treeSender != null) && (m_EventOriginator.ViewID == (int) WND_PURPOSE.WorkingViewManager))
           {
             ICollection<IArrangement> deletableArrangemnets = new List<IArrangement>();
             if (treeSender == null)
@@ -150,13 +150,13 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
           }
           return;
         case (int) Keys.Insert:
-          if (m_EventOriginator.ViewID == (int) EnumViewID.Arrangeview)
+          if (m_EventOriginator.ViewID == (int) WND_PURPOSE.WorkingViewManager)
           {              
             torneTec.ConfigurationDesk.HCSAccess.ChangeData.SystemConfigurationChanger.CreateWorkingView(m_EventOriginator.ConfigurationController.SystemConfiguration, "");
           }
           return;
         case (int) Keys.F2:
-          if (m_EventOriginator.ViewID == (int) EnumViewID.Arrangeview)
+          if (m_EventOriginator.ViewID == (int) WND_PURPOSE.WorkingViewManager)
           {
             try
             {

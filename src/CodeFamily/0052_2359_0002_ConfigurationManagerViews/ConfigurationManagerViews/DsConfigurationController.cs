@@ -1524,7 +1524,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 
         public void ShowInstalledPlugins()
         {
-            IPluginLoaderCoreComponent loader = (IPluginLoaderCoreComponent)HCSProvider.CoreComponent("PluginLoader");
+            IPluginLoaderCoreComponent loader = (IPluginLoaderCoreComponent)HcsProvider.HCSProvider.CoreComponent("PluginLoader");
             if (loader != null && this.PropertyConfigurator != null)
             {
                 object loadInfo = loader.ShowInstalledPlugins();
@@ -1958,18 +1958,18 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                     this.m_CoreEventsManager = null;
                     this.msgwrapper = null;
 
-                    Marshal.ReleaseComObject(this.KeyboardContext);
-                    Marshal.ReleaseComObject(this.KeyboardManager);
-                    Marshal.ReleaseComObject(this.LicenseChecker);
-                    Marshal.ReleaseComObject(this.helpManagerWrapper);
-                    Marshal.ReleaseComObject(this.configObserver);
-                    Marshal.ReleaseComObject(this.appManager);
+                    ReleaseComObject(this.KeyboardContext);
+                    ReleaseComObject(this.KeyboardManager);
+                    ReleaseComObject(this.LicenseChecker);
+                    ReleaseComObject(this.helpManagerWrapper);
+                    ReleaseComObject(this.configObserver);
+                    ReleaseComObject(this.appManager);
 
                     IGlobalStateCCPoint gscObj = this.StateManager as IGlobalStateCCPoint;
                     if (gscObj != null)
                     {
                         gscObj.UnadviseState(Cookie);
-                        Marshal.ReleaseComObject(gscObj);
+                        ReleaseComObject(gscObj);
                     }
                 }
             }
@@ -1980,6 +1980,15 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             {
             }
             m_bIsdisposed = true;
+        }
+
+        /// <summary>
+        /// Releases a reference the host handed in, where it is a COM object.
+        /// </summary>
+        internal static void ReleaseComObject(object reference)
+        {
+            if (reference != null && Marshal.IsComObject(reference))
+                Marshal.ReleaseComObject(reference);
         }
 
         [DllImport("user32.dll", EntryPoint = "SetParent")]

@@ -35,9 +35,39 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.Properties {
             }
         }
         
+        internal static string AddButtonWvP {
+            get {
+                return ResourceManager.GetString("AddButtonWvP", resourceCulture);
+            }
+        }
+        
+        internal static string AddPreferencesButtonWvP {
+            get {
+                return ResourceManager.GetString("AddPreferencesButtonWvP", resourceCulture);
+            }
+        }
+        
+        internal static string AdvancedCfg {
+            get {
+                return ResourceManager.GetString("AdvancedCfg", resourceCulture);
+            }
+        }
+        
         internal static string AnalyzeModel {
             get {
                 return ResourceManager.GetString("AnalyzeModel", resourceCulture);
+            }
+        }
+        
+        internal static string ApplyButtonWvP {
+            get {
+                return ResourceManager.GetString("ApplyButtonWvP", resourceCulture);
+            }
+        }
+        
+        internal static string ApplyToButtonWvP {
+            get {
+                return ResourceManager.GetString("ApplyToButtonWvP", resourceCulture);
             }
         }
         
@@ -47,9 +77,21 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.Properties {
             }
         }
         
+        internal static string CancelButtonWvP {
+            get {
+                return ResourceManager.GetString("CancelButtonWvP", resourceCulture);
+            }
+        }
+        
         internal static string Channel_Name {
             get {
                 return ResourceManager.GetString("Channel_Name", resourceCulture);
+            }
+        }
+        
+        internal static string ColumnHeaderAvailableLayouts {
+            get {
+                return ResourceManager.GetString("ColumnHeaderAvailableLayouts", resourceCulture);
             }
         }
         
@@ -95,9 +137,21 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.Properties {
             }
         }
         
+        internal static string CopyContextMenuItem {
+            get {
+                return ResourceManager.GetString("CopyContextMenuItem", resourceCulture);
+            }
+        }
+        
         internal static string CreateWorkingAreaExc {
             get {
                 return ResourceManager.GetString("CreateWorkingAreaExc", resourceCulture);
+            }
+        }
+        
+        internal static string DefaultPreferencesSetName {
+            get {
+                return ResourceManager.GetString("DefaultPreferencesSetName", resourceCulture);
             }
         }
         
@@ -144,6 +198,18 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.Properties {
             }
         }
         
+        internal static string EquivalentCircuitDialogName {
+            get {
+                return ResourceManager.GetString("EquivalentCircuitDialogName", resourceCulture);
+            }
+        }
+        
+        internal static string ExportButtonWvP {
+            get {
+                return ResourceManager.GetString("ExportButtonWvP", resourceCulture);
+            }
+        }
+        
         internal static string Failed {
             get {
                 return ResourceManager.GetString("Failed", resourceCulture);
@@ -186,9 +252,28 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.Properties {
             }
         }
         
+        internal static string HelpButtonWvP {
+            get {
+                return ResourceManager.GetString("HelpButtonWvP", resourceCulture);
+            }
+        }
+        
+        internal static string HelpMgrError {
+            get {
+                return ResourceManager.GetString("HelpMgrError", resourceCulture);
+            }
+        }
+        
         internal static string HWResourceBrowserName {
             get {
                 return ResourceManager.GetString("HWResourceBrowserName", resourceCulture);
+            }
+        }
+        
+        internal static System.Drawing.Bitmap icoCopy {
+            get {
+                object obj = ResourceManager.GetObject("icoCopy", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
         
@@ -352,6 +437,12 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.Properties {
             }
         }
         
+        internal static string ImportButtonWvP {
+            get {
+                return ResourceManager.GetString("ImportButtonWvP", resourceCulture);
+            }
+        }
+        
         internal static string Interpret_XML {
             get {
                 return ResourceManager.GetString("Interpret_XML", resourceCulture);
@@ -385,6 +476,12 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.Properties {
         internal static string ModelBrowserName {
             get {
                 return ResourceManager.GetString("ModelBrowserName", resourceCulture);
+            }
+        }
+        
+        internal static string NameForDefaultPreferences {
+            get {
+                return ResourceManager.GetString("NameForDefaultPreferences", resourceCulture);
             }
         }
         
@@ -430,6 +527,12 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.Properties {
             }
         }
         
+        internal static string OkButtonWvP {
+            get {
+                return ResourceManager.GetString("OkButtonWvP", resourceCulture);
+            }
+        }
+        
         internal static string On_Download {
             get {
                 return ResourceManager.GetString("On_Download", resourceCulture);
@@ -439,6 +542,12 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.Properties {
         internal static string On_Read {
             get {
                 return ResourceManager.GetString("On_Read", resourceCulture);
+            }
+        }
+        
+        internal static string OpacityLabelText {
+            get {
+                return ResourceManager.GetString("OpacityLabelText", resourceCulture);
             }
         }
         
@@ -460,6 +569,18 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.Properties {
             }
         }
         
+        internal static string PreferencesColumnTitel {
+            get {
+                return ResourceManager.GetString("PreferencesColumnTitel", resourceCulture);
+            }
+        }
+        
+        internal static string PreferencesGroupBoxText {
+            get {
+                return ResourceManager.GetString("PreferencesGroupBoxText", resourceCulture);
+            }
+        }
+        
         internal static System.Drawing.Bitmap PropertiesMenuIcon {
             get {
                 object obj = ResourceManager.GetObject("PropertiesMenuIcon", resourceCulture);
@@ -476,6 +597,12 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.Properties {
         internal static string Remove_Module {
             get {
                 return ResourceManager.GetString("Remove_Module", resourceCulture);
+            }
+        }
+        
+        internal static string RemoveButtonWvP {
+            get {
+                return ResourceManager.GetString("RemoveButtonWvP", resourceCulture);
             }
         }
         
@@ -506,6 +633,42 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.Properties {
         internal static string Selected {
             get {
                 return ResourceManager.GetString("Selected", resourceCulture);
+            }
+        }
+        
+        internal static string SelectGraphicalWindowButtonWvP {
+            get {
+                return ResourceManager.GetString("SelectGraphicalWindowButtonWvP", resourceCulture);
+            }
+        }
+        
+        internal static string SelectGraphicalWindowsCaption {
+            get {
+                return ResourceManager.GetString("SelectGraphicalWindowsCaption", resourceCulture);
+            }
+        }
+        
+        internal static string SelectWindowsColumnCaption {
+            get {
+                return ResourceManager.GetString("SelectWindowsColumnCaption", resourceCulture);
+            }
+        }
+        
+        internal static string SelectWorkingViewButtonWvP {
+            get {
+                return ResourceManager.GetString("SelectWorkingViewButtonWvP", resourceCulture);
+            }
+        }
+        
+        internal static string SelectWorkingViewColumnCaption {
+            get {
+                return ResourceManager.GetString("SelectWorkingViewColumnCaption", resourceCulture);
+            }
+        }
+        
+        internal static string SelectWorkingViewsCaption {
+            get {
+                return ResourceManager.GetString("SelectWorkingViewsCaption", resourceCulture);
             }
         }
         
@@ -597,6 +760,12 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.Properties {
         internal static string WorkingViewBrowserName {
             get {
                 return ResourceManager.GetString("WorkingViewBrowserName", resourceCulture);
+            }
+        }
+        
+        internal static string WorkingViewPreferencesDialogTitle {
+            get {
+                return ResourceManager.GetString("WorkingViewPreferencesDialogTitle", resourceCulture);
             }
         }
     }

@@ -161,23 +161,23 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 			this.SuspendLayout();
 			switch (id)
 			{
-				case BaseWindow.ViewIDDef.WindowDeviceTree:
+				case (int)WND_PURPOSE.DeviceBrowser:
 					name = "DeviceBrowser"; 
 					break;
 
-				case BaseWindow.ViewIDDef.WindowModelTree: 
+				case (int)WND_PURPOSE.ModelBrowser: 
 					name = "ModelBrowser"; 
 					break;
 
-				case BaseWindow.ViewIDDef.WindowFunctionTree: 
+				case (int)WND_PURPOSE.FunctionBrowser: 
 					name = "FunctionBrowser"; 
 					break;
 
-				case BaseWindow.ViewIDDef.WindowHardWareResourceTable:
+				case (int)WND_PURPOSE.HWResouceBrowser:
 					name = "Hardware Resource";
 					break;
 
-				case BaseWindow.ViewIDDef.WindowWorkingViewTable:
+				case (int)WND_PURPOSE.WorkingViewManager:
 					name = "WorkingViewBrowser";
 					( (TreeList)TreeView.TreeViewImplementation).OptionsMenu.EnableColumnMenu = false; 
 					m_hasWorkingArea = new Dictionary<IArrangement, int>();
@@ -191,7 +191,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 					m_StateImages.Images.Add(torneTec.ConfigurationDesk.ConfigurationManagerViews.Properties.Resources.icoWorkingAreaSelected);
 					break;
 
-                case BaseWindow.ViewIDDef.WindowConfigurationTreeTable:
+                case (int)WND_PURPOSE.TableView:
                     name = "TreeView";
                     caption = torneTec.ConfigurationDesk.ConfigurationManagerViews.Properties.Resources.ResourceManager.GetString("ManageComponentTableWindowCaption");
 
@@ -208,7 +208,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 			}
 
             // resize tree to the parent size
-            if (id != BaseWindow.ViewIDDef.WindowConfigurationTreeTable)
+            if (id != (int)WND_PURPOSE.TableView)
             {
                 TreeView.Size = this.ClientRectangle.Size;
                 ((TreeList)TreeView.TreeViewImplementation).OptionsView.AutoWidth = true;
@@ -247,7 +247,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 			TreeView.SetStateIconSimple(pd.StateIcon);
 			TreeView.RowAppearance = pd.RowAppearance;
 
-			if (ConfigurationController.ApplicationType == DsConfigurationController.ApplicationTypeDef.APP_VARIANT_MGR)
+			if (ConfigurationController.ApplicationType == (int)DsConfigurationController.AppType.HIL)
 			{
 				TreeView.SelectionChangeSet = dataModel.DefaultChangeSet;
 				TreeView.SelectionReadSet = dataModel.DefaultReadSet;
@@ -260,7 +260,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 			TreeView.ViewControllerKey = KeyController;
 
 
-            if (ViewID == ViewIDDef.WindowWorkingViewTable)
+            if (ViewID == (int)WND_PURPOSE.WorkingViewManager)
             {
                 AddWorkingViewInWorkingViewTable();
                 TreeView.ViewControllerDragDrop = DragDropController;
@@ -275,9 +275,9 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 			m_TreeView.ViewController = null;
 			m_TreeView.ViewControllerKey = null;
 			// now check for last window and delete the selection
-			if (ViewID == BaseWindow.ViewIDDef.WindowHardWareResourceTable)
+			if (ViewID == (int)WND_PURPOSE.HWResouceBrowser)
 			{
-				if (ConfigurationController.ApplicationType == DsConfigurationController.ApplicationTypeDef.APP_DEVICE_MGR)
+				if (ConfigurationController.ApplicationType == (int)DsConfigurationController.AppType.PSSC)
 				{
 					// this only happens for device manager
 					m_TreeView.SelectionReadSet.Changed -= new VoidFunctor<IReadSet<object>, ReadSetChangedEventArgs<object>>(SelectionReadSet_Changed);
@@ -291,7 +291,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 					changeSet.EndTransaction();
 				}
 			}
-            else if (ViewID == ViewIDDef.WindowWorkingViewTable)
+            else if (ViewID == (int)WND_PURPOSE.WorkingViewManager)
             {
                 TreeView.ViewControllerDragDrop = null;
             }
@@ -529,7 +529,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 		/// <summary> Override function to intimate Table window is getting deleted </summary>
 		public override void OnDestroy()
 		{
-			if (ViewID == BaseWindow.ViewIDDef.WindowConfigurationTreeTable)
+			if (ViewID == (int)WND_PURPOSE.TableView)
 			{
 				ConfigurationController.WindowManager.DeleteCnfTreeView(this);
 			}
@@ -539,7 +539,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 		/// <param name="writer">reference to XmlWriter</param>
 		public override void Serialize(System.Xml.XmlWriter writer)
 		{
-			if (ViewID == BaseWindow.ViewIDDef.WindowConfigurationTreeTable && writer != null)
+			if (ViewID == (int)WND_PURPOSE.TableView && writer != null)
 			{
 				writer.WriteStartElement ("Tew");
 				writer.WriteStartAttribute ("VNe");

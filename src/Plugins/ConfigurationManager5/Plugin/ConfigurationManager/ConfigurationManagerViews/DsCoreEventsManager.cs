@@ -138,11 +138,11 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                 {
                     if (m_Controller.ConfigurationObserver.HasApplicationAnHWTopology && m_Controller.ConfigurationObserver.ConnectionState == DSSetupMode.Offline)
                     {
-                        if (m_Controller.ApplicationType == DSConfigurationType.Pssc && ipcm != null)
+                        if (m_Controller.ApplicationType == (int)DsConfigurationController.AppType.PSSC && ipcm != null)
                         {
                            TryToTakeOverDevice(e.DeviceHandle);
                         }
-                        else if (m_Controller.ApplicationType == DSConfigurationType.Dshmi && ihlh != null && this.m_Controller.CoreAccess != null)
+                        else if (m_Controller.ApplicationType == (int)DsConfigurationController.AppType.HIL && ihlh != null && this.m_Controller.CoreAccess != null)
                         {
                             bool bseamless;
                             AccessResult res;
@@ -348,7 +348,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         private void HWTreeChangedEventHandler(object sender, TreesChangedEventArgs e)
         {
 
-            if (m_Controller.ApplicationType == DSConfigurationType.Dshmi)
+            if (m_Controller.ApplicationType == (int)DsConfigurationController.AppType.HIL)
             {
                 if (e.Component.Name == "HWSystem")
                 {
@@ -367,7 +367,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 
                 }
             }
-            else if (m_Controller.ApplicationType == DSConfigurationType.Pssc)
+            else if (m_Controller.ApplicationType == (int)DsConfigurationController.AppType.PSSC)
             {
                 if(m_Controller.WindowManager.ChannelList != null)
                 {
