@@ -320,6 +320,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                 string newWAFrameTitle;
                 newWAName = CreateWorkingAreaTitle(activeWorkingViews, newWA, out newWAFrameTitle, true);
                 newWA.Name = newWAFrameTitle;
+                newWA.Title = newWAName;
                 IntPtr hWnd;
                 using(IEnumerator<object> e = activeWorkingViews.GetEnumerator())
                 if (e.MoveNext())

@@ -588,6 +588,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                             string name;
                             newtitle = ConfigurationController.WindowManager.CreateWorkingAreaTitle(WrapTypelessEnumerable<object>.Create(wAM.UsedWorkingViews),wAM,out name, false);
 							wAM.Name = name;
+							wAM.Title = newtitle;
 							ConfigurationController.WindowManager.WindowController.SetTitle(wAM.ParentHandle,newtitle);
                         }
                     }

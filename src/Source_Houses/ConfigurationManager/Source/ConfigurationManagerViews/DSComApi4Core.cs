@@ -354,6 +354,8 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 
         private bool m_combineWorkingArea = false;
         private bool m_isGlobalWorkingArea = false;
+        private torneTec.Common.ColumnSchematic.ColumnSchematic<object> m_columnSchematic;
+        private string m_title;
 
         public DSMDIGraphicalView(int id, DsConfigurationController con, IEnumerable<object> wVs) : base(id, con)
         {
@@ -399,6 +401,9 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             this.SuspendLayout();
 
             this.Text = "WorkingArea_Manager";
+            this.m_columnSchematic = new torneTec.Common.ColumnSchematic.ColumnSchematic<object>();
+            this.m_columnSchematic.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.Controls.Add(this.m_columnSchematic);
 
             this.Name = "dsWorkingArea_Manager";
             this.AccessibleName = this.Name;
@@ -429,6 +434,23 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         {
             get { return m_workingView; }
             set { m_workingView = value; }
+        }
+
+        /// <summary>
+        /// The schematic of the working views shown in this working area.
+        /// </summary>
+        public torneTec.Common.ColumnSchematic.ColumnSchematic<object> ColumnSchematic
+        {
+            get { return m_columnSchematic; }
+        }
+
+        /// <summary>
+        /// The unique title of the working area, as its frame shows it.
+        /// </summary>
+        public string Title
+        {
+            get { return m_title; }
+            set { m_title = value; }
         }
 
         public bool CombineWorkingArea
