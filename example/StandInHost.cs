@@ -50,6 +50,7 @@ namespace StandInHost
             AddMenu("Devices", "Connect device...", delegate { AskSerial(s => HostCore.ConnectDevice(s, controller.ApplicationType == 3)); });
             AddMenu("Devices", "Disconnect device...", delegate { AskSerial(HostCore.DisconnectDevice); });
 
+            FormClosed += delegate { CloseProject(); controller.Dispose(); };
             controller = new DsConfigurationController();
             controller.SetLicenseCheck(new RefusingLicenseCheck());
             controller.SetHelpManagerWrapper(this);
@@ -99,6 +100,7 @@ namespace StandInHost
             controller.SetSystemConfiguration(configuration);
             controller.ConfigurationIsSet(true);
             Text = "Stand-in host - " + Path.GetFileName(path);
+            LayoutMdi(MdiLayout.TileVertical);
         }
 
         public void CloseProject()
@@ -126,9 +128,10 @@ namespace StandInHost
             Form frame = new Form();
             frame.Text = title;
             frame.MdiParent = this;
-            frames[frame.Handle] = frame;
-            HostCore.SetWindowParent(frame.Handle, Handle);
-            frame.FormClosed += delegate { frames.Remove(frame.Handle); };
+            IntPtr handle = frame.Handle;
+            frames[handle] = frame;
+            HostCore.SetWindowParent(handle, Handle);
+            frame.FormClosed += delegate { frames.Remove(handle); };
             frame.Show();
             return frame;
         }
@@ -154,6 +157,11 @@ namespace StandInHost
 
         public void Destroy(IntPtr Handle)
         {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new Action<IntPtr>(Destroy), Handle);
+                return;
+            }
             Form frame;
             if (frames.TryGetValue(Handle, out frame))
                 frame.Close();

@@ -212,7 +212,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.ChannelList
                                                 IChannel sblock = chan.SubBlock as IChannel;
                                                 if (sblock == null)
                                                 {
-                                                    break;
+                                                    continue;
                                                 }
 
                                                 bool val = sblock.IsUsed;

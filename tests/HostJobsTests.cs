@@ -1,0 +1,243 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+using StandInHost;
+using torneTec.Common.Foundation.GUIDataStructures.ViewController;
+using torneTec.Common.TreeView;
+using torneTec.ConfigurationDesk.ConfigurationManagerViews;
+using torneTec.ConfigurationDesk.HCSAccess.DataModelAccess;
+using torneTec.HostCoreServer.SystemConfiguration;
+
+namespace ConfigurationManagerViews.Tests
+{
+    /// <summary> The jobs the stand-in host starts: browsers, channel list, working areas, keys, lock, devices. </summary>
+    public class HostJobsTests
+    {
+        internal static HostWindow Open(string sample)
+        {
+            HostWindow host = new HostWindow();
+            host.Show();
+            host.OpenProject(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, sample));
+            return host;
+        }
+
+        internal static void Shut(HostWindow host)
+        {
+            host.CloseProject();
+            host.Close();
+        }
+
+        internal static List<string> Texts(TreeView<object> tree)
+        {
+            List<string> texts = new List<string>();
+            Collect(((TreeView)tree.TreeViewImplementation).Nodes, texts);
+            return texts;
+        }
+
+        private static void Collect(TreeNodeCollection nodes, List<string> texts)
+        {
+            foreach (TreeNode node in nodes)
+            {
+                texts.Add(node.Text);
+                Collect(node.Nodes, texts);
+            }
+        }
+
+        internal static void Select(TreeView<object> tree, object element)
+        {
+            tree.SelectionChangeSet.BeginTransaction(false);
+            tree.SelectionChangeSet.Clear();
+            tree.SelectionChangeSet.Add(element);
+            tree.SelectionChangeSet.EndTransaction();
+        }
+
+        internal static void Key(TreeView<object> tree, Keys keys)
+        {
+            SimpleViewControllerEventArgs args = new SimpleViewControllerEventArgs();
+            args.SetOriginalEventArgs(new KeyEventArgs(keys));
+            tree.ViewControllerKey.KeyDown(tree, args);
+        }
+
+        internal static void DoubleClick(TreeView<object> tree)
+        {
+            tree.ViewController.DoubleClickFunctor(tree, new SimpleViewControllerEventArgs());
+        }
+
+        internal static string Output(Action action)
+        {
+            TextWriter old = Console.Out;
+            StringWriter output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(old);
+            }
+            return output.ToString();
+        }
+
+        [Fact]
+        public void HilBrowsersShowTheProjectsItems()
+        {
+            HostWindow host = Open("HilProject.xml");
+            DsWindowManager windows = host.Controller.WindowManager;
+            Assert.Contains("Brake", Texts(windows.DeviceBrowser.TreeView));
+            Assert.Contains("ThrottleSensor", Texts(windows.FunctionBrowser.TreeView));
+            Assert.Contains("EngineModel", Texts(windows.ModelBrowser.TreeView));
+            Assert.Contains("DS2680_1", Texts(windows.HWResourceBrowser.TreeView));
+            Assert.Contains("Overview", Texts(windows.WorkingViews.TreeView));
+            Shut(host);
+        }
+
+        [Fact]
+        public void PsscModuleSelectionListsItsChannelsAndTheFilterKeepsTheUsedOnes()
+        {
+            HostWindow host = Open("PsscProject.xml");
+            DsWindowManager windows = host.Controller.WindowManager;
+            ISystemConfigurationComponent hardware = host.Controller.SystemConfiguration.GetComponent(ComponentType.HardwareComponent);
+            ITreeItem module = ((ITreeItem)hardware.TreeRoots[0]).SubTreeItems[0];
+            Select(windows.HWResourceBrowser.TreeView, module);
+            windows.ChannelList.Refresh();
+            ListView list = windows.ChannelList.Listview;
+            int all = list.Items.Count;
+            Assert.True(all > 1);
+            Assert.Contains(list.Items.Cast<ListViewItem>(), item => !item.Checked);
+
+            host.Controller.ShowSelectedChannels(true);
+            windows.ChannelList.Refresh();
+            Assert.InRange(list.Items.Count, 1, all - 1);
+            Assert.All(list.Items.Cast<ListViewItem>(), item => Assert.True(item.Checked));
+            Shut(host);
+        }
+
+        [Fact]
+        public void WorkingViewOpensOneWorkingAreaThatClosesWithItsFrame()
+        {
+            HostWindow host = Open("HilProject.xml");
+            DsWindowManager windows = host.Controller.WindowManager;
+            IArrangement engine = host.Controller.SystemConfiguration.GetArrangementByName("Engine");
+            Select(windows.WorkingViews.TreeView, engine);
+            DoubleClick(windows.WorkingViews.TreeView);
+            Key(windows.WorkingViews.TreeView, Keys.Enter);
+
+            DSMDIGraphicalView area = Assert.Single(windows.WorkingAreaList);
+            Assert.Same(engine, area.UsedWorkingView);
+            Form frame = host.MdiChildren.Single(f => f.Text == "Engine:1");
+            frame.Close();
+            Assert.Empty(windows.WorkingAreaList);
+            Shut(host);
+        }
+
+        [Fact]
+        public void DummyWindowClosesThroughItsOwnMenu()
+        {
+            HostWindow host = Open("HilProject.xml");
+            int frames = host.MdiChildren.Length;
+            IDsWindowCreator creator;
+            host.Controller.GetWindowManager(out creator);
+            creator.AddDummyWindow("Dummy");
+            Form frame = host.MdiChildren.Single(f => f.Text == "Dummy");
+            RichTextBox text = (RichTextBox)frame.Controls[0].Controls[0];
+            text.ContextMenuStrip.Items[0].PerformClick();
+            Assert.Equal(frames, host.MdiChildren.Length);
+            Shut(host);
+        }
+
+        [Fact]
+        public void DesktopLockDisablesAndUnlockEnablesTheViews()
+        {
+            HostWindow host = Open("HilProject.xml");
+            DsWindowManager windows = host.Controller.WindowManager;
+            HostCore.SetDesktopLock(true);
+            Assert.True(host.Controller.BuildRunning);
+            Assert.False(windows.DeviceBrowser.Enabled);
+            Assert.False(windows.WorkingViews.Enabled);
+            HostCore.SetDesktopLock(false);
+            Assert.True(windows.DeviceBrowser.Enabled);
+            Assert.True(windows.WorkingViews.Enabled);
+            Shut(host);
+        }
+
+        [Fact]
+        public void TreeKeysCreateAndDeleteWorkingViewsButKeepTheGlobalOnes()
+        {
+            HostWindow host = Open("HilProject.xml");
+            ISystemConfiguration configuration = host.Controller.SystemConfiguration;
+            TreeView<object> tree = host.Controller.WindowManager.WorkingViews.TreeView;
+            int count = configuration.GetArrangements().Count;
+
+            Key(tree, Keys.Insert);
+            Assert.Equal(count + 1, configuration.GetArrangements().Count);
+
+            Select(tree, configuration.GetArrangementByName("Brake"));
+            Key(tree, Keys.Delete);
+            Assert.Null(configuration.GetArrangementByName("Brake"));
+
+            Select(tree, configuration.GetArrangementByName(DataModel.TemporaryWorkingViewName));
+            Key(tree, Keys.Delete);
+            Assert.NotNull(configuration.GetArrangementByName(DataModel.TemporaryWorkingViewName));
+            Assert.Equal(count, configuration.GetArrangements().Count);
+            Shut(host);
+        }
+
+        [Fact]
+        public void DeletingAWorkingViewClosesItsWorkingArea()
+        {
+            HostWindow host = Open("HilProject.xml");
+            DsWindowManager windows = host.Controller.WindowManager;
+            IArrangement brake = host.Controller.SystemConfiguration.GetArrangementByName("Brake");
+            windows.BringWorkingAreaToForce(new object[] { brake });
+            Assert.Single(windows.WorkingAreaList);
+
+            Select(windows.WorkingViews.TreeView, brake);
+            Key(windows.WorkingViews.TreeView, Keys.Delete);
+            for (int i = 0; i < 50 && windows.WorkingAreaList.Count > 0; i++)
+            {
+                System.Threading.Thread.Sleep(20);
+                Application.DoEvents();
+            }
+            Assert.Empty(windows.WorkingAreaList);
+            Shut(host);
+        }
+
+        [Fact]
+        public void ConnectedDeviceIsReportedAndCanBeRemoved()
+        {
+            HostWindow host = Open("HilProject.xml");
+            DSCoreEvents coreEvents;
+            host.Controller.GetCoreEvents(out coreEvents);
+            List<CoreEventType> fired = new List<CoreEventType>();
+            CoreEventHandler handler = (sender, e) => fired.Add(e.eventType);
+            coreEvents.OnNewCoreEventFired += handler;
+
+            string connected = Output(() => HostCore.ConnectDevice(4711, true));
+            IHWDeviceInfo info;
+            host.Controller.GetHWDeviceInfo(4711, out info);
+            Assert.Equal(4711u, info.SerialNumber);
+            string disconnected = Output(() => HostCore.DisconnectDevice(4711));
+            coreEvents.OnNewCoreEventFired -= handler;
+
+            Assert.Contains("NewHILConnected", connected);
+            Assert.Contains("HilDisconnected", disconnected);
+            Assert.Equal("DeviceConnected DeviceDisConnected", string.Join(" ", fired));
+            Assert.True(host.Controller.RemoveHWDeviceFromList(4711));
+            Shut(host);
+        }
+
+        [Fact]
+        public void ClosingTheProjectClearsTheViews()
+        {
+            HostWindow host = Open("HilProject.xml");
+            string output = Output(() => host.CloseProject());
+            Assert.DoesNotContain("Exception", output);
+            Assert.Null(host.Controller.SystemConfiguration);
+            host.Close();
+        }
+    }
+}
