@@ -1,6 +1,8 @@
 // Stand-in host: its calls into the host-core stand-in (stubs/Host) and into the user32 stand-in.
 using System;
+using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Windows.Forms;
 
 using torneTec.GlobalStateManagerInternalLib5;
 using torneTec.HostCoreServer.DeviceListProvider;
@@ -56,7 +58,18 @@ namespace StandInHost
             SetParent(child, parent);
         }
 
+        /// <summary> An MDI child frame became active: it goes on top and gets WM_CHILDACTIVATE, as on Windows. </summary>
+        public static void ChildActivated(IntPtr frame)
+        {
+            BringWindowToTop(frame);
+            object[] message = { Message.Create(frame, 0x0022, IntPtr.Zero, IntPtr.Zero) };
+            typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethod("SendMessage", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(Message).MakeByRefType() }, null).Invoke(null, message);
+        }
+
         [DllImport("user32.dll")]
         private static extern IntPtr SetParent(IntPtr hWndChild, IntPtr hWndNewParent);
+
+        [DllImport("user32.dll")]
+        private static extern bool BringWindowToTop(IntPtr hWnd);
     }
 }

@@ -8,7 +8,11 @@ using System.IO;
 using System.Windows.Forms;
 
 using torneTec.ConfigurationDesk.ConfigurationManagerViews;
+using torneTec.ConfigurationDesk.ConfigureCommands;
+using torneTec.Common.MessageHandler;
+using torneTec.Common.MessageHandler.MessageWrapper;
 using torneTec.HostCoreServer.SystemConfiguration;
+using torneTec.ProjectApplicationLib;
 
 namespace StandInHost
 {
@@ -24,6 +28,7 @@ namespace StandInHost
         {
             Application.EnableVisualStyles();
             HostWindow host = new HostWindow();
+            MessageWrapper.Answer = text => MessageBox.Show(host, text, host.Text, MessageBoxButtons.YesNo) == DialogResult.Yes ? DialogResultCode.Yes : DialogResultCode.No;
             if (args.Length > 0)
                 host.Load += delegate { host.OpenProject(args[0]); };
             Application.Run(host);
@@ -49,6 +54,42 @@ namespace StandInHost
             AddMenu("Desktop", "Unlock", delegate { HostCore.SetDesktopLock(false); });
             AddMenu("Devices", "Connect device...", delegate { AskSerial(s => HostCore.ConnectDevice(s, controller.ApplicationType == 3)); });
             AddMenu("Devices", "Disconnect device...", delegate { AskSerial(HostCore.DisconnectDevice); });
+            foreach (string view in new[] { "DeviceView", "FunctionView", "ModelView", "HardwareView" })
+                AddMenu("Configure", "Selected in " + view + "...", delegate
+                {
+                    if (configuration != null && (view == "HardwareView" || controller.ApplicationType == 3))
+                        controller.OpenConfigurationDialog((IntPtr)(int)Enum.Parse(typeof(ConfigurationType), view));
+                });
+            AddMenu("Help", "Installed plug-ins", delegate { controller.ShowInstalledPlugins(); });
+            foreach (CmdID id in Enum.GetValues(typeof(CmdID)))
+                AddMenu("Commands", id.ToString(), delegate { Command.GetInstance.ExecuteCommand(id); });
+            ((ToolStripMenuItem)MainMenuStrip.Items[MainMenuStrip.Items.Count - 1]).DropDownOpening += EnableCommands;
+            AddMenu("Core access", "Set topology from file...", delegate { AskFile(f => AskType(t => { controller.SetTopologyFromFile(f, t, out AccessResult r); Report("SetTopologyFromFile", r); })); });
+            AddMenu("Core access", "Import topology file...", delegate { AskFile(f => AskType(t => { controller.SetTopologyByFileImport(f, "XML", t, out AccessResult r); Report("SetTopologyByFileImport", r); })); });
+            AddMenu("Core access", "Write topology file...", delegate { AskFile(f => AskType(t => { controller.WriteTopologyFile(f, t, out AccessResult r); Report("WriteTopologyFile", r); }), true); });
+            AddMenu("Core access", "Export file...", delegate { AskFile(f => AskType(t => { controller.ExportFile(f, "XML", t, out AccessResult r); Report("ExportFile", r); }), true); });
+            AddMenu("Core access", "Export file (HCT)...", delegate { AskFile(f => { controller.ExportFileEx("XML", f, Prompt("Complete", "True", "False") == "True", out bool possible, out AccessResult r); Report("ExportFileEx", r, possible); }, true); });
+            AddMenu("Core access", "Clear topology...", delegate { AskType(t => { controller.ClearTopology(t, out AccessResult r); Report("ClearTopology", r); }); });
+            AddMenu("Core access", "Remove topology...", delegate { AskType(t => { controller.RemoveTopology(t, out AccessResult r); Report("RemoveTopology", r); }); });
+            AddMenu("Core access", "Create model topology...", delegate { AskFile(f => { string command = Prompt("Initialization command"); controller.CreateModelTopology(f, !string.IsNullOrEmpty(command), command, out AccessResult r); Report("CreateModelTopology", r); }); });
+            AddMenu("Core access", "Relative model path", delegate { controller.GetRelativeModelPath(out string path, out AccessResult r); Report("GetRelativeModelPath", r, path); });
+            AddMenu("Core access", "Referenced model path", delegate { controller.GetReferencedModelPath(out string path, out AccessResult r); Report("GetReferencedModelPath", r, path); });
+            AddMenu("Core access", "Model initialization command", delegate { controller.GetModelInitializationCommand(out string command, out AccessResult r); Report("GetModelInitializationCommand", r, command); });
+            AddMenu("Core access", "Set model initialization command...", delegate { controller.SetModelInitializationCommand(Prompt("Initialization command"), out AccessResult r); Report("SetModelInitializationCommand", r); });
+            AddMenu("Core access", "Analyze model", delegate { controller.AnalyzeModel(out AccessResult r); Report("AnalyzeModel", r); });
+            AddMenu("Core access", "Compare topology with file...", delegate { AskFile(f => AskType(t => { controller.CompareTopology(f, Handle, t, out AccessResult r); Report("CompareTopology", r); })); });
+            AddMenu("Core access", "Compare topology with device...", delegate { AskSerial(s => { controller.CompareTopologyToDevice(s, Handle, out AccessResult r); Report("CompareTopologyToDevice", r); }); });
+            AddMenu("Core access", "Compare file with application type...", delegate { AskFile(f => { controller.CompareFileToApplicationType(f, controller.ApplicationType, out bool compatible); Report("CompareFileToApplicationType", compatible); }); });
+            AddMenu("Core access", "Compare configuration file with application type...", delegate { AskFile(f => { controller.CompareConfFileToApplicationType(f, controller.ApplicationType, out bool compatible); Report("CompareConfFileToApplicationType", compatible); }); });
+            AddMenu("Core access", "Processor idle?", delegate { controller.IsProcessorIdle(out bool idle, out AccessResult r); Report("IsProcessorIdle", r, idle); });
+            AddMenu("Core access", "Processor state", delegate { Report("CheckProcessorState", controller.CheckProcessorState()); });
+            AddMenu("Core access", "Set topology from hardware...", delegate { AskSerial(s => { controller.SetTopologyFromHardware(s, out AccessResult r); Report("SetTopologyFromHardware", r); }); });
+            AddMenu("Core access", "Find equal device", delegate { controller.FindEqualHwDevice(true, out bool found, out AccessResult r); Report("FindEqualHwDevice", r, found); });
+            AddMenu("Core access", "Find matching device", delegate { controller.FindMatchingDevice(true, Handle, out bool found, out AccessResult r); Report("FindMatchingDevice", r, found); });
+            AddMenu("Core access", "Start module setup (write)", delegate { controller.DoStartModuleSetupMode(1, out AccessResult r); Report("DoStartModuleSetupMode", r); });
+            AddMenu("Core access", "Start module setup (read)", delegate { controller.DoStartModuleSetupMode(2, out AccessResult r); Report("DoStartModuleSetupMode", r); });
+            AddMenu("Core access", "Stop module setup", delegate { StopModuleSetupMode(); });
+            AddMenu("Core access", "Set mode...", delegate { string mode = Prompt("Mode", Enum.GetNames(typeof(SetupMode))); if (mode != null) controller.SetMode((int)Enum.Parse(typeof(SetupMode), mode)); });
 
             FormClosed += delegate { CloseProject(); controller.Dispose(); };
             controller = new DsConfigurationController();
@@ -93,9 +134,9 @@ namespace StandInHost
             {
                 IDsWindowEvents events;
                 IntPtr handle;
-                Form frame = NewFrame("Channel List");
-                creator.CreateChannelList(frame.Handle, out events, out handle);
-                Embed(frame, events);
+                Control client = NewFrame("Channel List");
+                creator.CreateChannelList(client.Handle, out events, out handle);
+                Embed(client, events);
             }
             controller.SetSystemConfiguration(configuration);
             controller.ConfigurationIsSet(true);
@@ -118,29 +159,38 @@ namespace StandInHost
         {
             IDsWindowEvents events;
             IntPtr handle;
-            Form frame = NewFrame(((WND_PURPOSE)id).ToString());
-            creator.CreateBrowserView(id, frame.Handle, out events, out handle);
-            Embed(frame, events);
+            Control client = NewFrame(((WND_PURPOSE)id).ToString());
+            creator.CreateBrowserView(id, client.Handle, out events, out handle);
+            Embed(client, events);
         }
 
-        private Form NewFrame(string title)
+        /// <summary> An MDI child frame; its client window is the parent the plug-in gets, as on Windows. </summary>
+        private Control NewFrame(string title)
         {
             Form frame = new Form();
             frame.Text = title;
             frame.MdiParent = this;
-            IntPtr handle = frame.Handle;
+            Control client = new Panel();
+            client.Dock = DockStyle.Fill;
+            frame.Controls.Add(client);
+            IntPtr handle = client.Handle;
             frames[handle] = frame;
-            HostCore.SetWindowParent(handle, Handle);
+            HostCore.SetWindowParent(handle, frame.Handle);
+            foreach (Control control in Controls)
+                if (control is MdiClient)
+                    HostCore.SetWindowParent(frame.Handle, control.Handle);
+            frame.Activated += delegate { HostCore.ChildActivated(frame.Handle); };
             frame.FormClosed += delegate { frames.Remove(handle); };
             frame.Show();
-            return frame;
+            return client;
         }
 
-        private static void Embed(Form frame, IDsWindowEvents events)
+        private static void Embed(Control client, IDsWindowEvents events)
         {
+            Form frame = (Form)client.Parent;
             Control view = (Control)events;
             view.Dock = DockStyle.Fill;
-            frame.Controls.Add(view);
+            client.Controls.Add(view);
             frame.Activated += delegate { events.SetFocus(); };
             frame.FormClosed += delegate { events.OnDestroy(); };
             frame.Resize += delegate { events.OnSizeChanged(0, 0, frame.ClientSize.Width, frame.ClientSize.Height); };
@@ -150,9 +200,9 @@ namespace StandInHost
         #region IDsWindowFactory, IDsWindowController
         public void Create(IntPtr Purpose, string Title, IDsWindowEvents WindowEvents, out IntPtr Parent)
         {
-            Form frame = NewFrame(Title);
-            Embed(frame, WindowEvents);
-            Parent = frame.Handle;
+            Control client = NewFrame(Title);
+            Embed(client, WindowEvents);
+            Parent = client.Handle;
         }
 
         public void Destroy(IntPtr Handle)
@@ -227,6 +277,8 @@ namespace StandInHost
         public void StopModuleSetupMode()
         {
             Console.WriteLine("host: stop module setup mode");
+            controller.DoStopModuleSetupMode(out AccessResult r);
+            Report("DoStopModuleSetupMode", r);
         }
 
         public void DisplayHelp2(int HelpContextId, string HelpFile, IntPtr ParentWindow)
@@ -249,9 +301,19 @@ namespace StandInHost
             top.DropDownItems.Add(item, null, click);
         }
 
-        private void AskFile(Action<string> action)
+        private void EnableCommands(object sender, EventArgs e)
         {
-            using (OpenFileDialog dialog = new OpenFileDialog())
+            foreach (ToolStripItem item in ((ToolStripMenuItem)sender).DropDownItems)
+            {
+                bool enabled;
+                Command.GetInstance.GetCommandState((CmdID)Enum.Parse(typeof(CmdID), item.Text), out enabled);
+                item.Enabled = enabled;
+            }
+        }
+
+        private void AskFile(Action<string> action, bool save = false)
+        {
+            using (FileDialog dialog = save ? new SaveFileDialog() : (FileDialog)new OpenFileDialog())
             {
                 if (dialog.ShowDialog(this) == DialogResult.OK)
                     action(dialog.FileName);
@@ -266,11 +328,26 @@ namespace StandInHost
                 action(serial);
         }
 
-        private string Prompt(string question)
+        private void AskType(Action<ConfigurationType> action)
+        {
+            string type = Prompt("Configuration type", "Model", "Externalwiring", "Hardware", "Device", "Configuration");
+            if (type != null)
+                action((ConfigurationType)Enum.Parse(typeof(ConfigurationType), type));
+        }
+
+        private static void Report(string call, params object[] results)
+        {
+            Console.WriteLine("host: " + call + " " + string.Join(" ", results));
+        }
+
+        private string Prompt(string question, params string[] choices)
         {
             using (Form form = new Form())
             {
-                TextBox box = new TextBox { Dock = DockStyle.Top };
+                ComboBox box = new ComboBox { Dock = DockStyle.Top, DropDownStyle = choices.Length > 0 ? ComboBoxStyle.DropDownList : ComboBoxStyle.DropDown };
+                box.Items.AddRange(choices);
+                if (choices.Length > 0)
+                    box.SelectedIndex = 0;
                 Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
                 form.Text = question;
                 form.Controls.Add(box);

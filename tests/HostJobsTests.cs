@@ -128,9 +128,13 @@ namespace ConfigurationManagerViews.Tests
 
             DSMDIGraphicalView area = Assert.Single(windows.WorkingAreaList);
             Assert.Same(engine, area.UsedWorkingView);
+            windows.BringWorkingAreaToForce(new object[] { host.Controller.SystemConfiguration.GetArrangementByName("Brake") });
+            Assert.NotSame(area, windows.TopWindow);
             Form frame = host.MdiChildren.Single(f => f.Text == "Engine:1");
+            frame.Activate();
+            Assert.Same(area, windows.TopWindow);
             frame.Close();
-            Assert.Empty(windows.WorkingAreaList);
+            Assert.DoesNotContain(area, windows.WorkingAreaList);
             Shut(host);
         }
 
@@ -143,7 +147,7 @@ namespace ConfigurationManagerViews.Tests
             host.Controller.GetWindowManager(out creator);
             creator.AddDummyWindow("Dummy");
             Form frame = host.MdiChildren.Single(f => f.Text == "Dummy");
-            RichTextBox text = (RichTextBox)frame.Controls[0].Controls[0];
+            RichTextBox text = (RichTextBox)frame.Controls[0].Controls[0].Controls[0];
             text.ContextMenuStrip.Items[0].PerformClick();
             Assert.Equal(frames, host.MdiChildren.Length);
             Shut(host);

@@ -133,7 +133,8 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         Default=0,
         DefaultConfig = 1 << 0,
         Windows = 1 << 1,
-        Forests = 1 << 2
+        Forests = 1 << 2,
+        WorkingViewPreferences = 1 << 3
     }
 
     public interface ISerialize

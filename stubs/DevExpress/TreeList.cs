@@ -119,6 +119,7 @@ namespace DevExpress.XtraTreeList
     {
         private ScrollVisibility horzScrollVisibility = ScrollVisibility.Auto;
         private ScrollVisibility vertScrollVisibility = ScrollVisibility.Auto;
+        private bool pressedOnSelected;
 
         public TreeList()
         {
@@ -154,6 +155,9 @@ namespace DevExpress.XtraTreeList
             get { return SelectedNode as TreeListNode; }
             set { SelectedNode = value; }
         }
+
+        // The column whose cell of the focused node the editor edits (null: the first).
+        public TreeListColumn FocusedColumn { get; set; }
 
         public ScrollVisibility HorzScrollVisibility
         {
@@ -209,8 +213,30 @@ namespace DevExpress.XtraTreeList
         {
             if (FocusedNode != null)
             {
+                FocusedNode.Text = Convert.ToString(FocusedNode.GetValue(EditedColumn));
                 LabelEdit = true;
                 FocusedNode.BeginEdit();
+            }
+        }
+
+        private int EditedColumn
+        {
+            get { return Math.Max(0, Columns.IndexOf(FocusedColumn)); }
+        }
+
+        // A click on the node that was already selected opens its editor.
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            pressedOnSelected = e.Button == MouseButtons.Left && SelectedNode != null && GetNodeAt(e.Location) == SelectedNode;
+            base.OnMouseDown(e);
+        }
+
+        protected override void OnNodeMouseClick(TreeNodeMouseClickEventArgs e)
+        {
+            base.OnNodeMouseClick(e);
+            if (pressedOnSelected && e.Node == SelectedNode)
+            {
+                ShowEditor();
             }
         }
 
@@ -231,12 +257,14 @@ namespace DevExpress.XtraTreeList
 
         protected override void OnBeforeLabelEdit(NodeLabelEditEventArgs e)
         {
-            CancelEventArgs args = new CancelEventArgs(Columns.Count > 0 && Columns[0].ColumnEdit != null && Columns[0].ColumnEdit.ReadOnly);
+            TreeListColumn column = Columns.Count > 0 ? Columns[EditedColumn] : null;
+            CancelEventArgs args = new CancelEventArgs(column != null && column.ColumnEdit != null && column.ColumnEdit.ReadOnly);
             ShowingEditor?.Invoke(this, args);
             e.CancelEdit = e.CancelEdit || args.Cancel;
             if (e.CancelEdit)
             {
                 LabelEdit = false;
+                e.Node.Text = Convert.ToString(((TreeListNode)e.Node).GetValue(0));
             }
             base.OnBeforeLabelEdit(e);
         }
@@ -248,7 +276,12 @@ namespace DevExpress.XtraTreeList
             TreeListNode node = e.Node as TreeListNode;
             if (!e.CancelEdit && e.Label != null && node != null)
             {
-                node.SetValue(0, e.Label);
+                node.SetValue(EditedColumn, e.Label);
+            }
+            if (EditedColumn != 0 && node != null)
+            {
+                e.CancelEdit = true;
+                node.Text = Convert.ToString(node.GetValue(0));
             }
         }
 
@@ -269,7 +302,7 @@ namespace DevExpress.XtraTreeList
         protected override void OnDrawNode(DrawTreeNodeEventArgs e)
         {
             TreeListNode node = e.Node as TreeListNode;
-            if (node == null || Columns.Count < 2)
+            if (node == null || Columns.Count == 0)
             {
                 e.DrawDefault = true;
                 base.OnDrawNode(e);

@@ -122,7 +122,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                         }
                         else if (pinDirection.IsOut)
                         {
-                            portPin.Direction = DirectionType.In;
+                            portPin.Direction = DirectionType.Out;
                         }
                         else if (pinDirection.IsReference)
                         {
@@ -130,7 +130,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                         }
                         else if (pinDirection.IsIn)
                         {
-                            portPin.Direction = DirectionType.Out;
+                            portPin.Direction = DirectionType.In;
                         }
                         else
                         {
@@ -275,7 +275,6 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             {
                 WriteXMLHeader(textWriter);
                 WriteToFile(textWriter);
-                WriteXMLFooters(textWriter);
                 
                 textWriter.Flush();
                 textWriter.Close();

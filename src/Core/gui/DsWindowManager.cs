@@ -283,6 +283,8 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                 }
                 string newWAName = "";
                 DSMDIGraphicalView newWA = CreateGraphicalView(4, ConfigurationController, activeWorkingViews);
+                newWA.ViewController.ContextMenuFunctor = ConfigurationController.ContextMenuProvider.ProvideMDIGraphicalViewContextMenu;
+                newWA.ColumnSchematic.ViewController = newWA.ViewController;
                 if (newWA.CombineWorkingArea == false)
                 {
                     newWA.InitializeLinkFunctions();
@@ -594,6 +596,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 			}
 
             NativeMethods.SetParent(bw.Handle, Parent);				// Attach delegated view to MDI-Frame
+            bw.ParentHandle = Parent;
 			
             WindowEvents = (IDsWindowEvents)bw;
 			Handle = bw.Handle;
@@ -832,7 +835,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                             }
 							if (reader.MoveToAttribute("VisZm")) //zoomfit
                             {
-                                reader.ReadContentAsBoolean();
+                                reader.ReadContentAsString();
                             }
 							if (reader.MoveToAttribute("VisAs"))//selected Elements (arraysize)
                             {

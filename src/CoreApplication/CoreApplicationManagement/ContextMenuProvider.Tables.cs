@@ -6,6 +6,7 @@ using DevExpress.XtraTreeList;
 using torneTec.Common.Foundation.BasicDataStructureInterfaces;
 using torneTec.Common.Foundation.GUIInterfaces;
 using torneTec.Common.Foundation.GUIDataStructures.Menus;
+using torneTec.Common.Foundation.GUIDataStructures.Misc;
 using torneTec.Common.TreeView;
 
 using torneTec.HostCoreServer.SystemConfiguration;
@@ -25,6 +26,18 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             return new ContextMenuStrip();
 
          return table.TreeViewData.ContextMenu(sender, eA);
+      }
+      #endregion
+
+      #region Visualization modes of the working areas
+      internal static void SetActiveHighlightMode(torneTec.Common.ColumnSchematic.ColumnSchematic<object> schematic, string mode)
+      {
+         AdditionalControlData.SetAdditionalData(schematic, "AdjusterFunctor", mode);
+      }
+
+      internal static void SetPortFilterMode(torneTec.Common.ColumnSchematic.ColumnSchematic<object> schematic, string mode)
+      {
+         AdditionalControlData.SetAdditionalData(schematic, "SignalChainForest", mode);
       }
       #endregion
 

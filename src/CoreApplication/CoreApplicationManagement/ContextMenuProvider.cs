@@ -83,7 +83,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
       #region ContextMenuProvider within the interpreter functors
       public ContextMenuStrip ProvideMDIGraphicalViewContextMenu(Object sender, torneTec.Common.Foundation.GUIInterfaces.ViewControllerEventArgs eA)
       {
-         DSMDIGraphicalView topView = (DSMDIGraphicalView)m_cfgController.WindowManager.TopWindow;
+         DSMDIGraphicalView topView = m_cfgController.WindowManager.TopWindow as DSMDIGraphicalView;
          if (topView == null)
             return null;
 
@@ -384,7 +384,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
       object AddPasteIntoWorkingViewMenuItem(XmlNode node, Interpreter interp)
       {
          Object menu = interp.GetMenu(node);
-         DSMDIGraphicalView TopView = (DSMDIGraphicalView)m_cfgController.WindowManager.TopWindow;
+         DSMDIGraphicalView TopView = m_cfgController.WindowManager.TopWindow as DSMDIGraphicalView;
          if (TopView == null)
          {
             return menu;
@@ -397,7 +397,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
       {
          object menu = interp.GetMenu(node);
 
-         DSMDIGraphicalView TopView = (DSMDIGraphicalView)m_cfgController.WindowManager.TopWindow;
+         DSMDIGraphicalView TopView = m_cfgController.WindowManager.TopWindow as DSMDIGraphicalView;
          if (TopView == null) 
             return menu;
 
@@ -409,7 +409,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
       object AddConnectedItemsMenuItem(XmlNode node, Interpreter interp)
       {
          object menu = interp.GetMenu(node);
-         DSMDIGraphicalView TopView = (DSMDIGraphicalView)m_cfgController.WindowManager.TopWindow;
+         DSMDIGraphicalView TopView = m_cfgController.WindowManager.TopWindow as DSMDIGraphicalView;
          if (TopView == null)
             return menu;
 
@@ -420,7 +420,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
       object AddCreateLinkMenuItem(XmlNode node, Interpreter interp)
       {
          object menu = interp.GetMenu(node);
-         DSMDIGraphicalView TopView = (DSMDIGraphicalView)m_cfgController.WindowManager.TopWindow;
+         DSMDIGraphicalView TopView = m_cfgController.WindowManager.TopWindow as DSMDIGraphicalView;
          if (TopView == null)
             return menu;
 
@@ -431,7 +431,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
       object AddRestorePortsMenuItem(XmlNode node, Interpreter interp)
       {
          object menu = interp.GetMenu(node);
-         DSMDIGraphicalView TopView = (DSMDIGraphicalView)m_cfgController.WindowManager.TopWindow;
+         DSMDIGraphicalView TopView = m_cfgController.WindowManager.TopWindow as DSMDIGraphicalView;
          if (TopView == null)
             return menu;
 

@@ -72,9 +72,10 @@ namespace torneTec.Common.Foundation.GUIDataStructures.Menus
     {
         private VoidFunctor<GeneralMenuItem> m_dropDownItemsFunctor;
 
-        // name and dynEnv place the item in the maker's menu configuration, which is not rebuilt.
+        // text: a resource key of the plug-in's menu texts, or the text itself; name and dynEnv place the item in the
+        // maker's menu configuration, which is not rebuilt.
         public GeneralMenuItem(string text, string name, string dynEnv)
-            : base(text)
+            : base(torneTec.ConfigurationDesk.HCSAccess.ChangeData.SystemConfigurationChangerMenuItems.Text(text))
         {
             DropDownOpening += FillDropDown;
         }

@@ -124,6 +124,9 @@ namespace torneTec.Common.MessageHandler.MessageWrapper
         private readonly int m_subModuleNumber;
         private readonly string m_moduleName;
 
+        /// <summary>The user's answer to a question (the host's dialog); unset, the declining answer is given.</summary>
+        public static Func<string, DialogResultCode> Answer;
+
         public MessageWrapper(int mainModuleNumber, int subModuleNumber, string moduleName)
         {
             m_mainModuleNumber = mainModuleNumber;
@@ -145,7 +148,7 @@ namespace torneTec.Common.MessageHandler.MessageWrapper
                 Console.Out.WriteLine("{0}-{1}-{2} {3} [{4}] {5}", main, sub, msg.MessageCode, msg.Severity, module, msg.Text);
                 Console.Out.Flush();
             }
-            return msg.DefaultAnswer;
+            return msg.IsQuestion && Answer != null ? Answer(msg.Text) : msg.DefaultAnswer;
         }
 
         public IContext CreateContext(BaseMessage msg)

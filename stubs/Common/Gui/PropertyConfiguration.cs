@@ -1,5 +1,6 @@
 // Stand-in for torneTec.Common.PropertyConfiguration (the maker's property configurator): a modal form with a
-// PropertyGrid on the object's browsable properties; edits go to the object and raise ConfigurationDirty.
+// PropertyGrid on the object's browsable properties; edits go to the object and raise ConfigurationDirty. Help (button
+// or F1) goes to the help provider.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -169,6 +170,14 @@ namespace torneTec.Common.PropertyConfiguration
             m_form.Controls.Add(buttons);
             m_form.AcceptButton = ok;
             m_form.CancelButton = ok;
+            m_form.KeyPreview = true;
+            m_form.KeyDown += (s, e) =>
+            {
+                if (e.KeyCode == Keys.F1)
+                {
+                    help.PerformClick();
+                }
+            };
         }
 
         /// <summary>Shows an object's properties as read-only.</summary>

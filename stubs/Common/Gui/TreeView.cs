@@ -1,6 +1,6 @@
 // Stand-in for torneTec.Common.TreeView (the maker's tree view library): a control hosting a DevExpress TreeList that
 // shows a forest with property columns, icons and row appearance, keeps its selection sets in step with the selected
-// node and hands mouse, key and drag events to its view controllers.
+// node and hands mouse, key and drag events to its view controllers (without a drag controller it drags its selection).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -113,7 +113,8 @@ namespace torneTec.Common.TreeView
             m_treeList.ItemDrag += (s, e) =>
             {
                 m_treeList.SelectedNode = e.Item as TreeNode;
-                Raise(m_viewControllerDragDrop == null ? null : m_viewControllerDragDrop.StartDragFunctor, e);
+                Raise(m_viewControllerDragDrop == null || m_viewControllerDragDrop.StartDragFunctor == null
+                    ? new DefaultViewControllerDragDrop<T>().StartDrag : m_viewControllerDragDrop.StartDragFunctor, e);
             };
             m_treeList.DragEnter += (s, e) => Raise(m_viewControllerDragDrop == null ? null : m_viewControllerDragDrop.DragEnterFunctor, e);
             m_treeList.DragOver += (s, e) => Raise(m_viewControllerDragDrop == null ? null : m_viewControllerDragDrop.DragOverFunctor, e);
@@ -553,7 +554,8 @@ namespace torneTec.Common.TreeView
             TreeNode node = m_treeList.SelectedNode;
             if (m_treeList.Columns.Count > 0)
             {
-                m_treeList.Columns[0].ColumnEdit = node == null ? null : EditorOf(KeyOf(node));
+                m_treeList.FocusedColumn = m_treeList.Columns[node == null ? 0 : EditedColumn(KeyOf(node))];
+                m_treeList.FocusedColumn.ColumnEdit = node == null ? null : EditorOf(KeyOf(node));
             }
             if (!m_syncing)
             {
@@ -561,10 +563,17 @@ namespace torneTec.Common.TreeView
             }
         }
 
-        /// <summary>The editor of the node's first cell: read-only unless the first column's property gives a type.</summary>
+        /// <summary>The column a node's editor edits: the first whose property gives the node a type, else the first.</summary>
+        private int EditedColumn(Pair<int, T> key)
+        {
+            return Math.Max(0, m_columns.FindIndex(c => c.GetIType != null && c.GetIType(key) != null));
+        }
+
+        /// <summary>The editor of the node's edited cell: read-only unless the column's property gives a type.</summary>
         private RepositoryItem EditorOf(Pair<int, T> key)
         {
-            IType type = m_columns.Count == 0 || m_columns[0].GetIType == null ? null : m_columns[0].GetIType(key);
+            int column = EditedColumn(key);
+            IType type = m_columns.Count == 0 || m_columns[column].GetIType == null ? null : m_columns[column].GetIType(key);
             RepositoryItem editor = type != null && RepositoryItem != null ? RepositoryItem(type) : null;
             return editor ?? CalculateDefaultRepositoryItem(new Pair<IType, bool>(type, false));
         }
@@ -630,15 +639,20 @@ namespace torneTec.Common.TreeView
             }
         }
 
-        /// <summary>An edited first cell is written to the first column's property.</summary>
+        /// <summary>An edited cell is written to its column's property.</summary>
         private void OnAfterLabelEdit(object sender, NodeLabelEditEventArgs e)
         {
-            if (e.Label == null || e.Node == null || m_columns.Count == 0 || m_columns[0].Set == null || m_columns[0].GetIType == null)
+            if (e.Label == null || e.Node == null || m_columns.Count == 0)
             {
                 return;
             }
             Pair<int, T> key = KeyOf(e.Node);
-            IType type = m_columns[0].GetIType(key);
+            Column column = m_columns[EditedColumn(key)];
+            if (column.Set == null || column.GetIType == null)
+            {
+                return;
+            }
+            IType type = column.GetIType(key);
             if (type == null)
             {
                 e.CancelEdit = true;
@@ -647,7 +661,7 @@ namespace torneTec.Common.TreeView
             SimpleType simpleType = type as SimpleType;
             try
             {
-                m_columns[0].Set(key, simpleType != null && simpleType.Converter != null ? simpleType.Converter.ConvertFromString(e.Label) : e.Label);
+                column.Set(key, simpleType != null && simpleType.Converter != null ? simpleType.Converter.ConvertFromString(e.Label) : e.Label);
             }
             catch (Exception)
             {

@@ -200,6 +200,10 @@ namespace torneTec.HostCoreServer.SystemConfiguration
 
         public void SetTopology(ComAccessHardwareItem hardware)
         {
+            if (!((DeviceInventory)hardware).Online)
+            {
+                throw new InvalidOperationException("The device is not connected.");
+            }
             Detach();
             device = (DeviceInventory)hardware;
             device.OnlineChanged += DeviceChanged;

@@ -97,13 +97,13 @@ namespace torneTec.ConfigurationDesk.HCSAccess.ChangeData
         /// <summary> The menu text of a resource key (the key itself when the plug-in has none). </summary>
         internal static string Text(string key)
         {
-            string text = ResourceStringFunctor == null ? null : ResourceStringFunctor(key);
+            string text = ResourceStringFunctor == null || string.IsNullOrEmpty(key) ? null : ResourceStringFunctor(key);
             return string.IsNullOrEmpty(text) ? key : text;
         }
 
         internal static GeneralMenuItem AddItem(object menu, string key, string dynEnv, EventHandler click)
         {
-            GeneralMenuItem item = new GeneralMenuItem(Text(key), "HCSAccess." + key, dynEnv);
+            GeneralMenuItem item = new GeneralMenuItem(key, "HCSAccess." + key, dynEnv);
             item.Name = "ds" + key;
             item.AccessibleName = item.Name;
             item.AccessibleDescription = key;

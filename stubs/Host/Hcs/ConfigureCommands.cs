@@ -1,29 +1,20 @@
-// Stand-in for torneTec.ConfigurationDesk.ConfigureCommands (the host's command identifiers): a command id with value equality.
+// Stand-in for torneTec.ConfigurationDesk.ConfigureCommands (the host's command identifiers): the commands the desktop
+// hands to the plug-in's IDSCommand, each named as the plug-in action it runs.
 namespace torneTec.ConfigurationDesk.ConfigureCommands
 {
-    public class CmdID
+    public enum CmdID
     {
-        public CmdID(int id)
-        {
-            Id = id;
-        }
-
-        public int Id { get; }
-
-        public override bool Equals(object obj)
-        {
-            CmdID other = obj as CmdID;
-            return other != null && other.Id == Id;
-        }
-
-        public override int GetHashCode()
-        {
-            return Id;
-        }
-
-        public override string ToString()
-        {
-            return "Cmd" + Id;
-        }
+        FitToHeight,
+        FitToWidth,
+        ZoomIn,
+        ZoomOut,
+        StrongAlignBlocksMode,
+        PushBlocksUpMode,
+        AlignBlocksMode,
+        AutoFitWidthModeOn,
+        AutoFitWidthModeOff,
+        EditWorkingViewPreferences,
+        NewWorkingView,
+        DeleteWorkingView
     }
 }

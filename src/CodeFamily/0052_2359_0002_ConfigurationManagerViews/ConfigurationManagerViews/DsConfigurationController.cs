@@ -26,6 +26,7 @@ using torneTec.ConfigurationDesk.HCSAccess.ChangeData;
 using torneTec.ConfigurationDesk.HCSAccess.DataModelAccess;
 using torneTec.ConfigurationDesk.HCSAccess.XMLInterpreter;
 using torneTec.ConfigurationDesk.HcsProvider;
+using torneTec.ConfigurationDesk.ConfigureCommands;
 
 using torneTec.HostCoreServer;
 using torneTec.HostCoreServer.HWSystem;
@@ -49,6 +50,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         /// </summary>
         private DsWindowManager windowManager = null;
         private ContextMenuProvider m_ContextmenuProvider = null;
+        private CmnCmdProvider m_CmnCmdProvider = null;
         private ISystemConfiguration systemConfiguration = null;
         private GlobalWorkingView globalWorkingView = null;
         private bool m_bIsConfigurationSet = false;
@@ -142,6 +144,14 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         {
             get { return windowManager; }
             set { windowManager = value; }
+        }
+
+        /// <summary>
+        /// Get the provider of the commands.
+        /// </summary>
+        public CmnCmdProvider CmnCmdProvider
+        {
+            get { return m_CmnCmdProvider; }
         }
 
         /// <summary>
@@ -709,57 +719,55 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 
         public void Error(ISteerer parentSteerer, string name, params object[] args)
         {
-            throw new Exception("The method or operation is not implemented.");
+            Error(name, args);
         }
 
         public void Error(string name, params object[] args)
         {
-            throw new Exception("The method or operation is not implemented.");
+            this.messageWrapper.Submit(new Messages.ExceptionError(name + " " + string.Join(" ", args)));
         }
 
         public void Info(ISteerer parentSteerer, string name, params object[] args)
         {
-            throw new Exception("The method or operation is not implemented.");
+            Info(name, args);
         }
 
         public void Info(string name, params object[] args)
         {
-            throw new Exception("The method or operation is not implemented.");
+            this.messageWrapper.Submit(new Messages.InfoLog(name + " " + string.Join(" ", args)));
         }
 
         public object Query(string name, params object[] args)
         {
-            throw new Exception("The method or operation is not implemented.");
+            return null;
         }
 
         public object QueryValue(ISteerer parentSteerer, string name, ICollection args)
         {
-            throw new Exception("The method or operation is not implemented.");
+            return null;
         }
 
         public object QueryValue(string name, ICollection args)
         {
-            throw new Exception("The method or operation is not implemented.");
+            return null;
         }
 
         public void Trace(ISteerer parentSteerer, string name, params object[] args)
         {
-            throw new Exception("The method or operation is not implemented.");
         }
 
         public void Trace(string name, params object[] args)
         {
-            throw new Exception("The method or operation is not implemented.");
         }
 
         public void Warning(ISteerer parentSteerer, string name, params object[] args)
         {
-            throw new Exception("The method or operation is not implemented.");
+            Warning(name, args);
         }
 
         public void Warning(string name, params object[] args)
         {
-            throw new Exception("The method or operation is not implemented.");
+            this.messageWrapper.Submit(new Messages.Info(name + " " + string.Join(" ", args)));
         }
 
         #endregion
@@ -777,9 +785,19 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             //Create ContextMenu Provider object
             this.m_ContextmenuProvider = new ContextMenuProvider(this);
 
+            //Create the command provider with its actions and hand this controller to the commands
+            this.m_CmnCmdProvider = new CmnCmdProvider(this);
+            ActionFactory actionFactory = new ActionFactory(this);
+            foreach (CmdID id in Enum.GetValues(typeof(CmdID)))
+                actionFactory.CreateAction(id.ToString(), id);
+            Command.GetInstance.ConfigurationCotroller = this;
+
             //Create CoreAccess component; to communicate with Core
             this.m_CoreAccess = DSCoreAccess.CoreAccessInstance;
             this.m_CoreAccess.ConfigurationController = this;
+
+            //The working view preferences manager registers its serialize sections
+            WorkingViewPreferencesManager.ManagerInstance.ConfigurationController = this;
 
             //Create CoreEvent Manager component
             this.m_CoreEventsManager = new DsCoreEventsManager(this);
@@ -1542,6 +1560,17 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         }
 
         /// <summary>
+        /// Shows the dialog of the working view preferences sets.
+        /// </summary>
+        public void ShowEditWorkingViewPreferencesDialog()
+        {
+            WorkingViewPreferencesManager manager = WorkingViewPreferencesManager.ManagerInstance;
+            manager.ConfigurationController = this;
+            manager.StoragePath = SerializeHelper.ApplicationPath;
+            manager.ShowPreferencesDialog();
+        }
+
+        /// <summary>
         /// defines the storage path of application setting allocation
         /// </summary>
         /// <param name="appPath"></param>
@@ -1572,7 +1601,17 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             m_SerializeInProgress = true;
             List<ISerialize> clients = Serializer.GetClients(section);
 
-            if (clients != null && clients.Count > 0)
+            if (clients != null && Serializer.IsNotifyOnlySection(section))
+            {
+                foreach (INotifySerialize client in clients)
+                {
+                    if (bSerialize)
+                        client.Serialize(section);
+                    else
+                        client.DeSerialize(section);
+                }
+            }
+            else if (clients != null && clients.Count > 0)
             {
                 if (bSerialize)
                 {

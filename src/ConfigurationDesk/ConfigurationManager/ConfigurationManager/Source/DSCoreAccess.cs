@@ -397,7 +397,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                     m_ConfigurationController.ConfigurationObserver.SetConnectionState(1);
 
                     // Find equal topology
-                    FindEqualDevice(true, out retval);
+                    FindEqualDevice(true, out _);
                 }
             }
         }
@@ -826,7 +826,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         public void FindMatchingDevice(bool assigned, nint ParentWindow, out bool bDeviceFound, out AccessResult ac)
         {
             ac = AccessResult.Failed;
-            bDeviceFound = FindMatchingDevice(true, ParentWindow, out ac);
+            bDeviceFound = FindMatchingDevice(assigned, ParentWindow, out ac);
         }
 
         /// <summary>

@@ -882,7 +882,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews {
                 return;
             }
 
-            if (reader.ReadToDescendant("Paps")) {
+            if (reader.ReadToFollowing("Paps")) {
 
                 torneTec.HostCoreServer.SystemConfiguration.ISystemConfiguration sysConfig = ConfigurationController.SystemConfiguration;
                 if (sysConfig != null) {
@@ -899,7 +899,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews {
 
                                 if (arr != null && !s_dictWorkingViewPreferences.ContainsKey(arr)) {
 
-                                    DSWorkingViewPreferencesBase pref = new DSWorkingViewPreferencesBase();
+                                    DSWorkingViewPreferencesBase pref = new DSWorkingViewPreferences();
                                     if (reader.ReadToFollowing("Prs")) {
                                         pref.DeSerialize(reader);
                                     }

@@ -187,11 +187,13 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             torneTec.Common.Configuration.IReadSettings reader = (torneTec.Common.Configuration.IReadSettings)serviceProvider.GetService(typeof(torneTec.Common.Configuration.IReadSettings).GUID);
             this.helpLogging = reader.ReadInt32("Frame", "LogHelpQueries", 0);
             ConfigurationDesk.HCSAccess.ChangeData.SystemConfigurationChangerMenuItems.HelpRequestEvent += new EventHandler<ConfigurationDesk.HCSAccess.ChangeData.HelpRequestedEventArgs>(SystemConfigurationChangerMenuItems_HelpRequestEvent);
+            WorkingViewPreferencesManager.HelpRequestedEvent += new EventHandler<ConfigurationDesk.HCSAccess.ChangeData.HelpRequestedEventArgs>(SystemConfigurationChangerMenuItems_HelpRequestEvent);
         }
 
         public void Dispose()
         {
             ConfigurationDesk.HCSAccess.ChangeData.SystemConfigurationChangerMenuItems.HelpRequestEvent -= new EventHandler<ConfigurationDesk.HCSAccess.ChangeData.HelpRequestedEventArgs>(SystemConfigurationChangerMenuItems_HelpRequestEvent);
+            WorkingViewPreferencesManager.HelpRequestedEvent -= new EventHandler<ConfigurationDesk.HCSAccess.ChangeData.HelpRequestedEventArgs>(SystemConfigurationChangerMenuItems_HelpRequestEvent);
         }
 
         #region IHelpProvider Members
@@ -578,7 +580,47 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             return m_Clients.Keys;
         }
 
+        /// <summary>
+        /// The clients of a notify only section keep their own files: they get INotifySerialize calls instead of XML.
+        /// </summary>
+        public static void AddNotifyOnlySection(SerializeSections sections)
+        {
+            m_NotifyOnlySections |= sections;
+        }
+
+        public static bool IsNotifyOnlySection(SerializeSections sections)
+        {
+            return sections != SerializeSections.Default && (m_NotifyOnlySections & sections) == sections;
+        }
+
+        public static System.Windows.Forms.DialogResult GetFullPathByTORNETECSaveFileDialog(string directory, string filter, out string fullPath)
+        {
+            using (System.Windows.Forms.SaveFileDialog dialog = new System.Windows.Forms.SaveFileDialog())
+            {
+                return ShowFileDialog(dialog, directory, filter, out fullPath);
+            }
+        }
+
+        public static System.Windows.Forms.DialogResult GetFullPathByTORNETECOpenfileDialog(string directory, string filter, out string fullPath)
+        {
+            using (System.Windows.Forms.OpenFileDialog dialog = new System.Windows.Forms.OpenFileDialog())
+            {
+                return ShowFileDialog(dialog, directory, filter, out fullPath);
+            }
+        }
+
+        // The filter may end like an MFC filter ("...|*.wps||").
+        private static System.Windows.Forms.DialogResult ShowFileDialog(System.Windows.Forms.FileDialog dialog, string directory, string filter, out string fullPath)
+        {
+            dialog.InitialDirectory = directory;
+            dialog.Filter = filter.TrimEnd('|');
+            System.Windows.Forms.DialogResult result = dialog.ShowDialog();
+            fullPath = dialog.FileName;
+            return result;
+        }
+
         static private Dictionary<SerializeSections, List<ISerialize>> m_Clients = new Dictionary<SerializeSections, List<ISerialize>>();
+        static private SerializeSections m_NotifyOnlySections = SerializeSections.Default;
     }
 
     public sealed class TopologyComparisonDifferenceCollector : torneTec.HostCoreServer.SystemConfiguration.IComparisonManager, IDisposable
@@ -710,6 +752,8 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         {
             using (Common.MessageHandler.MessageWrapper.MessageWrapper mw = new Common.MessageHandler.MessageWrapper.MessageWrapper(201, 2, "Configuration Manager"))
             {
+                foreach (MessageInfo info in m_messageInfos)
+                    mw.Submit(new Messages.Info(info.ContextInfo.ModuleName + ": " + info.MessageParameters));
             }
             if (reset)
             {

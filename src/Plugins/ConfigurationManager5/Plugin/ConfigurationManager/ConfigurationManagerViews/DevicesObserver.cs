@@ -93,6 +93,11 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             m_OnlineDevice.OnSystemInvisible +=
                new EventHandler(OnDeviceInvisible);
 
+            if (m_ConfigurationController != null && dh is IRpDeviceHandle)
+                m_ConfigurationController.messageWrapper.Submit(new ObserseRapidPro(dh.SerialNumber));
+            if (m_ConfigurationController != null && dh is IHilDeviceHandle)
+                m_ConfigurationController.messageWrapper.Submit(new ObserveHILDevice(dh.Inventory.Name));
+
             return true;
         }
 

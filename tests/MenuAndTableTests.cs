@@ -1,0 +1,184 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+using StandInHost;
+using torneTec.Common.Configuration;
+using torneTec.Common.Foundation.GUIDataStructures.ViewController;
+using torneTec.Common.Foundation.GUIInterfaces;
+using torneTec.Common.TreeView;
+using torneTec.ConfigurationDesk.ConfigurationManagerViews;
+using torneTec.HostCoreServer.SystemConfiguration;
+using static ConfigurationManagerViews.Tests.HostJobsTests;
+
+namespace ConfigurationManagerViews.Tests
+{
+    /// <summary> Context menus, table windows, the property configurator, drag and drop, help, installed plug-ins. </summary>
+    public class MenuAndTableTests
+    {
+        private static ToolStripItem Item(SimpleViewController controller, object sender, string name)
+        {
+            ContextMenuStrip menu = controller.ContextMenu(sender, new ViewControllerEventArgs(null));
+            return menu.Items.Cast<ToolStripItem>().Single(i => i.Name == name);
+        }
+
+        /// <summary> Runs the action on the next modal dialog once it is up, then closes it. </summary>
+        private static void OnDialog(Action<Form> action)
+        {
+            Timer timer = new Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Name == "PropertyConfiguratorModal" && f.Visible);
+                if (dialog == null)
+                    return;
+                timer.Dispose();
+                action(dialog);
+                dialog.Close();
+            };
+            timer.Start();
+        }
+
+        private static PropertyGrid Grid(Form dialog)
+        {
+            return (PropertyGrid)dialog.Controls["PropertyGrid"];
+        }
+
+        private static IEnumerable<GridItem> All(GridItem item)
+        {
+            return new[] { item }.Concat(item.GridItems.Cast<GridItem>().SelectMany(All));
+        }
+
+        private static IBlock Block(HostWindow host, string name)
+        {
+            return host.Controller.SystemConfiguration.Blocks.Single(b => b.Name == name);
+        }
+
+        [Fact]
+        public void ContextMenusShowResourceTextsAndDoTheirWork()
+        {
+            HostWindow host = Open("HilProject.xml");
+            DsWindowManager windows = host.Controller.WindowManager;
+            IArrangement overview = host.Controller.SystemConfiguration.GetArrangementByName("Overview");
+            Select(windows.WorkingViews.TreeView, overview);
+            ToolStripItem show = Item(windows.WorkingViews.ViewController, windows.WorkingViews.TreeView, "dsShowWorkingView");
+            Assert.Equal("Show", show.Text);
+            show.PerformClick();
+            DSMDIGraphicalView area = Assert.Single(windows.WorkingAreaList);
+
+            Select(windows.FunctionBrowser.TreeView, Block(host, "ThrottleSensor"));
+            Item(area.ColumnSchematic.ViewController, area.ColumnSchematic, "dsMenuAddConnectedItems").PerformClick();
+            Assert.Contains(Block(host, "ThrottleIn"), overview.Elements);
+
+            string output = Output(() => Item(windows.ModelBrowser.ViewController, windows.ModelBrowser.TreeView, "dsAnalyzeModel").PerformClick());
+            Assert.Contains("host: analyze model", output);
+            Shut(host);
+        }
+
+        [Fact]
+        public void ShowInTableOpensOneTableThatChangesHierarchyAndClosesWithItsFrame()
+        {
+            HostWindow host = Open("HilProject.xml");
+            DsWindowManager windows = host.Controller.WindowManager;
+            Select(windows.DeviceBrowser.TreeView, Block(host, "Engine").TreeItem);
+            Item(windows.DeviceBrowser.ViewController, windows.DeviceBrowser.TreeView, "dsOpen").PerformClick();
+            Item(windows.DeviceBrowser.ViewController, windows.DeviceBrowser.TreeView, "dsOpen").PerformClick();
+            DSBaseTableWindow table = Assert.Single(windows.CfgTreeList);
+            Assert.Equal((int)WND_PURPOSE.TableView, table.ViewID);
+            Assert.Contains("Engine", Texts(table.TreeView));
+
+            table.SetHierarchy("Model Topology");
+            Assert.Contains("EngineModel", Texts(table.TreeView));
+            Assert.DoesNotContain("Engine", Texts(table.TreeView));
+            Assert.NotNull(Item(table.ViewController, table.TreeView, "dsMenuProperties"));
+
+            host.MdiChildren.Single(f => f.Text == "Table View:1").Close();
+            Assert.Empty(windows.CfgTreeList);
+            Shut(host);
+        }
+
+        [Fact]
+        public void ConfiguratorIsRefusedWithoutLicenceAndBehindTheCheckEditsTheConfiguration()
+        {
+            HostWindow host = Open("HilProject.xml");
+            IBlock sensor = Block(host, "ThrottleSensor");
+            Select(host.Controller.WindowManager.FunctionBrowser.TreeView, sensor);
+            Assert.Contains("LicenseInfo", Output(() => host.Controller.OpenConfigurationDialog((IntPtr)(int)ConfigurationType.FunctionView)));
+
+            object shown = null;
+            OnDialog(dialog =>
+            {
+                PropertyGrid grid = Grid(dialog);
+                shown = grid.SelectedObject;
+                GridItem root = grid.SelectedGridItem;
+                while (root.Parent != null)
+                    root = root.Parent;
+                GridItem state = All(root).Single(i => i.Label == "BlockState");
+                object[] args = { 5, null };
+                state.GetType().GetMethod("SetValue").Invoke(state, args);
+            });
+            typeof(DsConfigurationController).GetMethod("OpenConfigDialog", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(host.Controller, new object[] { sensor, "Configuration Manager", -1L });
+            Assert.Same(sensor, shown);
+            Assert.Equal(5, sensor.BlockState);
+            Shut(host);
+        }
+
+        [Fact]
+        public void DroppingBrowserItemsOnAWorkingViewAddsThemToIt()
+        {
+            HostWindow host = Open("HilProject.xml");
+            DSBaseTableWindow browser = host.Controller.WindowManager.WorkingViews;
+            IArrangement brake = host.Controller.SystemConfiguration.GetArrangementByName("Brake");
+            IBlock engine = Block(host, "Engine");
+            DevExpress.XtraTreeList.TreeList list = (DevExpress.XtraTreeList.TreeList)browser.TreeView.TreeViewImplementation;
+            TreeNode node = list.Nodes.Cast<TreeNode>().Single(n => n.Text == "Brake");
+            Point at = list.PointToScreen(new Point(node.Bounds.X + 2, node.Bounds.Y + 2));
+            DataObject data = new DataObject("torneTec.Common.TreeView.DraggedObjects", new List<object> { engine });
+            DragEventArgs drop = new DragEventArgs(data, 0, at.X, at.Y, DragDropEffects.Copy, DragDropEffects.Copy);
+
+            browser.DragDropController.DragDropFunctor(browser.TreeView, new ViewControllerEventArgs(drop));
+            Assert.Contains(engine, brake.Elements);
+            Shut(host);
+        }
+
+        [Fact]
+        public void HelpReachesTheHostAndIsLoggedWhenTheSettingAsks()
+        {
+            string old = Environment.GetEnvironmentVariable("TORNETEC_SETTINGS_DIR");
+            Environment.SetEnvironmentVariable("TORNETEC_SETTINGS_DIR", Path.Combine(Path.GetTempPath(), "MenuAndTableTests"));
+            try
+            {
+                IWriteSettings settings = (IWriteSettings)new torneTec.Common.ServiceProvider.ServiceProvider().GetService(typeof(IWriteSettings).GUID);
+                settings.WriteInt32("Frame", "LogHelpQueries", 1);
+                HostWindow host = new HostWindow();
+                OnDialog(dialog => dialog.Controls.OfType<FlowLayoutPanel>().Single().Controls.Cast<Button>().Single(b => b.Text == "Help").PerformClick());
+                string output = Output(() => host.Controller.ShowInstalledPlugins());
+                Assert.Contains("HelpLog", output);
+                Assert.Contains("host: help 0 in", output);
+                host.Close();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TORNETEC_SETTINGS_DIR", old);
+            }
+        }
+
+        [Fact]
+        public void InstalledPluginsAreShownReadOnly()
+        {
+            HostWindow host = new HostWindow();
+            PropertyDescriptorCollection shown = null;
+            OnDialog(dialog => shown = TypeDescriptor.GetProperties(Grid(dialog).SelectedObject));
+            ToolStripMenuItem help = host.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Help");
+            help.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Installed plug-ins").PerformClick();
+            PropertyDescriptor plugin = shown.Find("torneTec.ConfigurationDesk.ConfigurationManagerViews", false);
+            Assert.True(plugin.IsReadOnly);
+            host.Close();
+        }
+    }
+}
