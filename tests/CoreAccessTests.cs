@@ -21,22 +21,15 @@ namespace ConfigurationManagerViews.Tests
         /// <summary> Opens a sample project in the host, runs the test on it and returns what was printed. </summary>
         private static string Run(string project, Action<HostWindow, DsConfigurationController> test)
         {
-            TextWriter old = Console.Out;
-            StringWriter output = new StringWriter();
-            HostWindow host = new HostWindow();
-            host.OpenProject(Sample(project));
-            Console.SetOut(output);
+            HostWindow host = HostJobsTests.Open(project);
             try
             {
-                test(host, host.Controller);
+                return HostJobsTests.Output(() => test(host, host.Controller));
             }
             finally
             {
-                Console.SetOut(old);
-                host.CloseProject();
-                host.Close();
+                HostJobsTests.Shut(host);
             }
-            return output.ToString();
         }
 
         private static IList Roots(DsConfigurationController c, ComponentType type)

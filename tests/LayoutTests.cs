@@ -93,21 +93,14 @@ namespace ConfigurationManagerViews.Tests
             HostWindow host = Open("HilProject.xml");
             string path = Path.GetTempFileName();
             File.WriteAllText(path, "no layout");
-            StringWriter output = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(output);
-            try
+            string output = HostJobsTests.Output(() =>
             {
                 using (XmlReader reader = XmlReader.Create(path))
                     host.Controller.WindowManager.DeSerialize(reader);
-            }
-            finally
-            {
-                Console.SetOut(console);
-                File.Delete(path);
-                Shut(host);
-            }
-            Assert.Contains("CustomDeserializationXmlError", output.ToString());
+            });
+            File.Delete(path);
+            Shut(host);
+            Assert.Contains("CustomDeserializationXmlError", output);
         }
     }
 }

@@ -13,22 +13,6 @@ namespace ConfigurationManagerViews.Tests
 {
     public class RemainingFilesTests
     {
-        private static string Capture(Action action)
-        {
-            TextWriter old = Console.Out;
-            StringWriter output = new StringWriter();
-            Console.SetOut(output);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Console.SetOut(old);
-            }
-            return output.ToString();
-        }
-
         [Fact]
         public void CircuitDialogShowsTheFoundRtfReportsTheMissingOneAndKeepsItsOpacity()
         {
@@ -41,7 +25,7 @@ namespace ConfigurationManagerViews.Tests
             string adc = Path.Combine(dir, "Adc.rtf");
             File.WriteAllText(adc, @"{\rtf1\ansi ADC circuit\par}");
             DSCircuitDiagramDialog dialog = new DSCircuitDiagramDialog();
-            string messages = Capture(delegate
+            string messages = HostJobsTests.Output(delegate
             {
                 dialog.SetCircuitInfos("ADC|" + adc + "|DAC|" + Path.Combine(dir, "Dac.rtf"));
                 dialog.Show();
@@ -115,7 +99,7 @@ namespace ConfigurationManagerViews.Tests
         public void ObservingAConnectedHilDeviceIsReported()
         {
             HostWindow host = OpenHil();
-            string messages = Capture(delegate { HostCore.ConnectDevice(4711, true); });
+            string messages = HostJobsTests.Output(delegate { HostCore.ConnectDevice(4711, true); });
             HostCore.DisconnectDevice(4711);
             Assert.Contains("201-2-23 ", messages);
             host.CloseProject();
