@@ -52,6 +52,7 @@ namespace torneTec.Common.TreeView
 
         public TreeViewBase()
         {
+            Dock = DockStyle.Fill;
             m_treeList.Dock = DockStyle.Fill;
             Controls.Add(m_treeList);
         }
