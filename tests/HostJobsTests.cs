@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 using StandInHost;
+using torneTec.Common.Foundation.GUIDataStructures;
 using torneTec.Common.Foundation.GUIDataStructures.ViewController;
 using torneTec.Common.TreeView;
 using torneTec.ConfigurationDesk.ConfigurationManagerViews;
@@ -179,7 +180,10 @@ namespace ConfigurationManagerViews.Tests
             Key(tree, Keys.Insert);
             Assert.Equal(count + 1, configuration.GetArrangements().Count);
 
-            Select(tree, configuration.GetArrangementByName("Brake"));
+            IArrangement brake = configuration.GetArrangementByName("Brake");
+            Select(tree, brake);
+            Key(tree, Keys.Control | Keys.C);
+            Assert.Contains(brake, (IEnumerable<object>)CopyPaste.GetDataFromClipboard());
             Key(tree, Keys.Delete);
             Assert.Null(configuration.GetArrangementByName("Brake"));
 

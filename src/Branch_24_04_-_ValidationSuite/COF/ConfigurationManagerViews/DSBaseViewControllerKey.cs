@@ -50,7 +50,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
       
       if ( oKeyArgs.Control )
       {
-        switch ( oKeyArgs.KeyValue)
+        switch ( (int) oKeyArgs.KeyCode)
         {
           case (int) Keys.C:
             #region
