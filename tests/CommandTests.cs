@@ -38,13 +38,17 @@ namespace ConfigurationManagerViews.Tests
             HostWindow host = HostJobsTests.Open("HilProject.xml");
             Assert.False(Enabled(CmdID.FitToHeight));
             ColumnSchematic<object> schematic = OpenWorkingArea(host);
-            Commands.ExecuteCommand(CmdID.ZoomIn);
+            Commands.ExecuteCommand(CmdID.FitToHeight);
+            float fitted = schematic.LengthScale;
+            Commands.ExecuteCommand(CmdID.ZoomOut);
+            Assert.NotEqual(fitted, schematic.LengthScale);
+            float width = schematic.WidthScale;
 
             Commands.ExecuteCommand(CmdID.FitToHeight);
-            Assert.Equal(1.0f, schematic.LengthScale);
-            Assert.Equal(1.2f, schematic.WidthScale, 4);
+            Assert.Equal(fitted, schematic.LengthScale);
+            Assert.Equal(width, schematic.WidthScale);
             Commands.ExecuteCommand(CmdID.FitToWidth);
-            Assert.Equal(1.0f, schematic.WidthScale);
+            Assert.NotEqual(width, schematic.WidthScale);
             HostJobsTests.Shut(host);
         }
 
@@ -84,8 +88,9 @@ namespace ConfigurationManagerViews.Tests
             Assert.True(schematic.FitToWidthMode);
             Assert.False(Enabled(CmdID.AutoFitWidthModeOn));
             Assert.False(Enabled(CmdID.FitToWidth));
+            float width = schematic.WidthScale;
             Commands.ExecuteCommand(CmdID.ZoomIn);
-            Assert.Equal(1.0f, schematic.WidthScale);
+            Assert.Equal(width, schematic.WidthScale);
             Commands.ExecuteCommand(CmdID.AutoFitWidthModeOff);
             Assert.False(schematic.FitToWidthMode);
             HostJobsTests.Shut(host);

@@ -60,7 +60,6 @@ namespace ConfigurationManagerViews.Tests
         {
             HostWindow host = OpenHil();
             DSMDIGraphicalView area = host.Controller.WindowManager.CreateWorkingArea(new object[] { host.Controller.SystemConfiguration.GetArrangementByName("Engine") });
-            area.ColumnSchematic.ShowWorkingViews(host.Controller.SystemConfiguration, area.UsedWorkingViews);
             Type type = typeof(DSMDIGraphicalView).Assembly.GetType("torneTec.ConfigurationDesk.ConfigurationManagerViews.TestDataBase");
             object export = Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { area.ColumnSchematic }, null);
             string file = Path.GetTempFileName();

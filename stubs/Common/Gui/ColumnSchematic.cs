@@ -312,6 +312,22 @@ namespace torneTec.Common.ColumnSchematic
             }
         }
 
+        /// <summary>Draws each block as a named box in its column, at the current scales.</summary>
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            for (int column = 0; column < m_columns.Count; column++)
+            {
+                for (int row = 0; row < m_columns[column].Count; row++)
+                {
+                    System.Drawing.Rectangle box = new System.Drawing.Rectangle((int)((column * ColumnWidth + 10) * m_widthScale), (int)((row * BlockHeight + 10) * m_lengthScale),
+                        (int)((ColumnWidth - 20) * m_widthScale), (int)((BlockHeight - 20) * m_lengthScale));
+                    e.Graphics.DrawRectangle(System.Drawing.Pens.Black, box);
+                    TextRenderer.DrawText(e.Graphics, m_columns[column][row].ToString(), Font, box, ForeColor);
+                }
+            }
+        }
+
         protected override void OnResize(EventArgs e)
         {
             base.OnResize(e);

@@ -396,6 +396,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             }
 
             this.InitializeComponent();
+            this.m_columnSchematic.ShowWorkingViews(con.SystemConfiguration, m_workingViewList);
         }
 
         private void InitializeComponent()
