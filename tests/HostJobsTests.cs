@@ -177,8 +177,10 @@ namespace ConfigurationManagerViews.Tests
             TreeView<object> tree = host.Controller.WindowManager.WorkingViews.TreeView;
             int count = configuration.GetArrangements().Count;
 
+            int shown = Texts(tree).Count;
             Key(tree, Keys.Insert);
             Assert.Equal(count + 1, configuration.GetArrangements().Count);
+            Assert.Equal(shown + 1, Texts(tree).Count);
 
             IArrangement brake = configuration.GetArrangementByName("Brake");
             Select(tree, brake);
