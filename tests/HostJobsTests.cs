@@ -67,6 +67,31 @@ namespace ConfigurationManagerViews.Tests
             tree.ViewController.DoubleClickFunctor(tree, new SimpleViewControllerEventArgs());
         }
 
+        /// <summary> Pumps the host's messages until the condition holds; a loaded machine may take seconds. </summary>
+        internal static void WaitUntil(Func<bool> condition)
+        {
+            for (int i = 0; i < 1500 && !condition(); i++)
+            {
+                System.Threading.Thread.Sleep(20);
+                Application.DoEvents();
+            }
+            Assert.True(condition());
+        }
+
+        /// <summary> Deletes the selected working views with Del, each open in an area, and waits until the
+        /// plug-in's deletion thread has carried it out: the views are out of the table and their areas closed
+        /// (closing an area is that thread's last use of the window manager). </summary>
+        internal static void DeleteWorkingViews(HostWindow host, params IArrangement[] views)
+        {
+            DsWindowManager windows = host.Controller.WindowManager;
+            foreach (IArrangement view in views)
+                windows.BringWorkingAreaToForce(new object[] { view });
+            Select(windows.WorkingViews.TreeView, views[0]);
+            Key(windows.WorkingViews.TreeView, Keys.Delete);
+            WaitUntil(() => views.All(view => !windows.WorkingViewTable.ContainsKey(view)
+                && !windows.WorkingAreaList.Any(area => area.UsedWorkingViews.IsIn(view))));
+        }
+
         internal static string Output(Action action)
         {
             TextWriter old = Console.Out;
@@ -186,7 +211,7 @@ namespace ConfigurationManagerViews.Tests
             Select(tree, brake);
             Key(tree, Keys.Control | Keys.C);
             Assert.Contains(brake, (IEnumerable<object>)CopyPaste.GetDataFromClipboard());
-            Key(tree, Keys.Delete);
+            DeleteWorkingViews(host, brake);
             Assert.Null(configuration.GetArrangementByName("Brake"));
 
             Select(tree, configuration.GetArrangementByName(DataModel.TemporaryWorkingViewName));
@@ -205,13 +230,7 @@ namespace ConfigurationManagerViews.Tests
             windows.BringWorkingAreaToForce(new object[] { brake });
             Assert.Single(windows.WorkingAreaList);
 
-            Select(windows.WorkingViews.TreeView, brake);
-            Key(windows.WorkingViews.TreeView, Keys.Delete);
-            for (int i = 0; i < 50 && windows.WorkingAreaList.Count > 0; i++)
-            {
-                System.Threading.Thread.Sleep(20);
-                Application.DoEvents();
-            }
+            DeleteWorkingViews(host, brake);
             Assert.Empty(windows.WorkingAreaList);
             Shut(host);
         }
