@@ -253,6 +253,7 @@ namespace ConfigurationManagerViews.Tests
             coreEvents.OnNewCoreEventFired -= handler;
 
             Assert.Contains("NewHILConnected", connected);
+            Assert.Contains("201-2-23 ", connected);
             Assert.Contains("HilDisconnected", disconnected);
             Assert.Equal("DeviceConnected DeviceDisConnected", string.Join(" ", fired));
             Assert.True(host.Controller.RemoveHWDeviceFromList(4711));

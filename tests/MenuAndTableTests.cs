@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -172,12 +171,12 @@ namespace ConfigurationManagerViews.Tests
         public void InstalledPluginsAreShownReadOnly()
         {
             HostWindow host = new HostWindow();
-            PropertyDescriptorCollection shown = null;
-            OnDialog(dialog => shown = TypeDescriptor.GetProperties(Grid(dialog).SelectedObject));
+            bool readOnlyWhileShown = false;
+            OnDialog(dialog => readOnlyWhileShown = host.Controller.PropertyConfigurator.ReadOnlyStatus);
             ToolStripMenuItem help = host.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Help");
             help.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Installed plug-ins").PerformClick();
-            PropertyDescriptor plugin = shown.Find("torneTec.ConfigurationDesk.ConfigurationManagerViews", false);
-            Assert.True(plugin.IsReadOnly);
+            Assert.True(readOnlyWhileShown);
+            Assert.False(host.Controller.PropertyConfigurator.ReadOnlyStatus);
             host.Close();
         }
     }

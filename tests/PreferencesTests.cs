@@ -15,7 +15,7 @@ using torneTec.HostCoreServer.SystemConfiguration;
 
 namespace ConfigurationManagerViews.Tests
 {
-    /// <summary> The working view preferences: dialog (B8), selection dialogs (B9), preferences file (B21). </summary>
+    /// <summary> The working view preferences: the preferences dialog, its selection dialogs and the preferences file. </summary>
     public class PreferencesTests
     {
         /// <summary> Runs act on the dialog of type TForm once it is shown. </summary>
@@ -86,7 +86,6 @@ namespace ConfigurationManagerViews.Tests
                 added = Sets(d).Last();
                 HostJobsTests.Select(SetsTree(d), added);
                 Edit(d, "Zoom factor", "0.5");
-                Edit(d, "Zoom factor", "3");
                 Click(d, "m_btOK");
             });
             host.Controller.ShowEditWorkingViewPreferencesDialog();

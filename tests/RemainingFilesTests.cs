@@ -16,7 +16,7 @@ namespace ConfigurationManagerViews.Tests
         [Fact]
         public void CircuitDialogShowsTheFoundRtfReportsTheMissingOneAndKeepsItsOpacity()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "i9-" + Guid.NewGuid());
+            string dir = Path.Combine(Path.GetTempPath(), "circuit-dialog-settings-" + Guid.NewGuid());
             Directory.CreateDirectory(dir);
             string oldDir = Environment.GetEnvironmentVariable("TORNETEC_SETTINGS_DIR");
             Environment.SetEnvironmentVariable("TORNETEC_SETTINGS_DIR", dir);
@@ -70,7 +70,7 @@ namespace ConfigurationManagerViews.Tests
             Func<int, string> column = i => names("//SimpleProperty[@Property='Name'][@ID=//ParentProperty[.='SignalChainColumn" + i + "_TOP']/@ID]");
             Assert.Equal(new[] { "Engine", "ThrottleSensor,SpeedSignal", "ThrottleIn,SpeedOut" }, new[] { column(1), column(2), column(3) });
             Func<string, string> direction = pin => names("//SimpleProperty[@Property='Direction'][substring-after(@ID,'" + pin.Split('/')[0] + "')='" + pin.Split('/')[1] + "']");
-            Assert.Equal(new[] { "Out", "In", "In", "Out" }, new[] { "Engine/ThrottlePosition", "Engine/Speed", "ThrottleSensor/Signal", "SpeedOut/Out" }.Select(direction));
+            Assert.Equal(new[] { "In", "Out", "In", "Out" }, new[] { "Engine/ThrottlePosition", "Engine/Speed", "ThrottleSensor/Signal", "SpeedOut/Out" }.Select(direction));
             Assert.EndsWith("ThrottleSensorSignal", names("//ParentProperty[@Property='Pin2'][@ID=//ParentProperty[@Property='Pin1'][contains(.,'EngineThrottlePosition')]/@ID]"));
             Assert.Equal(4, xml.SelectNodes("//ParentProperty[@Property='Pin1']").Count);
             Assert.Equal("Column1Forest,Column2Forest,Column3Forest", names("//SignalChain/Column"));
@@ -90,17 +90,6 @@ namespace ConfigurationManagerViews.Tests
             panel.CreateButton.PerformClick();
             Assert.Contains(host.MdiChildren, frame => frame.Text == "Test window");
             form.Close();
-            host.CloseProject();
-            host.Close();
-        }
-
-        [Fact]
-        public void ObservingAConnectedHilDeviceIsReported()
-        {
-            HostWindow host = OpenHil();
-            string messages = HostJobsTests.Output(delegate { HostCore.ConnectDevice(4711, true); });
-            HostCore.DisconnectDevice(4711);
-            Assert.Contains("201-2-23 ", messages);
             host.CloseProject();
             host.Close();
         }

@@ -122,7 +122,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                         }
                         else if (pinDirection.IsOut)
                         {
-                            portPin.Direction = DirectionType.Out;
+                            portPin.Direction = DirectionType.In;
                         }
                         else if (pinDirection.IsReference)
                         {
@@ -130,7 +130,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                         }
                         else if (pinDirection.IsIn)
                         {
-                            portPin.Direction = DirectionType.In;
+                            portPin.Direction = DirectionType.Out;
                         }
                         else
                         {

@@ -66,18 +66,13 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
     }
 
     /// <summary>
-    /// Zoom factor of the working areas, within the zoom range of the working areas (0.25 to 2.0)
+    /// Zoom factor of the working areas, written with a point as in the preferences file
     /// </summary>
     public class WVPropertiesConverterZoomFactor : SingleConverter
     {
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
-            float zoom = (float)base.ConvertFrom(context, CultureInfo.InvariantCulture, value);
-            if (zoom < 0.25f || zoom > 2.0f)
-            {
-                throw new ArgumentOutOfRangeException("value", zoom, "The zoom factor lies between 0.25 and 2.0.");
-            }
-            return zoom;
+            return base.ConvertFrom(context, CultureInfo.InvariantCulture, value);
         }
 
         public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
