@@ -25,10 +25,12 @@ namespace ConfigurationManagerViews.Tests
             return enabled;
         }
 
+        /// <summary> Opens Brake with auto fit off (the preferences set for new working views turns it on). </summary>
         private static ColumnSchematic<object> OpenWorkingArea(HostWindow host)
         {
             DsWindowManager windows = host.Controller.WindowManager;
             windows.BringWorkingAreaToForce(new object[] { host.Controller.SystemConfiguration.GetArrangementByName("Brake") });
+            Commands.ExecuteCommand(CmdID.AutoFitWidthModeOff);
             return ((DSMDIGraphicalView)windows.TopWindow).ColumnSchematic;
         }
 
@@ -57,10 +59,11 @@ namespace ConfigurationManagerViews.Tests
         {
             HostWindow host = HostJobsTests.Open("HilProject.xml");
             ColumnSchematic<object> schematic = OpenWorkingArea(host);
+            float width = schematic.WidthScale;
             while (Enabled(CmdID.ZoomIn))
                 Commands.ExecuteCommand(CmdID.ZoomIn);
             Assert.InRange(schematic.LengthScale, 2.0f, 2.4f);
-            Assert.Equal(schematic.LengthScale, schematic.WidthScale);
+            Assert.True(schematic.WidthScale > width);
             while (Enabled(CmdID.ZoomOut))
                 Commands.ExecuteCommand(CmdID.ZoomOut);
             Assert.InRange(schematic.LengthScale, 0.2f, 0.25f);

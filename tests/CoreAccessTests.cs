@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using Xunit;
 using torneTec.Common.MessageHandler;
 using torneTec.Common.MessageHandler.MessageWrapper;
@@ -248,14 +250,23 @@ namespace ConfigurationManagerViews.Tests
             Run("PsscProject.xml", (h, c) =>
             {
                 HostCore.ConnectDevice(4106, false);
-                ITreeItem module = ((ITreeItem)Roots(c, ComponentType.Hardware)[0]).SubTreeItems[0];
+                ITreeItem unit = (ITreeItem)Roots(c, ComponentType.Hardware)[0];
+                ITreeItem module = unit.SubTreeItems[0];
                 IChannel spare = (IChannel)module.ExistingBlocks[0].SubBlocks[2];
                 c.DoStartModuleSetupMode(1, out AccessResult write);
                 spare.IsUsed = true;
+                // Other texts, as in another project, shown in the channel list of the module.
+                foreach (string key in new[] { @"Info\Description", "Unit" })
+                    spare.ConfigData[key] = unit.SubTreeItems[1].ExistingBlocks[0].SubBlocks[0].ConfigData[key];
+                HostJobsTests.Select(c.WindowManager.HWResourceBrowser.TreeView, module);
+                c.WindowManager.ChannelList.Refresh();
                 c.DoStartModuleSetupMode(2, out AccessResult read);
                 c.DoStopModuleSetupMode(out AccessResult stop);
                 Assert.Equal(new[] { AccessResult.Succeeded, AccessResult.Succeeded, AccessResult.Succeeded }, new[] { write, read, stop });
                 Assert.False(spare.IsUsed);
+                c.WindowManager.ChannelList.Refresh();
+                ListViewItem row = c.WindowManager.ChannelList.Listview.Items.Cast<ListViewItem>().Single(item => item.SubItems[1].Text == "AI 3");
+                Assert.Equal(new object[] { false, "SC-AI 4/1, Spare", "V" }, new object[] { row.Checked, row.SubItems[2].Text, row.SubItems[5].Text });
                 HostCore.DisconnectDevice(4106);
             });
         }

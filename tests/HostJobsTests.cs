@@ -134,6 +134,12 @@ namespace ConfigurationManagerViews.Tests
             int all = list.Items.Count;
             Assert.True(all > 1);
             Assert.Contains(list.Items.Cast<ListViewItem>(), item => !item.Checked);
+            // A check set in the list uses the channel; the list keeps its rows (and their selection).
+            ListViewItem unused = list.Items.Cast<ListViewItem>().Last(item => !item.Checked);
+            unused.Checked = true;
+            windows.ChannelList.Refresh();
+            Assert.True(((IChannel)unused.SubItems[1].Tag).IsUsed);
+            Assert.Contains(unused, list.Items.Cast<ListViewItem>());
 
             host.Controller.ShowSelectedChannels(true);
             windows.ChannelList.Refresh();

@@ -116,13 +116,14 @@ namespace ConfigurationManagerViews.Tests
             IArrangement engine = host.Controller.SystemConfiguration.GetArrangementByName("Engine");
             host.Controller.WindowManager.BringWorkingAreaToForce(new object[] { engine });
             DSMDIGraphicalView area = host.Controller.WindowManager.WorkingAreaList.Single();
+            DSWorkingViewPreferencesBase forNewViews = null;
             OnShown<DSWorkingViewPreferencesDialog>(d =>
             {
                 Click(d, "m_btAdd");
                 HostJobsTests.Select(SetsTree(d), Sets(d).Last());
                 Edit(d, "Current layout mode", "PushBlocksUpMode");
                 Edit(d, "Zoom factor", "0.5");
-                foreach (string[] step in new[] { new[] { area.Title, "m_btGraphicalWindowSelect" }, new[] { "Engine", "m_btWorkingViewsSelect" } })
+                foreach (string[] step in new[] { new[] { area.Title, "m_btGraphicalWindowSelect" }, new[] { "Brake", "m_btWorkingViewsSelect" } })
                 {
                     OnShown<DSSelectGraphicalWindowsDialog>(s =>
                     {
@@ -131,16 +132,37 @@ namespace ConfigurationManagerViews.Tests
                     });
                     Click(d, step[1]);
                 }
+                Click(d, "m_btAdd");
+                forNewViews = Sets(d).Last();
+                HostJobsTests.Select(SetsTree(d), forNewViews);
+                Edit(d, "Zoom factor", "1.5");
+                Click(d, "m_btApplyToNewWorkingViews");
                 Click(d, "m_btOK");
             });
             host.Controller.ShowEditWorkingViewPreferencesDialog();
             Assert.Equal(LayoutMode.PushBlocksUpMode, area.ColumnSchematic.BlockLayoutMode);
             Assert.Equal(0.5f, area.ColumnSchematic.LengthScale);
 
+            // A working view opens with its set, any other with the set for new working views (auto fit on in both).
+            DsWindowManager windows = host.Controller.WindowManager;
+            foreach (string view in new[] { "Brake", "Overview" })
+                windows.BringWorkingAreaToForce(new object[] { host.Controller.SystemConfiguration.GetArrangementByName(view) });
+            ColumnSchematic<object> brake = windows.WorkingAreaList[1].ColumnSchematic, overview = windows.WorkingAreaList[2].ColumnSchematic;
+            Assert.Equal(new object[] { LayoutMode.PushBlocksUpMode, true, 0.5f }, new object[] { brake.BlockLayoutMode, brake.FitToWidthMode, brake.LengthScale });
+            Assert.Equal(new object[] { LayoutMode.AlignBlocksMode, true, 1.5f }, new object[] { overview.BlockLayoutMode, overview.FitToWidthMode, overview.LengthScale });
+            // The sets last as long as the process: the one for new working views goes again.
+            OnShown<DSWorkingViewPreferencesDialog>(d =>
+            {
+                HostJobsTests.Select(SetsTree(d), forNewViews);
+                Click(d, "m_btRemove");
+                Click(d, "m_btOK");
+            });
+            host.Controller.ShowEditWorkingViewPreferencesDialog();
+
             // The working view's set travels in the window layout after the window manager's part and is read back with its values.
             ISerialize manager = Serializer.GetClients(SerializeSections.WorkingViewPreferences).Single();
             string xml = Xml(manager);
-            Assert.Contains("Ahnm=\"Engine\"", xml);
+            Assert.Contains("Ahnm=\"Brake\"", xml);
             Assert.Contains("Plm=\"PushBlocksUpMode\"", xml);
             XmlReader reader = XmlReader.Create(new StringReader("<CCn><Wws/>" + xml + "</CCn>"));
             reader.ReadToDescendant("Wws");

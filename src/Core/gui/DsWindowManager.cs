@@ -337,6 +337,10 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                 newWA.ParentHandle = hWnd;
                 WorkingAreaList.Add(newWA);
 
+                //the preferences set of the working view, else the one for new working views
+                WorkingViewPreferencesManager preferences = WorkingViewPreferencesManager.ManagerInstance;
+                preferences.UpdateGraphicalWindowPreferences(newWA, preferences.GetPreferencesForArrangement(newWA.UsedWorkingView));
+
                 //subscribe function to the window event
                 newWA.NativeParentFrameActivated += new EventHandler<EventArgs>(NativeParentFrameOfViewActivated);
                

@@ -103,18 +103,12 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.ChannelList
             }
         }
 
-        /// <summary> A block of the configuration changed: the rows of its channels show their new state. </summary>
+        /// <summary> A block of the configuration changed: the rows of its channels show them as they are now
+        /// (a check mark set in the list shows already). </summary>
         public void SystemConfiguration_BlockChanged(object sender, BlockChangedEventArgs e)
         {
-            bool oldCheckChanged = checkChanged;
-            checkChanged = false;
-            foreach (ListViewItem item in this.Items)
-            {
-                IChannel channel = item.SubItems.Count > 1 ? item.SubItems[1].Tag as IChannel : null;
-                if (channel != null)
-                    item.Checked = channel.IsUsed;
-            }
-            checkChanged = oldCheckChanged;
+            if (checkChanged)
+                configController.WindowManager.ChannelList.RefreshChannels();
         }
 
         private void DSChannelListView_ItemChecked(object sender, ItemCheckedEventArgs e)
@@ -124,7 +118,9 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.ChannelList
             IChannel channel = e.Item.SubItems[1].Tag as IChannel;
             if (channel != null && channel.IsUsed != e.Item.Checked)
             {
+                checkChanged = false;
                 channel.IsUsed = e.Item.Checked;
+                checkChanged = true;
                 if (configController.ConfigurationObserver != null)
                     configController.ConfigurationObserver.ConfigurationModified();
             }

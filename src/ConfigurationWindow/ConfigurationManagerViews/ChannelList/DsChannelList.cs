@@ -33,6 +33,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.ChannelList
         private DsConfigurationController configController;
         private bool m_bdisposed = false;
         private Object[] newContents;
+        private Object[] shownContents;
 
 
         public DsChannelList(DsConfigurationController cfgController)
@@ -161,7 +162,14 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.ChannelList
         public void ShowChannels(Object[] TreeItemList)
         {
             newContents = TreeItemList;
+            shownContents = TreeItemList;
             this.Invalidate();
+        }
+
+        /// <summary> Shows the channels of the items shown last again, as they are now. </summary>
+        public void RefreshChannels()
+        {
+            ShowChannels(shownContents);
         }
 
         private void ShowChannelsInternal(Object[] TreeItemList)
