@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 using StandInHost;
@@ -55,6 +57,31 @@ namespace ConfigurationManagerViews.Tests
             tree.SelectionChangeSet.EndTransaction();
         }
 
+        /// <summary> A left click at a point of the control as the windowing system hands it on: mouse down, then up. </summary>
+        internal static void Click(Control control, Point at)
+        {
+            foreach (string handler in new[] { "OnMouseDown", "OnMouseUp" })
+                typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0) });
+        }
+
+        /// <summary> Runs the action with Ctrl held, as Mono's X11 keyboard state (which Control.ModifierKeys reads) has it. </summary>
+        internal static void HoldingCtrl(Action action)
+        {
+            object keyboard = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUIX11")
+                .GetField("Keyboard", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            byte[] keys = (byte[])keyboard.GetType().GetField("key_state_table", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(keyboard);
+            keys[(int)Keys.ControlKey] |= 0x80;
+            try
+            {
+                action();
+            }
+            finally
+            {
+                keys[(int)Keys.ControlKey] &= 0x7f;
+            }
+        }
+
         internal static void Key(TreeView<object> tree, Keys keys)
         {
             SimpleViewControllerEventArgs args = new SimpleViewControllerEventArgs();
@@ -78,15 +105,18 @@ namespace ConfigurationManagerViews.Tests
             Assert.True(condition());
         }
 
-        /// <summary> Deletes the selected working views with Del, each open in an area, and waits until the
-        /// plug-in's deletion thread has carried it out: the views are out of the table and their areas closed
-        /// (closing an area is that thread's last use of the window manager). </summary>
+        /// <summary> Deletes working views with Del, each open in an area and selected (the first, then Ctrl+click on the
+        /// others), and waits until the plug-in's deletion thread has carried it out: the views are out of the table and
+        /// their areas closed (closing an area is that thread's last use of the window manager). </summary>
         internal static void DeleteWorkingViews(HostWindow host, params IArrangement[] views)
         {
             DsWindowManager windows = host.Controller.WindowManager;
             foreach (IArrangement view in views)
                 windows.BringWorkingAreaToForce(new object[] { view });
+            TreeView list = (TreeView)windows.WorkingViews.TreeView.TreeViewImplementation;
             Select(windows.WorkingViews.TreeView, views[0]);
+            foreach (TreeNode node in list.Nodes.Cast<TreeNode>().Where(n => views.Skip(1).Any(view => view.Name == n.Text)))
+                HoldingCtrl(() => Click(list, new Point(node.Bounds.X + 2, node.Bounds.Y + 2)));
             Key(windows.WorkingViews.TreeView, Keys.Delete);
             WaitUntil(() => views.All(view => !windows.WorkingViewTable.ContainsKey(view)
                 && !windows.WorkingAreaList.Any(area => area.UsedWorkingViews.IsIn(view))));
@@ -222,15 +252,16 @@ namespace ConfigurationManagerViews.Tests
         }
 
         [Fact]
-        public void DeletingAWorkingViewClosesItsWorkingArea()
+        public void DeletingTheSelectedWorkingViewsClosesTheirWorkingAreas()
         {
             HostWindow host = Open("HilProject.xml");
             DsWindowManager windows = host.Controller.WindowManager;
             IArrangement brake = host.Controller.SystemConfiguration.GetArrangementByName("Brake");
+            IArrangement engine = host.Controller.SystemConfiguration.GetArrangementByName("Engine");
             windows.BringWorkingAreaToForce(new object[] { brake });
             Assert.Single(windows.WorkingAreaList);
 
-            DeleteWorkingViews(host, brake);
+            DeleteWorkingViews(host, brake, engine);
             Assert.Empty(windows.WorkingAreaList);
             Shut(host);
         }

@@ -7,7 +7,9 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
+using DevExpress.XtraTreeList;
 using StandInHost;
+using torneTec.Common.ColumnSchematic;
 using torneTec.Common.Configuration;
 using torneTec.Common.Foundation.GUIDataStructures.ViewController;
 using torneTec.Common.Foundation.GUIInterfaces;
@@ -58,6 +60,20 @@ namespace ConfigurationManagerViews.Tests
             return host.Controller.SystemConfiguration.Blocks.Single(b => b.Name == name);
         }
 
+        /// <summary> Where the schematic shows a block or pin: the centre of its bounds (natural scale), scaled. </summary>
+        private static Point At(ColumnSchematic<object> schematic, IColumnSchematicItem<object> item)
+        {
+            Rectangle bounds = (Rectangle)item.GetType().GetProperty("Bounds").GetValue(item);
+            return new Point((int)((bounds.X + bounds.Width / 2) * schematic.WidthScale), (int)((bounds.Y + bounds.Height / 2) * schematic.LengthScale));
+        }
+
+        private static IColumnSchematicItem<object> Shown(ColumnSchematic<object> schematic, object coreObject)
+        {
+            return Enumerable.Range(0, schematic.NumberOfColumns).SelectMany(schematic.BlocksOfColumn)
+                .SelectMany(b => new[] { b }.Concat(schematic.LeftPinsOfBlock(b).TopNodes).Concat(schematic.RightPinsOfBlock(b).TopNodes))
+                .SingleOrDefault(i => i.CoreObject == coreObject);
+        }
+
         [Fact]
         public void ContextMenusShowResourceTextsAndDoTheirWork()
         {
@@ -70,12 +86,33 @@ namespace ConfigurationManagerViews.Tests
             show.PerformClick();
             DSMDIGraphicalView area = Assert.Single(windows.WorkingAreaList);
 
-            Select(windows.FunctionBrowser.TreeView, Block(host, "ThrottleSensor"));
+            Click(area.ColumnSchematic, At(area.ColumnSchematic, Shown(area.ColumnSchematic, Block(host, "ThrottleSensor"))));
             Item(area.ColumnSchematic.ViewController, area.ColumnSchematic, "dsMenuAddConnectedItems").PerformClick();
             Assert.Contains(Block(host, "ThrottleIn"), overview.Elements);
+            Assert.NotNull(Shown(area.ColumnSchematic, Block(host, "ThrottleIn")));
 
             string output = Output(() => Item(windows.ModelBrowser.ViewController, windows.ModelBrowser.TreeView, "dsAnalyzeModel").PerformClick());
             Assert.Contains("host: analyze model", output);
+            Shut(host);
+        }
+
+        [Fact]
+        public void TwoPortsClickedInAWorkingAreaAreLinkedThroughItsMenu()
+        {
+            HostWindow host = Open("HilProject.xml");
+            DsWindowManager windows = host.Controller.WindowManager;
+            windows.BringWorkingAreaToForce(new object[] { host.Controller.SystemConfiguration.GetArrangementByName("Brake") });
+            ColumnSchematic<object> schematic = ((DSMDIGraphicalView)windows.TopWindow).ColumnSchematic;
+            IPort pressure = Block(host, "Brake").Ports.Single();
+            IPort input = Block(host, "BrakePressureIn").Ports.Single();
+            Click(schematic, At(schematic, Shown(schematic, pressure)));
+            HoldingCtrl(() => Click(schematic, At(schematic, Shown(schematic, input))));
+
+            ToolStripItem link = Item(schematic.ViewController, schematic, "dsMenuCreateLink");
+            Assert.True(link.Enabled);
+            link.PerformClick();
+            Assert.Contains(input, pressure.ConnectedPorts);
+            Assert.Equal(2, schematic.ConnectionsOfPin(Shown(schematic, pressure)).Count());
             Shut(host);
         }
 
@@ -91,9 +128,15 @@ namespace ConfigurationManagerViews.Tests
             Assert.Equal((int)WND_PURPOSE.TableView, table.ViewID);
             Assert.Contains("Engine", Texts(table.TreeView));
 
-            table.SetHierarchy("Model Topology");
+            ITreeItem speedOut = ((ITreeItem)host.Controller.SystemConfiguration.GetComponent(ComponentType.Model).TreeRoots[0]).SubTreeItems.Single(i => i.Name == "SpeedOut");
+            Select(windows.ModelBrowser.TreeView, speedOut);
+            Item(windows.ModelBrowser.ViewController, windows.ModelBrowser.TreeView, "dsOpen").PerformClick();
+            Assert.Single(windows.CfgTreeList);
             Assert.Contains("EngineModel", Texts(table.TreeView));
             Assert.DoesNotContain("Engine", Texts(table.TreeView));
+            Assert.Equal("SpeedOut", ((TreeList)table.TreeView.TreeViewImplementation).SelectedNode.Text);
+            ((TreeList)windows.DeviceBrowser.TreeView.TreeViewImplementation).Focus();
+            Assert.Equal(new object[] { speedOut }, windows.ModelBrowser.TreeView.SelectionReadSet);
             Assert.NotNull(Item(table.ViewController, table.TreeView, "dsMenuProperties"));
 
             host.MdiChildren.Single(f => f.Text == "Table View:1").Close();

@@ -120,6 +120,7 @@ namespace DevExpress.XtraTreeList
         private ScrollVisibility horzScrollVisibility = ScrollVisibility.Auto;
         private ScrollVisibility vertScrollVisibility = ScrollVisibility.Auto;
         private bool pressedOnSelected;
+        private bool gettingFocus;
 
         public TreeList()
         {
@@ -253,6 +254,26 @@ namespace DevExpress.XtraTreeList
                     }
                 }
             }
+        }
+
+        // Mono's tree selects its last or top node when it gets the focus with none selected; the tree list does not.
+        protected override void OnGotFocus(EventArgs e)
+        {
+            gettingFocus = true;
+            try
+            {
+                base.OnGotFocus(e);
+            }
+            finally
+            {
+                gettingFocus = false;
+            }
+        }
+
+        protected override void OnBeforeSelect(TreeViewCancelEventArgs e)
+        {
+            e.Cancel |= gettingFocus;
+            base.OnBeforeSelect(e);
         }
 
         protected override void OnBeforeLabelEdit(NodeLabelEditEventArgs e)

@@ -1,13 +1,18 @@
 // Stand-in for torneTec.Common.ColumnSchematic (the maker's schematic renderer, not rebuilt): a plain control that keeps
 // the layout and zoom state the plug-in reads and changes, and the blocks of the working views it is given in device,
-// function and model columns, with pins and connections computed from the configuration's blocks and ports. A right
-// click shows the context menu of its view controller.
+// function and model columns, with pins and connections computed from the configuration's blocks and ports; it shows
+// them anew when the configuration's elements or blocks change. A click on a block or pin selects its core object in the
+// shared selection of the data-model layer (Ctrl+click adds or removes it); a right click selects the one under the
+// mouse unless it is selected, and shows the context menu of its view controller.
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using torneTec.Common.Foundation.BasicDataStructureInterfaces;
+using torneTec.Common.Foundation.BasicDataStructures.Containers;
 using torneTec.Common.Foundation.BasicDataStructures.Forest;
+using torneTec.ConfigurationDesk.HCSAccess.DataModelAccess;
 using torneTec.HostCoreServer;
 using torneTec.HostCoreServer.SystemConfiguration;
 
@@ -54,8 +59,12 @@ namespace torneTec.Common.ColumnSchematic
     public class ColumnSchematic<T> : Control
     {
         private const int ColumnWidth = 200;
-        private const int BlockHeight = 60;
+        private const int TitleHeight = 20;
+        private const int PinHeight = 16;
         private readonly List<List<IColumnSchematicItem<T>>> m_columns = new List<List<IColumnSchematicItem<T>>>();
+        private readonly List<Item> m_shown = new List<Item>();
+        private ISystemConfiguration m_configuration;
+        private IEnumerable<IArrangement> m_workingViews;
         private LayoutMode m_layoutMode = LayoutMode.Vertical;
         private bool m_fitToWidthMode;
         private float m_lengthScale = 1.0f;
@@ -64,6 +73,7 @@ namespace torneTec.Common.ColumnSchematic
         public ColumnSchematic()
         {
             PinDirectionFunction = new PinDirectionFunction<T>(this);
+            DataModel.DefaultSelection.Changed += OnSelectionChanged;
         }
 
         public PinDirectionFunction<T> PinDirectionFunction { get; }
@@ -123,18 +133,13 @@ namespace torneTec.Common.ColumnSchematic
         /// <summary>Scales the length so that the highest column fits the window height (an empty schematic: natural scale).</summary>
         public void FitToLengthNow()
         {
-            int blocks = 0;
-            foreach (List<IColumnSchematicItem<T>> column in m_columns)
-            {
-                blocks = Math.Max(blocks, column.Count);
-            }
-            if (blocks == 0)
+            if (m_shown.Count == 0)
             {
                 LengthScale = 1.0f;
             }
             else if (ClientSize.Height > 0)
             {
-                LengthScale = (float)ClientSize.Height / (blocks * BlockHeight);
+                LengthScale = (float)ClientSize.Height / (m_shown.Max(i => i.Bounds.Bottom) + 10);
             }
         }
 
@@ -184,20 +189,62 @@ namespace torneTec.Common.ColumnSchematic
         /// Shows the blocks of the working views: device, function and model blocks in columns 0, 1 and 2, each port on the
         /// side of the blocks it connects to (devices: right), directed along its chain (from the model to the device when
         /// the chain's function type ends in " Out", else the other way), and a connection for each two connected ports shown.
+        /// It shows them anew whenever the configuration's elements or blocks change.
         /// </summary>
         public void ShowWorkingViews(ISystemConfiguration configuration, IEnumerable<IArrangement> workingViews)
         {
+            Follow(false);
+            m_configuration = configuration;
+            m_workingViews = workingViews;
+            Follow(true);
+            Fill();
+        }
+
+        private void Follow(bool follow)
+        {
+            if (m_configuration != null && follow)
+            {
+                m_configuration.ConfigurationElementsChanged += OnConfigurationChanged;
+                m_configuration.BlockChanged += OnConfigurationChanged;
+            }
+            else if (m_configuration != null)
+            {
+                m_configuration.ConfigurationElementsChanged -= OnConfigurationChanged;
+                m_configuration.BlockChanged -= OnConfigurationChanged;
+            }
+        }
+
+        private void OnConfigurationChanged(object sender, EventArgs e)
+        {
+            RunOnUi(Fill);
+        }
+
+        private void OnSelectionChanged(IReadSet<object> selection, ReadSetChangedEventArgs<object> e)
+        {
+            RunOnUi(Invalidate);
+        }
+
+        /// <summary>
+        /// Fills the columns; each block is a box under the last one of its column, its name on top and a row for each
+        /// pin below, pins on the left side in the left half, pins on the right side in the right half.
+        /// </summary>
+        private void Fill()
+        {
             m_columns.Clear();
-            if (configuration == null || workingViews == null)
+            m_shown.Clear();
+            Invalidate();
+            if (m_configuration == null || m_workingViews == null)
             {
                 return;
             }
+            ISystemConfiguration configuration = m_configuration;
             Dictionary<IPort, Item> pins = new Dictionary<IPort, Item>();
+            int[] tops = { 10, 10, 10 };
             for (int i = 0; i < 3; i++)
             {
                 m_columns.Add(new List<IColumnSchematicItem<T>>());
             }
-            foreach (IBlock block in workingViews.SelectMany(v => v.Elements).OfType<IBlock>().Distinct())
+            foreach (IBlock block in m_workingViews.SelectMany(v => v.Elements).OfType<IBlock>().Distinct())
             {
                 int column = ColumnOf(configuration, block);
                 Item item = new Item(ItemKind.Block, (T)(object)block, block.Name);
@@ -208,12 +255,24 @@ namespace torneTec.Common.ColumnSchematic
                     IBlock function = column == 1 ? block : port.ConnectedPorts.Select(p => p.MainBlock).FirstOrDefault(b => ColumnOf(configuration, b) == 1);
                     IConsistentValue type = null;
                     bool leftToRight = function == null || !function.ConfigData.TryGetValue("Type", out type) || !type.ToString().EndsWith(" Out");
-                    pins[port] = new Item(ItemKind.Pin, (T)(object)port, port.Name) { IsIn = right != leftToRight };
+                    pins[port] = new Item(ItemKind.Pin, (T)(object)port, port.Name) { IsIn = right != leftToRight, OnRight = right };
                     sides[right ? 1 : 0].Add(pins[port]);
                 }
                 item.Left.SetTopNodes(sides[0]);
                 item.Right.SetTopNodes(sides[1]);
                 m_columns[column].Add(item);
+                item.Bounds = new Rectangle(column * ColumnWidth + 10, tops[column], ColumnWidth - 20, TitleHeight + PinHeight * Math.Max(sides[0].Count, sides[1].Count));
+                tops[column] = item.Bounds.Bottom + 20;
+                m_shown.Add(item);
+                for (int side = 0; side < 2; side++)
+                {
+                    for (int i = 0; i < sides[side].Count; i++)
+                    {
+                        Item pin = (Item)sides[side][i];
+                        pin.Bounds = new Rectangle(item.Bounds.X + side * item.Bounds.Width / 2, item.Bounds.Y + TitleHeight + i * PinHeight, item.Bounds.Width / 2, PinHeight);
+                        m_shown.Add(pin);
+                    }
+                }
             }
             foreach (KeyValuePair<IPort, Item> pin in pins)
             {
@@ -229,7 +288,6 @@ namespace torneTec.Common.ColumnSchematic
                     }
                 }
             }
-            Invalidate();
         }
 
         internal enum ItemKind
@@ -285,6 +343,12 @@ namespace torneTec.Common.ColumnSchematic
 
             public bool IsIn { get; set; }
 
+            /// <summary>Pins: shown on the right side of their block.</summary>
+            public bool OnRight { get; set; }
+
+            /// <summary>Where it is shown, at natural scale.</summary>
+            public Rectangle Bounds { get; set; }
+
             public bool IsOut
             {
                 get { return !IsIn; }
@@ -301,6 +365,35 @@ namespace torneTec.Common.ColumnSchematic
             }
         }
 
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            base.OnMouseDown(e);
+            Item item = m_shown.LastOrDefault(i => Scaled(i.Bounds).Contains(e.Location));
+            Set<object> selection = DataModel.DefaultSelection;
+            if (item == null || (e.Button != MouseButtons.Left && e.Button != MouseButtons.Right))
+            {
+                return;
+            }
+            if (e.Button == MouseButtons.Left && (ModifierKeys & Keys.Control) != 0)
+            {
+                if (selection.IsIn(item.CoreObject))
+                {
+                    selection.Remove(item.CoreObject);
+                }
+                else
+                {
+                    selection.Add(item.CoreObject);
+                }
+            }
+            else if (e.Button == MouseButtons.Left || !selection.IsIn(item.CoreObject))
+            {
+                selection.BeginTransaction(false);
+                selection.Clear();
+                selection.Add(item.CoreObject);
+                selection.EndTransaction();
+            }
+        }
+
         protected override void OnMouseUp(MouseEventArgs e)
         {
             base.OnMouseUp(e);
@@ -312,20 +405,64 @@ namespace torneTec.Common.ColumnSchematic
             }
         }
 
-        /// <summary>Draws each block as a named box in its column, at the current scales.</summary>
+        /// <summary>Draws the blocks as named boxes with their pins, selected ones highlighted, and the connections, at the current scales.</summary>
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            for (int column = 0; column < m_columns.Count; column++)
+            foreach (Item item in m_shown)
             {
-                for (int row = 0; row < m_columns[column].Count; row++)
+                Rectangle box = Scaled(item.Bounds);
+                bool selected = DataModel.DefaultSelection.IsIn(item.CoreObject);
+                if (selected)
                 {
-                    System.Drawing.Rectangle box = new System.Drawing.Rectangle((int)((column * ColumnWidth + 10) * m_widthScale), (int)((row * BlockHeight + 10) * m_lengthScale),
-                        (int)((ColumnWidth - 20) * m_widthScale), (int)((BlockHeight - 20) * m_lengthScale));
-                    e.Graphics.DrawRectangle(System.Drawing.Pens.Black, box);
-                    TextRenderer.DrawText(e.Graphics, m_columns[column][row].ToString(), Font, box, ForeColor);
+                    e.Graphics.FillRectangle(SystemBrushes.Highlight, box);
                 }
+                if (item.Kind == ItemKind.Block)
+                {
+                    e.Graphics.DrawRectangle(Pens.Black, box);
+                    box.Height = Math.Min(box.Height, (int)(TitleHeight * m_lengthScale));
+                }
+                else
+                {
+                    e.Graphics.FillRectangle(Brushes.Black, (item.OnRight ? box.Right : box.Left) - 3, box.Top + box.Height / 2 - 3, 6, 6);
+                    box.Inflate(-5, 0);
+                }
+                TextRenderer.DrawText(e.Graphics, item.ToString(), Font, box, selected ? SystemColors.HighlightText : ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis
+                    | (item.Kind == ItemKind.Block ? TextFormatFlags.HorizontalCenter : item.OnRight ? TextFormatFlags.Right : TextFormatFlags.Left));
             }
+            foreach (Item connection in m_shown.SelectMany(i => i.Links).Distinct().Cast<Item>())
+            {
+                Point[] ends = connection.Links.Cast<Item>().Select(p => new { p.OnRight, Box = Scaled(p.Bounds) })
+                    .Select(p => new Point(p.OnRight ? p.Box.Right : p.Box.Left, p.Box.Top + p.Box.Height / 2)).ToArray();
+                e.Graphics.DrawLine(Pens.Black, ends[0], ends[1]);
+            }
+        }
+
+        private Rectangle Scaled(Rectangle bounds)
+        {
+            return new Rectangle((int)(bounds.X * m_widthScale), (int)(bounds.Y * m_lengthScale), (int)(bounds.Width * m_widthScale), (int)(bounds.Height * m_lengthScale));
+        }
+
+        private void RunOnUi(Action action)
+        {
+            if (IsHandleCreated && InvokeRequired)
+            {
+                BeginInvoke(action);
+            }
+            else
+            {
+                action();
+            }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                Follow(false);
+                DataModel.DefaultSelection.Changed -= OnSelectionChanged;
+            }
+            base.Dispose(disposing);
         }
 
         protected override void OnResize(EventArgs e)

@@ -1,6 +1,7 @@
 // Stand-in for torneTec.Common.TreeView (the maker's tree view library): a control hosting a DevExpress TreeList that
 // shows a forest with property columns, icons and row appearance, keeps its selection sets in step with the selected
-// node and hands mouse, key and drag events to its view controllers (without a drag controller it drags its selection).
+// nodes (a click selects one, Ctrl+click adds or removes one) and hands mouse, key and drag events to its view
+// controllers (without a drag controller it drags its selection).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -102,6 +103,7 @@ namespace torneTec.Common.TreeView
                 list.ColorDepth = ColorDepth.Depth32Bit;
                 list.ImageSize = new Size(16, 16);
             }
+            m_treeList.BeforeSelect += (s, e) => e.Cancel |= e.Action == TreeViewAction.ByMouse && (ModifierKeys & Keys.Control) != 0;
             m_treeList.AfterSelect += (s, e) => PushSelection();
             m_treeList.NodeMouseClick += OnNodeMouseClick;
             m_treeList.NodeMouseDoubleClick += (s, e) => Raise(ViewController == null ? null : ViewController.DoubleClickFunctor, e);
@@ -113,7 +115,10 @@ namespace torneTec.Common.TreeView
             m_treeList.AfterLabelEdit += OnAfterLabelEdit;
             m_treeList.ItemDrag += (s, e) =>
             {
-                m_treeList.SelectedNode = e.Item as TreeNode;
+                if (!IsSelected((TreeNode)e.Item))
+                {
+                    m_treeList.SelectedNode = (TreeNode)e.Item;
+                }
                 Raise(m_viewControllerDragDrop == null || m_viewControllerDragDrop.StartDragFunctor == null
                     ? new DefaultViewControllerDragDrop<T>().StartDrag : m_viewControllerDragDrop.StartDragFunctor, e);
             };
@@ -584,19 +589,30 @@ namespace torneTec.Common.TreeView
             RunOnUi(ShowSelection);
         }
 
-        /// <summary>Selection sets to selected node.</summary>
+        private bool IsSelected(TreeNode node)
+        {
+            return m_selectionReadSet != null && m_selectionReadSet.IsIn(ValueOf(node));
+        }
+
+        /// <summary>Selection sets to selected nodes: each is highlighted, the first becomes the focused node unless that is one.</summary>
         private void ShowSelection()
         {
             if (m_syncing || m_selectionReadSet == null)
             {
                 return;
             }
+            List<TreeNode> nodes = FindNodes(m_selectionReadSet, m_comparer);
+            foreach (TreeNode node in AllNodes(m_treeList.Nodes))
+            {
+                bool shown = nodes.Contains(node);
+                node.BackColor = shown ? SystemColors.Highlight : Color.Empty;
+                node.ForeColor = shown ? SystemColors.HighlightText : Color.Empty;
+            }
             TreeNode selected = m_treeList.SelectedNode;
             if (selected != null && m_selectionReadSet.Count > 0 && m_selectionReadSet.IsIn(ValueOf(selected)))
             {
                 return;
             }
-            List<TreeNode> nodes = FindNodes(m_selectionReadSet, m_comparer);
             m_syncing = true;
             try
             {
@@ -612,13 +628,27 @@ namespace torneTec.Common.TreeView
         {
             if (e.Button == MouseButtons.Right)
             {
-                m_treeList.SelectedNode = e.Node;
+                if (!IsSelected(e.Node))
+                {
+                    m_treeList.SelectedNode = e.Node;
+                }
                 ContextMenuStrip menu = ViewController == null ? null : ViewController.ContextMenu(this, new ViewControllerEventArgs(e));
                 if (menu != null)
                 {
                     menu.Show(m_treeList, e.Location);
                 }
                 return;
+            }
+            if (e.Button == MouseButtons.Left && (ModifierKeys & Keys.Control) != 0 && SelectionChangeSet != null)
+            {
+                if (IsSelected(e.Node))
+                {
+                    SelectionChangeSet.Remove(ValueOf(e.Node));
+                }
+                else
+                {
+                    SelectionChangeSet.Add(ValueOf(e.Node));
+                }
             }
             Raise(ViewController == null ? null : ViewController.ClickFunctor, e);
         }

@@ -1,5 +1,6 @@
 // Stand-in for torneTec.ConfigurationDesk.HCSAccess.ChangeData (the host's data-change layer): working view changes,
-// the working-area menu items that act on the system configuration, and the host's data actions.
+// the working-area menu items that act on the system configuration (a created link is reported as a block change), and
+// the host's data actions.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -158,6 +159,7 @@ namespace torneTec.ConfigurationDesk.HCSAccess.ChangeData
                 {
                     ports[0].ConnectedPorts.Add(ports[1]);
                     ports[1].ConnectedPorts.Add(ports[0]);
+                    (systemConfiguration() as HostSystemConfiguration)?.OnBlockChanged();
                 }
                 SystemConfigurationChanger.DropOnWorkingView(arrangement(), new object[] { ports[0].MainBlock, ports[1].MainBlock }, systemConfiguration());
             });
