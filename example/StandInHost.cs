@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 
 using torneTec.ConfigurationDesk.ConfigurationManagerViews;
@@ -91,7 +92,8 @@ namespace StandInHost
             AddMenu("Core access", "Stop module setup", delegate { StopModuleSetupMode(); });
             AddMenu("Core access", "Set mode...", delegate { string mode = Prompt("Mode", Enum.GetNames(typeof(SetupMode))); if (mode != null) controller.SetMode((int)Enum.Parse(typeof(SetupMode), mode)); });
 
-            FormClosed += delegate { CloseProject(); controller.Dispose(); };
+            FormClosing += delegate { CloseProject(); };
+            FormClosed += delegate { controller.Dispose(); };
             controller = new DsConfigurationController();
             controller.SetLicenseCheck(new RefusingLicenseCheck());
             controller.SetHelpManagerWrapper(this);
@@ -100,6 +102,13 @@ namespace StandInHost
             controller.SetWindowController(this);
             controller.SetApplicationStoragePath(Path.Combine(Path.GetTempPath(), "StandInHost"));
             Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "StandInHost"));
+            DSCoreEvents coreEvents;
+            controller.GetCoreEvents(out coreEvents);
+            coreEvents.OnNewCoreEventFired += delegate(object sender, CoreEventTypeEventArgs e)
+            {
+                if (e.eventType == CoreEventType.DeviceDisConnected)
+                    controller.RemoveHWDeviceFromList((uint)e.paramiD);
+            };
         }
 
         public DsConfigurationController Controller
@@ -140,6 +149,7 @@ namespace StandInHost
             }
             controller.SetSystemConfiguration(configuration);
             controller.ConfigurationIsSet(true);
+            controller.Serialize(SerializeSections.WorkingViewPreferences, false);
             Text = "Stand-in host - " + Path.GetFileName(path);
             LayoutMdi(MdiLayout.TileVertical);
         }
@@ -150,7 +160,9 @@ namespace StandInHost
                 return;
             controller.ConfigurationIsSet(false);
             controller.SetSystemConfiguration(null);
-            foreach (Form frame in new List<Form>(frames.Values))
+            // The plug-in's own frames (areas, tables) close before the browsers: closing a frame activates
+            // another, and an area's activation reaches the working-view browser.
+            foreach (Form frame in frames.Values.OrderBy(frame => frame.Tag == null).ToList())
                 frame.Close();
             configuration = null;
         }
@@ -179,7 +191,9 @@ namespace StandInHost
             foreach (Control control in Controls)
                 if (control is MdiClient)
                     HostCore.SetWindowParent(frame.Handle, control.Handle);
-            frame.Activated += delegate { HostCore.ChildActivated(frame.Handle); };
+            // Mono skips Activated for a frame it still counts as active after another frame was shown;
+            // GotFocus comes with every activation.
+            frame.GotFocus += delegate { HostCore.ChildActivated(frame.Handle); };
             frame.FormClosed += delegate { frames.Remove(handle); };
             frame.Show();
             return client;
@@ -192,6 +206,8 @@ namespace StandInHost
             view.Dock = DockStyle.Fill;
             client.Controls.Add(view);
             frame.Activated += delegate { events.SetFocus(); };
+            frame.KeyPreview = true;
+            frame.KeyDown += delegate(object sender, KeyEventArgs e) { e.Handled = events.OnKeyDown((int)e.KeyData); };
             frame.FormClosed += delegate { events.OnDestroy(); };
             frame.Resize += delegate { events.OnSizeChanged(0, 0, frame.ClientSize.Width, frame.ClientSize.Height); };
             events.OnSizeChanged(0, 0, frame.ClientSize.Width, frame.ClientSize.Height);
@@ -201,6 +217,7 @@ namespace StandInHost
         public void Create(IntPtr Purpose, string Title, IDsWindowEvents WindowEvents, out IntPtr Parent)
         {
             Control client = NewFrame(Title);
+            client.Parent.Tag = Purpose;
             Embed(client, WindowEvents);
             Parent = client.Handle;
         }

@@ -1,10 +1,12 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
 using Xunit;
 using torneTec.Common.MessageHandler;
 using torneTec.Common.MessageHandler.MessageWrapper;
 using torneTec.ConfigurationDesk.ConfigurationManagerViews;
+using torneTec.HostCoreServer.DeviceListProvider;
 using torneTec.HostCoreServer.HWSystem;
 using torneTec.HostCoreServer.SystemConfiguration;
 using StandInHost;
@@ -61,7 +63,10 @@ namespace ConfigurationManagerViews.Tests
             string output = Run("PsscProject.xml", (h, c) =>
             {
                 HostCore.ConnectDevice(4101, false);
+                ICommonDeviceHandle device = c.CoreEventsManager.ListOfConnectedDevices.Single();
                 HostCore.DisconnectDevice(4101);
+                // still listed, as before the host has removed it, but gone
+                c.CoreEventsManager.ListOfConnectedDevices.Add(device);
                 c.ClearTopology(ConfigurationType.Hardware, out AccessResult r);
                 c.SetTopologyFromFile(Sample("PsscProject.xml"), ConfigurationType.Hardware, out r);
                 Assert.Equal(AccessResult.Succeeded, r);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 using StandInHost;
@@ -236,7 +237,7 @@ namespace ConfigurationManagerViews.Tests
         }
 
         [Fact]
-        public void ConnectedDeviceIsReportedAndCanBeRemoved()
+        public void ConnectedDeviceIsReportedAndLeavesTheListWhenDisconnected()
         {
             HostWindow host = Open("HilProject.xml");
             DSCoreEvents coreEvents;
@@ -251,22 +252,49 @@ namespace ConfigurationManagerViews.Tests
             Assert.Equal(4711u, info.SerialNumber);
             string disconnected = Output(() => HostCore.DisconnectDevice(4711));
             coreEvents.OnNewCoreEventFired -= handler;
+            host.Controller.GetHWDeviceInfo(4711, out info);
+            Assert.Null(info);
 
             Assert.Contains("NewHILConnected", connected);
             Assert.Contains("HilDisconnected", disconnected);
             Assert.Equal("DeviceConnected DeviceDisConnected", string.Join(" ", fired));
-            Assert.True(host.Controller.RemoveHWDeviceFromList(4711));
             Shut(host);
         }
 
         [Fact]
-        public void ClosingTheProjectClearsTheViews()
+        public void ClosingTheProjectOrExitingWithAreasAndATableOpenClearsTheViews()
+        {
+            foreach (bool exit in new[] { false, true })
+            {
+                HostWindow host = Open("HilProject.xml");
+                DsWindowManager windows = host.Controller.WindowManager;
+                windows.BringWorkingAreaToForce(new object[] { host.Controller.SystemConfiguration.GetArrangementByName("Engine") });
+                windows.ShowCnfTreeView("Table View", "Model Topology");
+                windows.BringWorkingAreaToForce(new object[] { host.Controller.SystemConfiguration.GetArrangementByName("Brake") });
+                host.MdiChildren.Single(f => f.Text == "HWResouceBrowser").Activate();
+                string output = Output(exit ? (Action)host.Close : host.CloseProject);
+                Assert.DoesNotContain("Exception", output);
+                Assert.Null(host.Controller.SystemConfiguration);
+                Assert.Empty(host.MdiChildren);
+                host.Close();
+            }
+        }
+
+        [Fact]
+        public void CtrlCInABrowserAndCtrlVInAWorkingAreaAddTheBlockToItsWorkingView()
         {
             HostWindow host = Open("HilProject.xml");
-            string output = Output(() => host.CloseProject());
-            Assert.DoesNotContain("Exception", output);
-            Assert.Null(host.Controller.SystemConfiguration);
-            host.Close();
+            DsWindowManager windows = host.Controller.WindowManager;
+            IArrangement engine = host.Controller.SystemConfiguration.GetArrangementByName("Engine");
+            IBlock brake = host.Controller.SystemConfiguration.Blocks.Single(b => b.Name == "Brake");
+            Select(windows.DeviceBrowser.TreeView, brake.TreeItem);
+            Key(windows.DeviceBrowser.TreeView, Keys.Control | Keys.C);
+            windows.BringWorkingAreaToForce(new object[] { engine });
+            // Ctrl+V in the area's frame, as Windows Forms raises it there (the frame previews its controls' keys)
+            Form frame = host.MdiChildren.Single(f => f.Text == "Engine:1");
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(frame, new object[] { new KeyEventArgs(Keys.Control | Keys.V) });
+            Assert.Contains(brake, engine.Elements);
+            Shut(host);
         }
     }
 }

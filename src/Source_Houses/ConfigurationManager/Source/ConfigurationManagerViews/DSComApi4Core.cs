@@ -476,6 +476,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         {
             torneTec.Common.Foundation.GUIDataStructures.ViewController.SimpleViewControllerEventArgs svce = new torneTec.Common.Foundation.GUIDataStructures.ViewController.SimpleViewControllerEventArgs();
             svce.SetOriginalEventArgs(new System.Windows.Forms.KeyEventArgs((System.Windows.Forms.Keys)key));
+            this.KeyController.KeyDown(this, svce);
             return ((System.Windows.Forms.KeyEventArgs)svce.OriginalEventArgs).Handled;
         }
 
