@@ -298,7 +298,18 @@ namespace StandInHost
                 top = new ToolStripMenuItem(menu);
                 MainMenuStrip.Items.Add(top);
             }
-            top.DropDownItems.Add(item, null, click);
+            top.DropDownItems.Add(item, null, delegate (object sender, EventArgs e)
+            {
+                // A desktop calls the plug-in through COM, where a call that throws fails (an error HRESULT): the host goes on.
+                try
+                {
+                    click(sender, e);
+                }
+                catch (Exception exception)
+                {
+                    Console.WriteLine("host: " + item + " Failed (" + exception.GetType().Name + ": " + exception.Message + ")");
+                }
+            });
         }
 
         private void EnableCommands(object sender, EventArgs e)

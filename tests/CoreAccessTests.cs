@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using Xunit;
 using torneTec.Common.MessageHandler;
 using torneTec.Common.MessageHandler.MessageWrapper;
@@ -53,6 +55,37 @@ namespace ConfigurationManagerViews.Tests
                 Assert.Equal(AccessResult.Failed, read);
             });
             Assert.Contains("ErrorReadTopologyFile: " + file + ".missing", output);
+        }
+
+        [Fact]
+        public void WritingATopologyIntoAMissingFolderFailsAndTheHostGoesOn()
+        {
+            string missing = Path.Combine(Path.GetTempPath(), "CoreAccessTests-missing");
+            Timer timer = new Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList())
+                {
+                    if (dialog.Text == "Save As")
+                    {
+                        dialog.Controls.OfType<ComboBox>().Single(b => b.DropDownStyle == ComboBoxStyle.DropDown).Text = Path.Combine(missing, "Topology.xml");
+                        dialog.Controls.OfType<Button>().Single(b => b.Text == "Save").PerformClick();
+                    }
+                    else if (dialog.Text == "Configuration type")
+                    {
+                        timer.Dispose();
+                        ((Button)dialog.AcceptButton).PerformClick();
+                    }
+                }
+            };
+            string output = Run("HilProject.xml", (h, c) =>
+            {
+                ToolStripMenuItem menu = h.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Core access");
+                timer.Start();
+                menu.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Write topology file...").PerformClick();
+            });
+            Assert.Contains("host: Write topology file... Failed (DirectoryNotFoundException", output);
+            Assert.False(Directory.Exists(missing));
         }
 
         [Fact]

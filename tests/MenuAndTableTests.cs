@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using System.Xml;
 using Xunit;
 using StandInHost;
 using torneTec.Common.Configuration;
@@ -51,6 +52,34 @@ namespace ConfigurationManagerViews.Tests
         private static IEnumerable<GridItem> All(GridItem item)
         {
             return new[] { item }.Concat(item.GridItems.Cast<GridItem>().SelectMany(All));
+        }
+
+        /// <summary> Every entry of the configurator's grid. </summary>
+        private static IEnumerable<GridItem> Entries(Form dialog)
+        {
+            GridItem root = Grid(dialog).SelectedGridItem;
+            while (root.Parent != null)
+                root = root.Parent;
+            return All(root);
+        }
+
+        /// <summary> Edits an entry as the user does in the grid. </summary>
+        private static void Edit(GridItem entry, object value)
+        {
+            object[] args = { value, null };
+            entry.GetType().GetMethod("SetValue").Invoke(entry, args);
+        }
+
+        private static void OpenConfigDialog(HostWindow host, object element)
+        {
+            typeof(DsConfigurationController).GetMethod("OpenConfigDialog", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(host.Controller, new object[] { element, "Configuration Manager", -1L });
+        }
+
+        /// <summary> Calls a control's protected event method, as the system does for the user's input. </summary>
+        private static void Raise(object control, string method, EventArgs args)
+        {
+            typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { args });
         }
 
         private static IBlock Block(HostWindow host, string name)
@@ -105,26 +134,76 @@ namespace ConfigurationManagerViews.Tests
         public void ConfiguratorIsRefusedWithoutLicenceAndBehindTheCheckEditsTheConfiguration()
         {
             HostWindow host = Open("HilProject.xml");
+            DsWindowManager windows = host.Controller.WindowManager;
             IBlock sensor = Block(host, "ThrottleSensor");
-            Select(host.Controller.WindowManager.FunctionBrowser.TreeView, sensor);
-            Assert.Contains("LicenseInfo", Output(() => host.Controller.OpenConfigurationDialog((IntPtr)(int)ConfigurationType.FunctionView)));
+            var elements = new (DSBaseTableWindow Browser, object Element, ConfigurationType View)[]
+            {
+                (windows.FunctionBrowser, sensor, ConfigurationType.FunctionView),
+                (windows.DeviceBrowser, Block(host, "Engine").TreeItem, ConfigurationType.DeviceView),
+                (windows.ModelBrowser, Block(host, "ThrottleIn").TreeItem, ConfigurationType.ModelView),
+                (windows.HWResourceBrowser, Block(host, "DS2680_1").TreeItem, ConfigurationType.HardwareView)
+            };
+            foreach (var (browser, element, view) in elements)
+            {
+                Select(browser.TreeView, element);
+                Assert.Contains("LicenseInfo", Output(() => host.Controller.OpenConfigurationDialog((IntPtr)(int)view)));
+            }
 
             object shown = null;
             OnDialog(dialog =>
             {
-                PropertyGrid grid = Grid(dialog);
-                shown = grid.SelectedObject;
-                GridItem root = grid.SelectedGridItem;
-                while (root.Parent != null)
-                    root = root.Parent;
-                GridItem state = All(root).Single(i => i.Label == "BlockState");
-                object[] args = { 5, null };
-                state.GetType().GetMethod("SetValue").Invoke(state, args);
+                shown = Grid(dialog).SelectedObject;
+                Edit(Entries(dialog).Single(i => i.Label == "BlockState"), 5);
             });
-            typeof(DsConfigurationController).GetMethod("OpenConfigDialog", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(host.Controller, new object[] { sensor, "Configuration Manager", -1L });
+            OpenConfigDialog(host, sensor);
             Assert.Same(sensor, shown);
             Assert.Equal(5, sensor.BlockState);
+            Shut(host);
+        }
+
+        [Fact]
+        public void PsscModuleEditedBehindTheLicenceCheckIsDownloadedToTheDevice()
+        {
+            HostWindow host = Open("PsscProject.xml");
+            HostCore.ConnectDevice(4108, false);
+            ISystemConfigurationComponent hardware = host.Controller.SystemConfiguration.GetComponent(ComponentType.Hardware);
+            ITreeItem module = ((ITreeItem)hardware.TreeRoots[0]).SubTreeItems[0];
+            IChannel spare = (IChannel)module.ExistingBlocks[0].SubBlocks[2];
+            Select(host.Controller.WindowManager.HWResourceBrowser.TreeView, module);
+            Assert.Contains("LicenseInfo", Output(() => host.Controller.OpenConfigurationDialog((IntPtr)(int)ConfigurationType.HardwareView)));
+
+            OnDialog(dialog => Edit(All(Entries(dialog).Single(i => i.Label == spare.Name)).Single(i => i.Label == "Used"), true));
+            OpenConfigDialog(host, module);
+            spare.IsUsed = false;
+            host.Controller.DoStartModuleSetupMode(2, out AccessResult read);
+            host.Controller.DoStopModuleSetupMode(out AccessResult stop);
+            Assert.True(spare.IsUsed);
+            HostCore.DisconnectDevice(4108);
+            Shut(host);
+        }
+
+        [Fact]
+        public void F1InABrowserOrItsContextMenuAsksTheHostForTheHelpItsTreeViewDataNames()
+        {
+            HostWindow host = Open("HilProject.xml");
+            DsWindowManager windows = host.Controller.WindowManager;
+            XmlDocument forests = new XmlDocument();
+            forests.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ForestConfiguration.xml"));
+            Func<string, string> help = name =>
+            {
+                XmlElement data = (XmlElement)forests.SelectSingleNode("//TreeViewData[@name='" + name + "']");
+                return "host: help " + data.GetAttribute("helpId") + " in " + data.GetAttribute("helpFile");
+            };
+            var browsers = new (DSBaseTableWindow Browser, string TreeViewData)[]
+            {
+                (windows.DeviceBrowser, "DeviceView"), (windows.ModelBrowser, "ModelView"), (windows.FunctionBrowser, "FunctionView"),
+                (windows.HWResourceBrowser, "HWResourceView"), (windows.WorkingViews, "WVManagerView")
+            };
+            foreach (var (browser, treeViewData) in browsers)
+                Assert.Contains(help(treeViewData), Output(() => Raise(browser.TreeView.TreeViewImplementation, "OnHelpRequested", new HelpEventArgs(Point.Empty))));
+
+            ContextMenuStrip menu = windows.ModelBrowser.ViewController.ContextMenu(windows.ModelBrowser.TreeView, new ViewControllerEventArgs(null));
+            Assert.Contains(help("ModelView"), Output(() => Raise(menu, "OnPreviewKeyDown", new PreviewKeyDownEventArgs(Keys.F1))));
             Shut(host);
         }
 

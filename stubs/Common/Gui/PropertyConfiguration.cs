@@ -245,9 +245,11 @@ namespace torneTec.Common.PropertyConfiguration
                 return false;
             }
 
+            /// <summary>A value shown with its own properties is shown read-only as well.</summary>
             public override object GetValue(object component)
             {
-                return m_inner.GetValue(component);
+                object value = m_inner.GetValue(component);
+                return value != null && Converter.GetPropertiesSupported() ? new ReadOnlyView(value) : value;
             }
 
             public override void ResetValue(object component)

@@ -46,6 +46,12 @@ namespace torneTec.Common.TreeView
         ContextMenuStrip ContextMenu(object sender, ViewControllerEventArgs eA);
     }
 
+    /// <summary>A forest that answers the help requests (F1) in the tree views showing it.</summary>
+    internal interface IHelpRequestForest
+    {
+        void HelpRequested(Control view, HelpEventArgs e);
+    }
+
     public class TreeViewBase : UserControl
     {
         internal readonly TreeList m_treeList = new TreeList();
@@ -123,6 +129,7 @@ namespace torneTec.Common.TreeView
             m_treeList.DragDrop += (s, e) => Raise(m_viewControllerDragDrop == null ? null : m_viewControllerDragDrop.DragDropFunctor, e);
             GiveFeedback += (s, e) => Raise(m_viewControllerDragDrop == null ? null : m_viewControllerDragDrop.GiveFeedbackDragFunctor, e);
             QueryContinueDrag += (s, e) => Raise(m_viewControllerDragDrop == null ? null : m_viewControllerDragDrop.QueryContinueDragFunctor, e);
+            m_treeList.HelpRequested += (s, e) => (m_forest as IHelpRequestForest)?.HelpRequested(this, e);
             UpdateTreeColumns();
         }
 

@@ -1,8 +1,11 @@
 // Stand-in for the element classes of torneTec.HostCoreServer.SystemConfiguration (the host core's configuration
-// model): tree items, blocks, channels, ports, channel requests and working views (arrangements).
+// model): tree items, blocks, channels, ports, channel requests and working views (arrangements), and the properties the
+// core shows of tree items and channels.
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Globalization;
+using System.Linq;
 using torneTec.HostCoreServer.SystemConfiguration.HwResourceManagement;
 
 namespace torneTec.HostCoreServer.SystemConfiguration
@@ -37,6 +40,7 @@ namespace torneTec.HostCoreServer.SystemConfiguration
         }
     }
 
+    [TypeDescriptionProvider(typeof(ElementDescriptionProvider))]
     internal sealed class TreeItem : ITreeItem
     {
         public readonly List<ITreeItem> Children = new List<ITreeItem>();
@@ -56,6 +60,18 @@ namespace torneTec.HostCoreServer.SystemConfiguration
         public IList<ITreeItem> SubTreeItems { get { return Children.AsReadOnly(); } }
         public IDictionary<string, IConsistentValue> Properties { get { return properties; } }
         public IList<IBlock> ExistingBlocks { get { return Blocks.AsReadOnly(); } }
+
+        /// <summary>A value of the item changed: its blocks changed.</summary>
+        public void OnChanged()
+        {
+            foreach (Block block in Blocks)
+            {
+                if (block.Configuration != null)
+                {
+                    block.Configuration.OnBlockChanged();
+                }
+            }
+        }
 
         public override string ToString()
         {
@@ -93,6 +109,7 @@ namespace torneTec.HostCoreServer.SystemConfiguration
         }
     }
 
+    [TypeDescriptionProvider(typeof(ElementDescriptionProvider))]
     internal sealed class ChannelBlock : IChannel
     {
         private readonly Block module;
@@ -120,11 +137,17 @@ namespace torneTec.HostCoreServer.SystemConfiguration
                 if (used != value)
                 {
                     used = value;
-                    if (module.Configuration != null)
-                    {
-                        module.Configuration.OnBlockChanged();
-                    }
+                    OnChanged();
                 }
+            }
+        }
+
+        /// <summary>A value of the channel changed: its module changed.</summary>
+        public void OnChanged()
+        {
+            if (module.Configuration != null)
+            {
+                module.Configuration.OnBlockChanged();
             }
         }
 
@@ -259,6 +282,129 @@ namespace torneTec.HostCoreServer.SystemConfiguration
         public override string ToString()
         {
             return name;
+        }
+    }
+
+    /// <summary>
+    /// The properties the core shows of a tree item or a channel (property configurator): Name, Description (editable), the
+    /// other values of its project data (slot, layer, unit ...; read-only), for a channel Used (editable) and for a
+    /// module its channels.
+    /// </summary>
+    internal sealed class ElementDescriptionProvider : TypeDescriptionProvider
+    {
+        private const string DescriptionKey = @"Info\Description";
+
+        public ElementDescriptionProvider()
+            : base(TypeDescriptor.GetProvider(typeof(object)))
+        {
+        }
+
+        public override ICustomTypeDescriptor GetTypeDescriptor(Type objectType, object instance)
+        {
+            ICustomTypeDescriptor parent = base.GetTypeDescriptor(objectType, instance);
+            return instance == null ? parent : new Descriptor(parent, Properties(instance));
+        }
+
+        private static PropertyDescriptorCollection Properties(object element)
+        {
+            TreeItem item = element as TreeItem;
+            ChannelBlock channel = element as ChannelBlock;
+            IDictionary<string, IConsistentValue> values = item != null ? item.Properties : channel.ConfigData;
+            Action changed = item != null ? (Action)item.OnChanged : channel.OnChanged;
+            List<PropertyDescriptor> properties = new List<PropertyDescriptor>
+            {
+                new ValueProperty("Name", typeof(string), () => element.ToString(), null),
+                new ValueProperty("Description", typeof(string), () => Text(values, DescriptionKey), value =>
+                {
+                    values[DescriptionKey] = new ConsistentValue(value);
+                    changed();
+                })
+            };
+            foreach (string key in values.Keys.Where(k => k != DescriptionKey).ToList())
+            {
+                properties.Add(new ValueProperty(key.Substring(key.LastIndexOf('\\') + 1), typeof(string), () => Text(values, key), null));
+            }
+            if (channel != null)
+            {
+                properties.Add(new ValueProperty("Used", typeof(bool), () => channel.IsUsed, value => channel.IsUsed = (bool)value));
+            }
+            foreach (ISubBlock sub in item == null ? new ISubBlock[0] : item.ExistingBlocks.SelectMany(b => b.SubBlocks))
+            {
+                properties.Add(new ValueProperty(sub.Name, typeof(object), () => sub, null,
+                    new TypeConverterAttribute(typeof(ExpandableObjectConverter)), new CategoryAttribute("Channels")));
+            }
+            return new PropertyDescriptorCollection(properties.ToArray(), true);
+        }
+
+        private static string Text(IDictionary<string, IConsistentValue> values, string key)
+        {
+            IConsistentValue value;
+            return values.TryGetValue(key, out value) ? value.ToString() : string.Empty;
+        }
+
+        private sealed class Descriptor : CustomTypeDescriptor
+        {
+            private readonly PropertyDescriptorCollection properties;
+
+            public Descriptor(ICustomTypeDescriptor parent, PropertyDescriptorCollection properties)
+                : base(parent)
+            {
+                this.properties = properties;
+            }
+
+            public override PropertyDescriptorCollection GetProperties()
+            {
+                return properties;
+            }
+
+            public override PropertyDescriptorCollection GetProperties(Attribute[] attributes)
+            {
+                return properties;
+            }
+        }
+
+        private sealed class ValueProperty : PropertyDescriptor
+        {
+            private readonly Type type;
+            private readonly Func<object> get;
+            private readonly Action<object> set;
+
+            public ValueProperty(string name, Type type, Func<object> get, Action<object> set, params Attribute[] attributes)
+                : base(name, attributes)
+            {
+                this.type = type;
+                this.get = get;
+                this.set = set;
+            }
+
+            public override Type ComponentType { get { return typeof(object); } }
+            public override bool IsReadOnly { get { return set == null; } }
+            public override Type PropertyType { get { return type; } }
+
+            public override bool CanResetValue(object component)
+            {
+                return false;
+            }
+
+            public override object GetValue(object component)
+            {
+                return get();
+            }
+
+            public override void ResetValue(object component)
+            {
+            }
+
+            public override void SetValue(object component, object value)
+            {
+                set(value);
+                OnValueChanged(component, EventArgs.Empty);
+            }
+
+            public override bool ShouldSerializeValue(object component)
+            {
+                return false;
+            }
         }
     }
 }

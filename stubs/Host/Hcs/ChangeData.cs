@@ -82,6 +82,11 @@ namespace torneTec.ConfigurationDesk.HCSAccess.ChangeData
     {
         public static event EventHandler<HelpRequestedEventArgs> HelpRequestEvent;
 
+        internal static void RaiseHelpRequest(HelpRequestedEventArgs args)
+        {
+            HelpRequestEvent?.Invoke(null, args);
+        }
+
         public static Functor<string, string> ResourceStringFunctor { get; set; }
         public static VoidFunctor AnalyzeModelMenuFunctor { get; set; }
         public static VoidFunctor OpenCmdMenuFunctor { get; set; }

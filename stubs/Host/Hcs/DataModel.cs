@@ -1,6 +1,6 @@
 // Stand-in for torneTec.ConfigurationDesk.HCSAccess.DataModelAccess (the host's data-model layer): data models with
-// forests, columns and row looks over the current system configuration, and the tree view data of the browsers,
-// all defined by the XML files the interpreter reads.
+// forests, columns and row looks over the current system configuration, and the tree view data of the browsers with
+// their help, all defined by the XML files the interpreter reads.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,6 +17,7 @@ using torneTec.Common.Foundation.BasicDataStructures.Property.PropertyFlags;
 using torneTec.Common.Foundation.FundamentalTypes;
 using torneTec.Common.Foundation.GUIInterfaces;
 using torneTec.Common.TreeView;
+using torneTec.ConfigurationDesk.HCSAccess.ChangeData;
 using torneTec.ConfigurationDesk.HCSAccess.XMLInterpreter;
 using torneTec.HostCoreServer.SystemConfiguration;
 
@@ -28,6 +29,7 @@ namespace torneTec.ConfigurationDesk.HCSAccess.DataModelAccess
         private static readonly List<TreeViewDataEntry> s_TreeViewData = new List<TreeViewDataEntry>();
         private static readonly Set<object> s_Selection = new Set<object>();
         private static ISystemConfiguration s_Configuration;
+        private static int s_OpenMenus;
 
         private readonly Dictionary<string, DataForest> m_Forests = new Dictionary<string, DataForest>();
         private readonly Dictionary<string, List<IProperty<object, object>>> m_Columns = new Dictionary<string, List<IProperty<object, object>>>();
@@ -197,6 +199,27 @@ namespace torneTec.ConfigurationDesk.HCSAccess.DataModelAccess
             s_TreeViewData.Add(entry);
         }
 
+        /// <summary> F1 in a tree showing the forest: the help of the first tree view data on it that names one; while
+        /// one of the context menus is open, the help is that menu's. </summary>
+        internal static void HelpRequested(ILevelledForest<object> forest, Control view, HelpEventArgs e)
+        {
+            e.Handled = s_OpenMenus > 0 || s_TreeViewData.Any(t => t.Forest == forest && t.RequestHelp(e, view.Handle));
+        }
+
+        /// <summary> F1 in an open context menu of the tree view data: its help. </summary>
+        internal static void AddHelp(ContextMenuStrip menu, TreeViewDataEntry treeViewData)
+        {
+            menu.Opened += (s, e) => s_OpenMenus++;
+            menu.Closed += (s, e) => s_OpenMenus--;
+            menu.PreviewKeyDown += (s, e) =>
+            {
+                if (e.KeyCode == Keys.F1)
+                {
+                    treeViewData.RequestHelp(new HelpEventArgs(Control.MousePosition), menu.Handle);
+                }
+            };
+        }
+
         internal static string Attribute(XmlElement element, string name, string defaultValue)
         {
             return element.HasAttribute(name) ? element.GetAttribute(name) : defaultValue;
@@ -268,7 +291,7 @@ namespace torneTec.ConfigurationDesk.HCSAccess.DataModelAccess
     }
 
     /// <summary> Forest over the current configuration: Top elements name the top nodes, Children elements the children per kind. </summary>
-    internal class DataForest : ILevelledForest<object>
+    internal class DataForest : ILevelledForest<object>, IHelpRequestForest
     {
         private List<XmlElement> m_Top = new List<XmlElement>();
         private List<XmlElement> m_Children = new List<XmlElement>();
@@ -324,6 +347,11 @@ namespace torneTec.ConfigurationDesk.HCSAccess.DataModelAccess
         internal void RaiseChanged()
         {
             Changed?.Invoke(this);
+        }
+
+        public void HelpRequested(Control view, HelpEventArgs e)
+        {
+            DataModel.HelpRequested(this, view, e);
         }
 
         /// <summary> Every node of the forest, each once. </summary>
@@ -537,7 +565,21 @@ namespace torneTec.ConfigurationDesk.HCSAccess.DataModelAccess
 
         public ContextMenuStrip ContextMenu(object sender, ViewControllerEventArgs eA)
         {
-            return m_Interpreter.BuildMenu(Name, m_Definition["ContextMenu"], sender);
+            ContextMenuStrip menu = m_Interpreter.BuildMenu(Name, m_Definition["ContextMenu"], sender);
+            DataModel.AddHelp(menu, this);
+            return menu;
+        }
+
+        /// <summary> Asks the host for the help the definition names (helpId, helpFile); false when it names none. </summary>
+        internal bool RequestHelp(HelpEventArgs e, IntPtr parent)
+        {
+            if (!m_Definition.HasAttribute("helpId"))
+            {
+                return false;
+            }
+            SystemConfigurationChangerMenuItems.RaiseHelpRequest(new HelpRequestedEventArgs(int.Parse(m_Definition.GetAttribute("helpId")),
+                m_Definition.GetAttribute("helpFile"), e, parent));
+            return true;
         }
     }
 }
