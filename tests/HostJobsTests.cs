@@ -312,6 +312,8 @@ namespace ConfigurationManagerViews.Tests
                 string output = Output(exit ? (Action)host.Close : host.CloseProject);
                 Assert.DoesNotContain("Exception", output);
                 Assert.Null(host.Controller.SystemConfiguration);
+                if (!exit) // on exit the plug-in's window manager is disposed as well
+                    Assert.Empty(windows.WorkingAreaList);
                 Assert.Empty(host.MdiChildren);
                 host.Close();
             }

@@ -225,9 +225,21 @@ namespace ConfigurationManagerViews.Tests
         }
 
         [Fact]
-        public void F1InABrowserOrItsContextMenuAsksTheHostForTheHelpItsTreeViewDataNames()
+        public void F1InABrowserOrItsContextMenuAsksTheHostForTheHelpItsTreeViewDataNamesAndIsLoggedWhenTheSettingAsks()
         {
-            HostWindow host = Open("HilProject.xml");
+            string old = Environment.GetEnvironmentVariable("TORNETEC_SETTINGS_DIR");
+            Environment.SetEnvironmentVariable("TORNETEC_SETTINGS_DIR", Path.Combine(Path.GetTempPath(), "MenuAndTableTests"));
+            HostWindow host;
+            try
+            {
+                IWriteSettings settings = (IWriteSettings)new torneTec.Common.ServiceProvider.ServiceProvider().GetService(typeof(IWriteSettings).GUID);
+                settings.WriteInt32("Frame", "LogHelpQueries", 1);
+                host = Open("HilProject.xml");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TORNETEC_SETTINGS_DIR", old);
+            }
             DsWindowManager windows = host.Controller.WindowManager;
             XmlDocument forests = new XmlDocument();
             forests.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ForestConfiguration.xml"));
@@ -236,6 +248,9 @@ namespace ConfigurationManagerViews.Tests
                 XmlElement data = (XmlElement)forests.SelectSingleNode("//TreeViewData[@name='" + name + "']");
                 return "host: help " + data.GetAttribute("helpId") + " in " + data.GetAttribute("helpFile");
             };
+            XmlElement device = (XmlElement)forests.SelectSingleNode("//TreeViewData[@name='DeviceView']");
+            Assert.Contains("Help wanted for " + device.GetAttribute("helpId") + " in " + device.GetAttribute("helpFile") + ".",
+                Output(() => Raise(windows.DeviceBrowser.TreeView.TreeViewImplementation, "OnHelpRequested", new HelpEventArgs(Point.Empty))));
             var browsers = new (DSBaseTableWindow Browser, string TreeViewData)[]
             {
                 (windows.DeviceBrowser, "DeviceView"), (windows.ModelBrowser, "ModelView"), (windows.FunctionBrowser, "FunctionView"),
@@ -265,28 +280,6 @@ namespace ConfigurationManagerViews.Tests
             browser.DragDropController.DragDropFunctor(browser.TreeView, new ViewControllerEventArgs(drop));
             Assert.Contains(engine, brake.Elements);
             Shut(host);
-        }
-
-        [Fact]
-        public void HelpReachesTheHostAndIsLoggedWhenTheSettingAsks()
-        {
-            string old = Environment.GetEnvironmentVariable("TORNETEC_SETTINGS_DIR");
-            Environment.SetEnvironmentVariable("TORNETEC_SETTINGS_DIR", Path.Combine(Path.GetTempPath(), "MenuAndTableTests"));
-            try
-            {
-                IWriteSettings settings = (IWriteSettings)new torneTec.Common.ServiceProvider.ServiceProvider().GetService(typeof(IWriteSettings).GUID);
-                settings.WriteInt32("Frame", "LogHelpQueries", 1);
-                HostWindow host = new HostWindow();
-                OnDialog(dialog => dialog.Controls.OfType<FlowLayoutPanel>().Single().Controls.Cast<Button>().Single(b => b.Text == "Help").PerformClick());
-                string output = Output(() => host.Controller.ShowInstalledPlugins());
-                Assert.Contains("HelpLog", output);
-                Assert.Contains("host: help 0 in", output);
-                host.Close();
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("TORNETEC_SETTINGS_DIR", old);
-            }
         }
 
         [Fact]
