@@ -333,6 +333,7 @@ namespace ConfigurationManagerViews.Tests
             Form frame = host.MdiChildren.Single(f => f.Text == "Engine:1");
             typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(frame, new object[] { new KeyEventArgs(Keys.Control | Keys.V) });
             Assert.Contains(brake, engine.Elements);
+            Assert.NotNull(MenuAndTableTests.Shown(((DSMDIGraphicalView)windows.TopWindow).ColumnSchematic, brake));
             Shut(host);
         }
     }

@@ -95,7 +95,7 @@ namespace ConfigurationManagerViews.Tests
             return new Point((int)((bounds.X + bounds.Width / 2) * schematic.WidthScale), (int)((bounds.Y + bounds.Height / 2) * schematic.LengthScale));
         }
 
-        private static IColumnSchematicItem<object> Shown(ColumnSchematic<object> schematic, object coreObject)
+        internal static IColumnSchematicItem<object> Shown(ColumnSchematic<object> schematic, object coreObject)
         {
             return Enumerable.Range(0, schematic.NumberOfColumns).SelectMany(schematic.BlocksOfColumn)
                 .SelectMany(b => new[] { b }.Concat(schematic.LeftPinsOfBlock(b).TopNodes).Concat(schematic.RightPinsOfBlock(b).TopNodes))
