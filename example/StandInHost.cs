@@ -17,9 +17,11 @@ using torneTec.ProjectApplicationLib;
 
 namespace StandInHost
 {
-    public class HostWindow : Form, IDsWindowFactory, IDsWindowController, IDsConfigurationEvents, IDsHelpManagerWrapper
+    public class HostWindow : Form, IDsWindowFactory, IDsWindowController, IDsConfigurationEvents, IDsHelpManagerWrapper, IMessageFilter
     {
         private readonly Dictionary<IntPtr, Form> frames = new Dictionary<IntPtr, Form>();
+        private readonly Dictionary<Form, Control> frameWindows = new Dictionary<Form, Control>();
+        private Form activeFrame;
         private DsConfigurationController controller;
         private ISystemConfiguration configuration;
         private int connectionState = 1;
@@ -93,7 +95,8 @@ namespace StandInHost
             AddMenu("Core access", "Set mode...", delegate { string mode = Prompt("Mode", Enum.GetNames(typeof(SetupMode))); if (mode != null) controller.SetMode((int)Enum.Parse(typeof(SetupMode), mode)); });
 
             FormClosing += delegate { CloseProject(); };
-            FormClosed += delegate { controller.Dispose(); };
+            FormClosed += delegate { Application.RemoveMessageFilter(this); controller.Dispose(); };
+            Application.AddMessageFilter(this);
             controller = new DsConfigurationController();
             controller.SetLicenseCheck(new RefusingLicenseCheck());
             controller.SetHelpManagerWrapper(this);
@@ -187,16 +190,48 @@ namespace StandInHost
             frame.Controls.Add(client);
             IntPtr handle = client.Handle;
             frames[handle] = frame;
-            HostCore.SetWindowParent(handle, frame.Handle);
+            // The plug-in subclasses the frame it finds as its window's parent (BaseWindow.NativeFrameWnd); Mono hands a
+            // subclassed window's messages to the default procedure once more, which breaks a form's client area. So the
+            // frame stands in the window stand-in as a hidden window of its own, which gets the frame's activations.
+            Control frameWindow = new Control();
+            frameWindow.CreateControl();
+            frameWindows[frame] = frameWindow;
+            HostCore.SetWindowParent(handle, frameWindow.Handle);
             foreach (Control control in Controls)
                 if (control is MdiClient)
-                    HostCore.SetWindowParent(frame.Handle, control.Handle);
+                    HostCore.SetWindowParent(frameWindow.Handle, control.Handle);
             // Mono skips Activated for a frame it still counts as active after another frame was shown;
-            // GotFocus comes with every activation.
-            frame.GotFocus += delegate { HostCore.ChildActivated(frame.Handle); };
+            // GotFocus comes with the other activations.
+            frame.GotFocus += delegate { FrameActivated(frame); };
             frame.FormClosed += delegate { frames.Remove(handle); };
+            frame.Disposed += delegate { frameWindows.Remove(frame); frameWindow.Dispose(); };
             frame.Show();
             return client;
+        }
+
+        /// <summary> Another frame became active: the plug-in's window in it hears so (WM_CHILDACTIVATE), as on Windows. </summary>
+        private void FrameActivated(Form frame)
+        {
+            Control frameWindow;
+            if (frame != null && frame != activeFrame && frameWindows.TryGetValue(frame, out frameWindow))
+            {
+                activeFrame = frame;
+                HostCore.ChildActivated(frameWindow.Handle);
+            }
+        }
+
+        /// <summary> A click in a frame activates it; Mono tells no activation when the click goes to a control
+        /// in it that has the focus already. </summary>
+        public bool PreFilterMessage(ref Message m)
+        {
+            const int WM_LBUTTONDOWN = 0x0201, WM_RBUTTONDOWN = 0x0204;
+            if (m.Msg == WM_LBUTTONDOWN || m.Msg == WM_RBUTTONDOWN)
+            {
+                Control control = Control.FromChildHandle(m.HWnd);
+                if (control != null)
+                    FrameActivated(control.FindForm());
+            }
+            return false;
         }
 
         private static void Embed(Control client, IDsWindowEvents events)
