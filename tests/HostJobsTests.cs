@@ -57,12 +57,17 @@ namespace ConfigurationManagerViews.Tests
             tree.SelectionChangeSet.EndTransaction();
         }
 
+        /// <summary> Calls a control's protected event method, as the system does for the user's input. </summary>
+        internal static void Raise(object control, string method, EventArgs args)
+        {
+            typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { args });
+        }
+
         /// <summary> A left click at a point of the control as the windowing system hands it on: mouse down, then up. </summary>
         internal static void Click(Control control, Point at)
         {
             foreach (string handler in new[] { "OnMouseDown", "OnMouseUp" })
-                typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0) });
+                Raise(control, handler, new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0));
         }
 
         /// <summary> Runs the action with Ctrl held, as Mono's X11 keyboard state (which Control.ModifierKeys reads) has it. </summary>
@@ -331,7 +336,7 @@ namespace ConfigurationManagerViews.Tests
             windows.BringWorkingAreaToForce(new object[] { engine });
             // Ctrl+V in the area's frame, as Windows Forms raises it there (the frame previews its controls' keys)
             Form frame = host.MdiChildren.Single(f => f.Text == "Engine:1");
-            typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(frame, new object[] { new KeyEventArgs(Keys.Control | Keys.V) });
+            Raise(frame, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.V));
             Assert.Contains(brake, engine.Elements);
             Assert.NotNull(MenuAndTableTests.Shown(((DSMDIGraphicalView)windows.TopWindow).ColumnSchematic, brake));
             Shut(host);

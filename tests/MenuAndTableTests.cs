@@ -77,12 +77,6 @@ namespace ConfigurationManagerViews.Tests
                 .Invoke(host.Controller, new object[] { element, "Configuration Manager", -1L });
         }
 
-        /// <summary> Calls a control's protected event method, as the system does for the user's input. </summary>
-        private static void Raise(object control, string method, EventArgs args)
-        {
-            typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { args });
-        }
-
         private static IBlock Block(HostWindow host, string name)
         {
             return host.Controller.SystemConfiguration.Blocks.Single(b => b.Name == name);
@@ -243,12 +237,9 @@ namespace ConfigurationManagerViews.Tests
             DsWindowManager windows = host.Controller.WindowManager;
             XmlDocument forests = new XmlDocument();
             forests.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ForestConfiguration.xml"));
-            Func<string, string> help = name =>
-            {
-                XmlElement data = (XmlElement)forests.SelectSingleNode("//TreeViewData[@name='" + name + "']");
-                return "host: help " + data.GetAttribute("helpId") + " in " + data.GetAttribute("helpFile");
-            };
-            XmlElement device = (XmlElement)forests.SelectSingleNode("//TreeViewData[@name='DeviceView']");
+            Func<string, XmlElement> data = name => (XmlElement)forests.SelectSingleNode("//TreeViewData[@name='" + name + "']");
+            Func<string, string> help = name => "host: help " + data(name).GetAttribute("helpId") + " in " + data(name).GetAttribute("helpFile");
+            XmlElement device = data("DeviceView");
             Assert.Contains("Help wanted for " + device.GetAttribute("helpId") + " in " + device.GetAttribute("helpFile") + ".",
                 Output(() => Raise(windows.DeviceBrowser.TreeView.TreeViewImplementation, "OnHelpRequested", new HelpEventArgs(Point.Empty))));
             var browsers = new (DSBaseTableWindow Browser, string TreeViewData)[]
