@@ -246,6 +246,8 @@ namespace ConfigurationManagerViews.Tests
                 c.FindEqualHwDevice(true, out bool found, out AccessResult r);
                 Assert.False(found);
                 c.RemoveTopology(ConfigurationType.Hardware, out r);
+                c.FindEqualHwDevice(false, out found, out r);
+                Assert.Equal((true, AccessResult.Succeeded, 1), (found, r, h.ConnectionState));
                 c.FindEqualHwDevice(true, out found, out r);
                 Assert.True(found);
                 Assert.Equal(2, h.ConnectionState);
@@ -261,7 +263,7 @@ namespace ConfigurationManagerViews.Tests
                 HostCore.ConnectDevice(4105, false);
                 c.RemoveTopology(ConfigurationType.Hardware, out AccessResult r);
                 c.FindMatchingDevice(false, IntPtr.Zero, out bool found, out r);
-                Assert.False(found);
+                Assert.Equal((true, AccessResult.Succeeded, 1), (found, r, h.ConnectionState));
                 c.FindMatchingDevice(true, IntPtr.Zero, out found, out r);
                 Assert.False(found);
                 MessageWrapper.Answer = text => DialogResultCode.Yes;

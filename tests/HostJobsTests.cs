@@ -19,9 +19,9 @@ namespace ConfigurationManagerViews.Tests
     /// <summary> The jobs the stand-in host starts: browsers, channel list, working areas, keys, lock, devices. </summary>
     public class HostJobsTests
     {
-        internal static HostWindow Open(string sample)
+        internal static HostWindow Open(string sample, HostWindow host = null)
         {
-            HostWindow host = new HostWindow();
+            host = host ?? new HostWindow();
             host.Show();
             host.OpenProject(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, sample));
             return host;
@@ -111,8 +111,8 @@ namespace ConfigurationManagerViews.Tests
         }
 
         /// <summary> Deletes working views with Del, each open in an area and selected (the first, then Ctrl+click on the
-        /// others), and waits until the plug-in's deletion thread has carried it out: the views are out of the table and
-        /// their areas closed (closing an area is that thread's last use of the window manager). </summary>
+        /// others), and pumps the messages until the plug-in's deferred deletion has carried it out: the views are out of
+        /// the table and their areas closed (closing an area is the deletion's last use of the window manager). </summary>
         internal static void DeleteWorkingViews(HostWindow host, params IArrangement[] views)
         {
             DsWindowManager windows = host.Controller.WindowManager;
@@ -159,8 +159,23 @@ namespace ConfigurationManagerViews.Tests
         [Fact]
         public void PsscModuleSelectionListsItsChannelsAndTheFilterKeepsTheUsedOnes()
         {
-            HostWindow host = Open("PsscProject.xml");
+            // The channel list's column layout as the list saved it in the settings folder.
+            string old = Environment.GetEnvironmentVariable("TORNETEC_SETTINGS_DIR");
+            string dir = Path.Combine(Path.GetTempPath(), "channel-list-" + Guid.NewGuid());
+            Environment.SetEnvironmentVariable("TORNETEC_SETTINGS_DIR", dir);
+            File.WriteAllText(dir + @"\ConfigurationDesk.ChannelList.config",
+                "<ChannelListColumns><Column Index=\"0\" Position=\"2\" Width=\"21\" /><Column Index=\"2\" Position=\"0\" Width=\"250\" /></ChannelListColumns>");
+            HostWindow host;
+            try
+            {
+                host = Open("PsscProject.xml");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TORNETEC_SETTINGS_DIR", old);
+            }
             DsWindowManager windows = host.Controller.WindowManager;
+            Assert.Equal(2, windows.ChannelList.Listview.Columns[0].DisplayIndex);
             ISystemConfigurationComponent hardware = host.Controller.SystemConfiguration.GetComponent(ComponentType.HardwareComponent);
             ITreeItem module = ((ITreeItem)hardware.TreeRoots[0]).SubTreeItems[0];
             Select(windows.HWResourceBrowser.TreeView, module);
@@ -262,10 +277,22 @@ namespace ConfigurationManagerViews.Tests
             Shut(host);
         }
 
-        [Fact]
-        public void DeletingTheSelectedWorkingViewsClosesTheirWorkingAreas()
+        /// <summary> A host that notes whether the plug-in destroys a frame from another thread than the windows'. </summary>
+        private class ThreadCheckingHost : HostWindow, IDsWindowFactory
         {
-            HostWindow host = Open("HilProject.xml");
+            internal bool DestroyedFromAnotherThread;
+
+            public new void Destroy(IntPtr handle)
+            {
+                DestroyedFromAnotherThread |= InvokeRequired;
+                base.Destroy(handle);
+            }
+        }
+
+        [Fact]
+        public void DeletingTheSelectedWorkingViewsClosesTheirWorkingAreasOnTheWindowsThread()
+        {
+            ThreadCheckingHost host = (ThreadCheckingHost)Open("HilProject.xml", new ThreadCheckingHost());
             DsWindowManager windows = host.Controller.WindowManager;
             IArrangement brake = host.Controller.SystemConfiguration.GetArrangementByName("Brake");
             IArrangement engine = host.Controller.SystemConfiguration.GetArrangementByName("Engine");
@@ -274,6 +301,7 @@ namespace ConfigurationManagerViews.Tests
 
             DeleteWorkingViews(host, brake, engine);
             Assert.Empty(windows.WorkingAreaList);
+            Assert.False(host.DestroyedFromAnotherThread);
             Shut(host);
         }
 

@@ -139,15 +139,28 @@ namespace ConfigurationManagerViews.Tests
         }
 
         [Fact]
-        public void ShowInTableOpensOneTableThatChangesHierarchyAndClosesWithItsFrame()
+        public void ShowInTableOpensOneTableInTheConfiguredStyleThatChangesHierarchyAndClosesWithItsFrame()
         {
             HostWindow host = Open("HilProject.xml");
             DsWindowManager windows = host.Controller.WindowManager;
             Select(windows.DeviceBrowser.TreeView, Block(host, "Engine").TreeItem);
-            Item(windows.DeviceBrowser.ViewController, windows.DeviceBrowser.TreeView, "dsOpen").PerformClick();
+            string old = Environment.GetEnvironmentVariable("TORNETEC_SETTINGS_DIR");
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "table-style-" + Guid.NewGuid())).FullName;
+            Environment.SetEnvironmentVariable("TORNETEC_SETTINGS_DIR", dir);
+            File.WriteAllText(Path.Combine(dir, "Settings.xml"),
+                "<Settings><Section name=\"Features\"><Value name=\"ConfigurationManager.TreeListViewStyle\">Flat</Value></Section></Settings>");
+            try
+            {
+                Item(windows.DeviceBrowser.ViewController, windows.DeviceBrowser.TreeView, "dsOpen").PerformClick();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TORNETEC_SETTINGS_DIR", old);
+            }
             Item(windows.DeviceBrowser.ViewController, windows.DeviceBrowser.TreeView, "dsOpen").PerformClick();
             DSBaseTableWindow table = Assert.Single(windows.CfgTreeList);
             Assert.Equal((int)WND_PURPOSE.TableView, table.ViewID);
+            Assert.Equal(DevExpress.LookAndFeel.LookAndFeelStyle.Flat, ((TreeList)table.TreeView.TreeViewImplementation).LookAndFeel.Style);
             Assert.Contains("Engine", Texts(table.TreeView));
 
             ITreeItem speedOut = ((ITreeItem)host.Controller.SystemConfiguration.GetComponent(ComponentType.Model).TreeRoots[0]).SubTreeItems.Single(i => i.Name == "SpeedOut");

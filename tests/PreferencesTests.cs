@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using Xunit;
@@ -199,6 +200,23 @@ namespace ConfigurationManagerViews.Tests
             host.Controller.ShowEditWorkingViewPreferencesDialog();
             Assert.Equal(typeof(DSWorkingViewPreferencesBase), sets[0].GetType());
             Assert.Contains(sets, p => p != added && p.PreferencesSetName == added.PreferencesSetName && p.ZoomFactor == 0.25f);
+            HostJobsTests.Shut(host);
+        }
+
+        [Fact]
+        public void DialogShownAgainWithTheSameSetsKeepsThem()
+        {
+            HostWindow host = HostJobsTests.Open("HilProject.xml");
+            List<DSWorkingViewPreferencesBase> sets = new List<DSWorkingViewPreferencesBase> { new DSWorkingViewPreferencesBase(), new DSWorkingViewPreferences() };
+            DSWorkingViewPreferencesDialog dialog = new DSWorkingViewPreferencesDialog();
+            MethodInfo show = typeof(DSWorkingViewPreferencesDialog).GetMethod("ShowDialog", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { sets.GetType() }, null);
+            for (int shown = 0; shown < 2; shown++)
+            {
+                OnShown<DSWorkingViewPreferencesDialog>(d => Click(d, "m_btCancel"));
+                show.Invoke(dialog, new object[] { sets });
+                Assert.Equal(2, sets.Count);
+            }
+            dialog.Dispose();
             HostJobsTests.Shut(host);
         }
 

@@ -73,7 +73,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         public void ExecuteCommand(CmdID iD)
         {
             //Get the command from the action provider for the ID and invoke Operate() method for the specified command.
-            ConfigurationCotroller.CmnCmdProvider.GetActionByID(iD).DoOp(string.Empty);
+            ConfigurationCotroller.CmnCmdProvider.GetActionByID(iD)?.DoOp(string.Empty);
         }
 
         /// <summary>

@@ -863,6 +863,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 								//create (Schematic) working area
 
 								// find schematic view
+								activeWindow = null;
 								IArrangement activeArrangement = null;
 								ICollection<IArrangement> listOfSchematics = ConfigurationController.SystemConfiguration.GetArrangements(); 
                                 if (listOfSchematics != null)
@@ -870,7 +871,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                                     foreach (IArrangement obj in listOfSchematics)
                                     {
                                         string hierarchicalName = obj.GetHierarchicalName();
-                                        if (viewName.StartsWith(hierarchicalName))
+                                        if (viewName == hierarchicalName || viewName.StartsWith(hierarchicalName + " + "))
                                         {
                                             activeArrangement = obj;
                                             break;

@@ -483,9 +483,9 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                     retval = this.SystemConfiguration.ExportSignalChain(file, exporttype,this);
                 }
             }
-            catch
+            catch (System.Exception ex)
             {
-                throw new System.Exception();
+                throw new System.Exception(ex.Message, ex);
             }
         }
 
@@ -859,7 +859,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             }
             if (Child is IBlock)
             {
-                Parent = ((ISubBlock)Child).ParentBlock;
+                Parent = ((IBlock)Child).ParentBlock;
             }
             if (Child is ITreeItem)
             {
@@ -1049,7 +1049,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                 LicenseChecker.IsCurrentLicenseDeep(out dw);
                 if (dw == 1)
                 {
-                    this.OpenConfigDialog(Datasource, Properties.Resources.ResourceManager.GetString("CONFIG_MGR", this.Language), lCurrentLicense);
+                    this.OpenConfigDialog(Datasource, title, lCurrentLicense);
                 }
                 else
                 {
@@ -1115,14 +1115,16 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                         PropertyConfigurator.ShowDialog(Datasource, null, title);
 
                         Cursor.Current = Cursors.Default;
-
-                        PropertyConfigurator.ConfigurationDirty -= new ConfigurationDirtyEventHandler(PropertyConfigurator_ConfigurationDirty);
                     }
                 }
                 catch (Exception exc)
                 {
                     Messages.ExceptionError msg = new Messages.ExceptionError(exc.Message);
                     this.messageWrapper.Submit(msg);
+                }
+                finally
+                {
+                    PropertyConfigurator.ConfigurationDirty -= new ConfigurationDirtyEventHandler(PropertyConfigurator_ConfigurationDirty);
                 }
             }
 
@@ -1617,9 +1619,10 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                 {
                     XmlWriterSettings cfg = new XmlWriterSettings();
                     cfg.Indent = true;
+                    XmlWriter writer = null;
                     try
                     {
-                        XmlWriter writer = XmlWriter.Create(SerializeHelper.GetStoragePath(section.ToString()), cfg);
+                        writer = XmlWriter.Create(SerializeHelper.GetStoragePath(section.ToString()), cfg);
                         writer.WriteComment(Properties.Resources.ResourceManager.GetString("FileEditWarning", this.Language));
                         writer.WriteStartElement("CCn");//Configuration Manager Cfg
 
@@ -1637,16 +1640,22 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                         Messages.CustomSerializationError msg = new Messages.CustomSerializationError(section.ToString());
                         this.messageWrapper.Submit(msg);
                     }
+                    finally
+                    {
+                        if (writer != null)
+                            writer.Close();
+                    }
                 }
                 else
                 {
+                    XmlReader reader = null;
                     try
                     {
                         if (SerializeHelper.FileExists(section.ToString()))//false if we do not have the file in the local dir, or it is corrupted
                         {
                             string path = SerializeHelper.GetStoragePath(section.ToString());
 
-                            XmlReader reader = XmlReader.Create(path);
+                            reader = XmlReader.Create(path);
 
                             foreach (ISerialize client in clients)
                             {
@@ -1661,6 +1670,11 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                         Messages.CustomDeserializationError msg = new Messages.CustomDeserializationError(section.ToString());
                         this.messageWrapper.Submit(msg);
                         m_SerializeInProgress = false;
+                    }
+                    finally
+                    {
+                        if (reader != null)
+                            reader.Close();
                     }
                 }
             }
@@ -1695,11 +1709,6 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             {
                 bool advancedConfiguration = this.AdvancedCfg;
 
-                if (ConfigurationObserver != null)
-                {
-                    ConfigurationObserver.ConfigurationModified();
-                }
-
                 switch (this.GetSetupMode)
                 {
                     case (int)SetupMode.Reserved: //Init Mode
@@ -1711,11 +1720,12 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                         {
                             if (this.SystemConfiguration != null)
                             {
+                                IContext cnt = null;
                                 try
                                 {
                                     ProcessorState prState = CheckProcessorState();
                                     Messages.InfoLog msg = new Messages.InfoLog(Properties.Resources.ResourceManager.GetString("On_Download", this.Language));
-                                    IContext cnt = this.messageWrapper.CreateContext(msg);
+                                    cnt = this.messageWrapper.CreateContext(msg);
                                     if (prState == ProcessorState.modeIdle)
                                     {
                                         ((IHardwareSystem)this.SystemConfiguration.GetComponent(ComponentType.hardwareSystem)).WriteConfiguration(e.DataSource);
@@ -1741,13 +1751,16 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                                             ((IHardwareSystem)this.SystemConfiguration.GetComponent(ComponentType.hardwareSystem)).ReadConfiguration(e.DataSource);
                                         }
                                     }
-                                    cnt.Dispose();
-
                                 }
                                 catch
                                 {
                                     Messages.DownloadFailed msg = new Messages.DownloadFailed();
                                     this.messageWrapper.Submit(msg);
+                                }
+                                finally
+                                {
+                                    if (cnt != null)
+                                        cnt.Dispose();
                                 }
                             }
                             break;

@@ -1313,7 +1313,10 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         {
             if (m_onWorkPreferences != null)
             {
-                m_onWorkPreferences.Clear();
+                foreach (DSWorkingViewPreferencesBase w in m_onWorkPreferences)
+                {
+                    w.PropertyChanged -= WorkingViewPropertyChanged;
+                }
             }
 
             m_onWorkPreferences = prs;

@@ -85,7 +85,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.Test
 
 		public void OnSizeChanged(Int32 left, Int32 top, Int32 right, Int32 bottom)
 		{
-			this.Size = new System.Drawing.Size(left + right, top + bottom);
+			this.Size = new System.Drawing.Size(right - left, bottom - top);
 		}
 
 		public void OnEraseBackground(Int32 left, Int32 top, Int32 right, Int32 bottom)
@@ -121,8 +121,9 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.Test
 			{
 				Controller.WindowManager.AddDummyWindow(TitleTextBox.Text);
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				Controller.messageWrapper.Submit(new Messages.ExceptionError(ex.Message));
 			}
 		}
 	

@@ -26,7 +26,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.ChannelList
             this.configController = configController;
             this.ItemChecked += new ItemCheckedEventHandler(DSChannelListView_ItemChecked);
             this.ColumnClick += new ColumnClickEventHandler(DSChannelListView_ColumnClick);
-            this.ColumnReordered += delegate { this.SaveLayoutChange(); };
+            this.ColumnReordered += delegate { this.BeginInvoke((MethodInvoker)this.SaveLayoutChange); };
             this.ColumnWidthChanged += delegate { this.SaveLayoutChange(); };
         }
 
@@ -62,7 +62,8 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.ChannelList
         public void RestoreColumnData()
         {
             XmlDocument doc = new XmlDocument();
-            doc.Load(configPath);
+            using (Stream file = File.OpenRead(configPath))
+                doc.Load(file);
             restoring = true;
             try
             {

@@ -27,11 +27,11 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.Datastructure
                 IConsistentValue temp;
                 if (treeitem.Properties.TryGetValue(@"Info\Slot", out temp))
                 {
-                    moduleSlot = temp.Value.ToString();
+                    moduleSlot = temp.Value?.ToString();
                 }
                 if (treeitem.Properties.TryGetValue("Layer", out temp))
                 {
-                    moduleLayer = temp.Value.ToString();
+                    moduleLayer = temp.Value?.ToString();
                 }
 
                 IList channels = ((ISubBlock)bC).SubBlocks as IList;
@@ -66,11 +66,11 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.Datastructure
                 IConsistentValue temp;
                 if (Block.TreeItem.Properties.TryGetValue(@"Info\Slot", out temp))
                 {
-                    moduleSlot = temp.Value.ToString();
+                    moduleSlot = temp.Value?.ToString();
                 }
                 if (Block.TreeItem.Properties.TryGetValue("Layer", out temp))
                 {
-                    moduleLayer = temp.Value.ToString();
+                    moduleLayer = temp.Value?.ToString();
 
                 }
                 if (bRecursive)

@@ -193,7 +193,6 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                     try
                     {
                         iMA.SetModelInitializationCommand(smodelIni);
-                        retval = AccessResult.Succeeded;
                     }
                     catch (Exception)
                     {
@@ -339,7 +338,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                             }
                         default:
                             retval = AccessResult.Failed;
-                            break;
+                            return;
                     }
 
                     ica.SetApplicationAbsDirPath(dirType, path);
@@ -1184,6 +1183,8 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                                 }
                                 else
                                 {
+                                    bFound = true;
+                                    retval = AccessResult.Succeeded;
                                     break;
                                 }
                             }
@@ -1244,7 +1245,6 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                 return bresult;
             }
 
-            TopologyComparisonDifferenceCollector tcdc = new TopologyComparisonDifferenceCollector();
             HWTCompatibility compatibilityResult = HWTCompatibility.FullMismatch;
             foreach (ICommonDeviceHandle deviceHandle in handleList)
             {
@@ -1252,6 +1252,8 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                 {
                     continue;
                 }
+
+                TopologyComparisonDifferenceCollector tcdc = new TopologyComparisonDifferenceCollector();
 
                 compatibilityResult = itopologyApplicationCompare.CheckCompatibility2(iSysConfigComponent, inventory, tcdc);
                 switch (compatibilityResult)
@@ -1283,7 +1285,8 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                         }
                         else
                         {
-                            continue;
+                            ac = AccessResult.Succeeded;
+                            return true; // matching device found
                         }
                     case HWTCompatibility.AdditionlHardwareArePresent:
                     case HWTCompatibility.RequestedHardwareArePresentButPartlyUnused:
@@ -1316,7 +1319,8 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                         }
                         else
                         {
-                            continue;
+                            ac = AccessResult.Succeeded;
+                            return true; // matching device found
                         }
                     case HWTCompatibility.FullMismatch:
                         bresult = false;

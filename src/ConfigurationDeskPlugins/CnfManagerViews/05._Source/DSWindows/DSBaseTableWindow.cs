@@ -86,8 +86,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 			TreeView.InitiallyExpanded = 
 				delegate ( Pair<int ,object> p) {return p.First <3; };
 			
-			object lookandfeelstyle = null;
-			ConfigurationController.FeatureManager.GetFeatureValue("ConfigurationManager.TreeListViewStyle");
+			object lookandfeelstyle = ConfigurationController.FeatureManager.GetFeatureValue("ConfigurationManager.TreeListViewStyle");
 			SetTreeViewStyle(lookandfeelstyle as string,TreeView);
 
 			InitializeComponent(iD);
@@ -601,7 +600,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         /// <param name="e"> arrangements Changed event args </param>
         public void ArrangementsDeleted(object sender, ArrangementsChangedEventArgs e)
         {
-            Thread t = new Thread(delegate()
+            BeginInvoke((MethodInvoker)delegate()
             {
                 foreach (IArrangementGroup group in e.Deleted)
 	            {
@@ -625,7 +624,6 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                     }
 	            }
             });
-            t.Start();
         }
 
         /// <summary>Callback function for new Arrangement is created</summary>

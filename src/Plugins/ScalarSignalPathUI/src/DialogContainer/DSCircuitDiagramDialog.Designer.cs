@@ -274,7 +274,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         {
             string rtfFilePath;
             // getting the RTF file for the selected block from the SortedList.
-            if (this.rtfFileList.TryGetValue(comboBox1.SelectedItem.ToString(), out rtfFilePath))
+            if (comboBox1.SelectedItem != null && this.rtfFileList.TryGetValue(comboBox1.SelectedItem.ToString(), out rtfFilePath))
             {
                 if (File.Exists(rtfFilePath))
                 {

@@ -730,6 +730,10 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews {
                     }
 
                     if (reader.Name == "Pas") {
+                        // a file of another kind or version
+                        if (fileVersion != Version || !String.Equals(fileSID, _StFileID.ToString(), StringComparison.OrdinalIgnoreCase)) {
+                            throw new XmlException();
+                        }
                         preferenceReader = reader.ReadSubtree();
                         while (preferenceReader.Read()) {
                             if (preferenceReader.Name == "Prs") {

@@ -515,7 +515,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             DSHWDeviceInfo devInfo = new DSHWDeviceInfo();
             devInfo.SerialNumber = iCDH.SerialNumber;
             devInfo.DsNumber = iCDH.DsNumber;
-            devInfo.bIsFirmawareUptodate = iCDH.Inventory.UpdateRequired;
+            devInfo.bIsFirmawareUptodate = !iCDH.Inventory.UpdateRequired;
             Ipv4Info ipInfo = iCDH.LinkInfo as Ipv4Info;
             if (ipInfo != null)
             {
