@@ -127,6 +127,21 @@ namespace ConfigurationManagerViews.Tests
                 && !windows.WorkingAreaList.Any(area => area.UsedWorkingViews.IsIn(view))));
         }
 
+        /// <summary> Runs the action with the settings (and the files kept beside them) read from the given folder. </summary>
+        internal static void InSettingsFolder(string folder, Action action)
+        {
+            string old = Environment.GetEnvironmentVariable("TORNETEC_SETTINGS_DIR");
+            Environment.SetEnvironmentVariable("TORNETEC_SETTINGS_DIR", folder);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TORNETEC_SETTINGS_DIR", old);
+            }
+        }
+
         internal static string Output(Action action)
         {
             TextWriter old = Console.Out;
@@ -160,20 +175,11 @@ namespace ConfigurationManagerViews.Tests
         public void PsscModuleSelectionListsItsChannelsAndTheFilterKeepsTheUsedOnes()
         {
             // The channel list's column layout as the list saved it in the settings folder.
-            string old = Environment.GetEnvironmentVariable("TORNETEC_SETTINGS_DIR");
             string dir = Path.Combine(Path.GetTempPath(), "channel-list-" + Guid.NewGuid());
-            Environment.SetEnvironmentVariable("TORNETEC_SETTINGS_DIR", dir);
             File.WriteAllText(dir + @"\ConfigurationDesk.ChannelList.config",
                 "<ChannelListColumns><Column Index=\"0\" Position=\"2\" Width=\"21\" /><Column Index=\"2\" Position=\"0\" Width=\"250\" /></ChannelListColumns>");
-            HostWindow host;
-            try
-            {
-                host = Open("PsscProject.xml");
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("TORNETEC_SETTINGS_DIR", old);
-            }
+            HostWindow host = null;
+            InSettingsFolder(dir, () => host = Open("PsscProject.xml"));
             DsWindowManager windows = host.Controller.WindowManager;
             Assert.Equal(2, windows.ChannelList.Listview.Columns[0].DisplayIndex);
             ISystemConfigurationComponent hardware = host.Controller.SystemConfiguration.GetComponent(ComponentType.HardwareComponent);

@@ -144,19 +144,10 @@ namespace ConfigurationManagerViews.Tests
             HostWindow host = Open("HilProject.xml");
             DsWindowManager windows = host.Controller.WindowManager;
             Select(windows.DeviceBrowser.TreeView, Block(host, "Engine").TreeItem);
-            string old = Environment.GetEnvironmentVariable("TORNETEC_SETTINGS_DIR");
             string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "table-style-" + Guid.NewGuid())).FullName;
-            Environment.SetEnvironmentVariable("TORNETEC_SETTINGS_DIR", dir);
             File.WriteAllText(Path.Combine(dir, "Settings.xml"),
                 "<Settings><Section name=\"Features\"><Value name=\"ConfigurationManager.TreeListViewStyle\">Flat</Value></Section></Settings>");
-            try
-            {
-                Item(windows.DeviceBrowser.ViewController, windows.DeviceBrowser.TreeView, "dsOpen").PerformClick();
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("TORNETEC_SETTINGS_DIR", old);
-            }
+            InSettingsFolder(dir, () => Item(windows.DeviceBrowser.ViewController, windows.DeviceBrowser.TreeView, "dsOpen").PerformClick());
             Item(windows.DeviceBrowser.ViewController, windows.DeviceBrowser.TreeView, "dsOpen").PerformClick();
             DSBaseTableWindow table = Assert.Single(windows.CfgTreeList);
             Assert.Equal((int)WND_PURPOSE.TableView, table.ViewID);
@@ -234,19 +225,13 @@ namespace ConfigurationManagerViews.Tests
         [Fact]
         public void F1InABrowserOrItsContextMenuAsksTheHostForTheHelpItsTreeViewDataNamesAndIsLoggedWhenTheSettingAsks()
         {
-            string old = Environment.GetEnvironmentVariable("TORNETEC_SETTINGS_DIR");
-            Environment.SetEnvironmentVariable("TORNETEC_SETTINGS_DIR", Path.Combine(Path.GetTempPath(), "MenuAndTableTests"));
-            HostWindow host;
-            try
+            HostWindow host = null;
+            InSettingsFolder(Path.Combine(Path.GetTempPath(), "MenuAndTableTests"), () =>
             {
                 IWriteSettings settings = (IWriteSettings)new torneTec.Common.ServiceProvider.ServiceProvider().GetService(typeof(IWriteSettings).GUID);
                 settings.WriteInt32("Frame", "LogHelpQueries", 1);
                 host = Open("HilProject.xml");
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("TORNETEC_SETTINGS_DIR", old);
-            }
+            });
             DsWindowManager windows = host.Controller.WindowManager;
             XmlDocument forests = new XmlDocument();
             forests.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ForestConfiguration.xml"));
