@@ -18,24 +18,26 @@ namespace ConfigurationManagerViews.Tests
         {
             string dir = Path.Combine(Path.GetTempPath(), "circuit-dialog-settings-" + Guid.NewGuid());
             Directory.CreateDirectory(dir);
-            string oldDir = Environment.GetEnvironmentVariable("TORNETEC_SETTINGS_DIR");
-            Environment.SetEnvironmentVariable("TORNETEC_SETTINGS_DIR", dir);
             File.WriteAllText(Path.Combine(dir, "Settings.xml"),
                 "<Settings><Section name=\"EquivalentCircuitDialog\"><Value name=\"Opacity\">40</Value></Section></Settings>");
             string adc = Path.Combine(dir, "Adc.rtf");
             File.WriteAllText(adc, @"{\rtf1\ansi ADC circuit\par}");
-            DSCircuitDiagramDialog dialog = new DSCircuitDiagramDialog();
-            string messages = HostJobsTests.Output(delegate
+            DSCircuitDiagramDialog dialog = null;
+            string messages = null;
+            HostJobsTests.InSettingsFolder(dir, delegate
             {
-                dialog.SetCircuitInfos("ADC|" + adc + "|DAC|" + Path.Combine(dir, "Dac.rtf"));
-                dialog.Show();
-                Application.DoEvents();
+                dialog = new DSCircuitDiagramDialog();
+                messages = HostJobsTests.Output(delegate
+                {
+                    dialog.SetCircuitInfos("ADC|" + adc + "|DAC|" + Path.Combine(dir, "Dac.rtf"));
+                    dialog.Show();
+                    Application.DoEvents();
+                });
+                TrackBar opacity = dialog.Controls.OfType<TrackBar>().Single();
+                Assert.Equal(40, opacity.Value);
+                opacity.Value = 60;
+                typeof(Form).GetMethod("OnDeactivate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { EventArgs.Empty });
             });
-            TrackBar opacity = dialog.Controls.OfType<TrackBar>().Single();
-            Assert.Equal(40, opacity.Value);
-            opacity.Value = 60;
-            typeof(Form).GetMethod("OnDeactivate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { EventArgs.Empty });
-            Environment.SetEnvironmentVariable("TORNETEC_SETTINGS_DIR", oldDir);
             ComboBox combo = dialog.Controls.OfType<ComboBox>().Single();
             RichTextBox text = dialog.Controls.OfType<RichTextBox>().Single();
             Assert.Equal(new object[] { "ADC", "DAC" }, combo.Items.Cast<object>().ToArray());
