@@ -94,7 +94,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                new EventHandler(OnDeviceInvisible);
 
             if (m_ConfigurationController != null && dh is IRpDeviceHandle)
-                m_ConfigurationController.messageWrapper.Submit(new ObserseRapidPro(dh.SerialNumber));
+                m_ConfigurationController.messageWrapper.Submit(new ObserveRapidPro(dh.SerialNumber));
             if (m_ConfigurationController != null && dh is IHilDeviceHandle)
                 m_ConfigurationController.messageWrapper.Submit(new ObserveHILDevice(dh.Inventory.Name));
 

@@ -1094,14 +1094,14 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                             }
                             else if (advancedConfiguration)
                             {
-                                Messages.ProcessoeExeMode ProcessorRunMsg = new Messages.ProcessoeExeMode();
+                                Messages.ProcessorExeMode ProcessorRunMsg = new Messages.ProcessorExeMode();
                                 this.messageWrapper.Submit(ProcessorRunMsg);
                                 PropertyConfigurator.ReadOnlyStatus = false;
                             }
                             else
                             {
-                                Messages.SetupApllRunning ApllRunMsg = new Messages.SetupApllRunning();
-                                this.messageWrapper.Submit(ApllRunMsg);
+                                Messages.SetupApplRunning ApplRunMsg = new Messages.SetupApplRunning();
+                                this.messageWrapper.Submit(ApplRunMsg);
                                 PropertyConfigurator.ReadOnlyStatus = true;
                             }
 

@@ -2,10 +2,10 @@ using torneTec.Common.MessageHandler;
 
 namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.Messages
 {
-//Class ProcessoeExeMode : Implements the ProcessoeExeMode
-	public class ProcessoeExeMode : BaseMessage
+//Class ProcessorExeMode : Implements the ProcessorExeMode
+	public class ProcessorExeMode : BaseMessage
 	{	
-		public ProcessoeExeMode() : base(Severity.Information)
+		public ProcessorExeMode() : base(Severity.Information)
 		{
 			ModuleName = "Configuration Manager";
 			MainModuleNumber = 201;

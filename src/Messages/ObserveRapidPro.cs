@@ -2,10 +2,10 @@ using torneTec.Common.MessageHandler;
 
 namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.Messages
 {
-//Class ObserseRapidPro : Implements the ObserseRapidPro
-	public class ObserseRapidPro : BaseMessage
+//Class ObserveRapidPro : Implements the ObserveRapidPro
+	public class ObserveRapidPro : BaseMessage
 	{	
-		public ObserseRapidPro(object param1) : base(Severity.Information)
+		public ObserveRapidPro(object param1) : base(Severity.Information)
 		{
 			ModuleName = "Configuration Manager";
 			MainModuleNumber = 201;

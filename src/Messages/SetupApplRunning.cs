@@ -2,10 +2,10 @@ using torneTec.Common.MessageHandler;
 
 namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.Messages
 {
-//Class SetupApllRunning : Implements the SetupApllRunning
-	public class SetupApllRunning : BaseMessage
+//Class SetupApplRunning : Implements the SetupApplRunning
+	public class SetupApplRunning : BaseMessage
 	{	
-		public SetupApllRunning() : base(Severity.Warning)
+		public SetupApplRunning() : base(Severity.Warning)
 		{
 			ModuleName = "Configuration Manager";
 			MainModuleNumber = 201;
