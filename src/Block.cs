@@ -222,7 +222,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         }
         //Write Connected pins To File
         
-        internal void WriteConnectedPinsTofile(XmlWriter textWriter)
+        internal void WriteConnectedPinsToFile(XmlWriter textWriter)
         {
             //Write Right Pin
             foreach (SignalChainItem item in rightPins)
@@ -239,7 +239,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                 Block b = item as Block;
                 if (b != null)
                 {
-                    b.WriteConnectedPinsTofile(textWriter);
+                    b.WriteConnectedPinsToFile(textWriter);
                 }
 
             }
@@ -259,7 +259,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                 Block b = item as Block;
                 if (b != null)
                 {
-                    b.WriteConnectedPinsTofile(textWriter);
+                    b.WriteConnectedPinsToFile(textWriter);
                 }
             }
         }
@@ -280,7 +280,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             }
         }
 
-        internal void AddLeftSublocks(SignalChainItem SigItem)
+        internal void AddLeftSubblocks(SignalChainItem SigItem)
         {
             if (leftPins != null)
             {
@@ -297,7 +297,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 
         #region To Add Right Pins
 
-        internal void AddRightSublocks(SignalChainItem SigItem)
+        internal void AddRightSubblocks(SignalChainItem SigItem)
         {
             if (rightPins != null)
             {

@@ -57,7 +57,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         /// <summary>
         /// controller object which handles the model to a range of applications.
         /// </summary>
-        public DsConfigurationController ConfigurationCotroller
+        public DsConfigurationController ConfigurationController
         {
             get { return m_ConfigController; }
             set { m_ConfigController = value; }
@@ -73,7 +73,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         public void ExecuteCommand(CmdID iD)
         {
             //Get the command from the action provider for the ID and invoke Operate() method for the specified command.
-            ConfigurationCotroller.CmnCmdProvider.GetActionByID(iD)?.DoOp(string.Empty);
+            ConfigurationController.CmnCmdProvider.GetActionByID(iD)?.DoOp(string.Empty);
         }
 
         /// <summary>
@@ -85,11 +85,11 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         {
             enabled = false;
 
-            if (ConfigurationCotroller.CmnCmdProvider.GetActionByID(iD) == null)
+            if (ConfigurationController.CmnCmdProvider.GetActionByID(iD) == null)
                 return;
 
             //Enabled state is determined using OpMakesSense() method of the command corresponds to specific ID.
-            enabled = ConfigurationCotroller.CmnCmdProvider.GetActionByID(iD).OpMakesSense(string.Empty);
+            enabled = ConfigurationController.CmnCmdProvider.GetActionByID(iD).OpMakesSense(string.Empty);
         }
         #endregion
 

@@ -477,7 +477,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             gMI.AccessibleName = gMI.Name;
             gMI.AccessibleDescription = "ShowWorkingView";
 
-            gMI.Click += new EventHandler( (o,e) => m_cfgController.WindowManager.BringWorkingAreaToForce(selectedWorkingViews));
+            gMI.Click += new EventHandler( (o,e) => m_cfgController.WindowManager.BringWorkingAreaToFront(selectedWorkingViews));
             MenuHelper.AddMenuItem(menu, gMI);
 
          }

@@ -80,7 +80,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                     // only for working areas
                     if (m_EventOriginator.ViewID == (int)WND_PURPOSE.WorkingViewManager)
                     {
-                        m_EventOriginator.ConfigurationController.WindowManager.BringWorkingAreaToForce(treeView.SelectionReadSet);
+                        m_EventOriginator.ConfigurationController.WindowManager.BringWorkingAreaToFront(treeView.SelectionReadSet);
                     }
                     else
                     {

@@ -30,9 +30,9 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
     {
       m_EventOriginator = Originator;
 
-      this.KeyDownFunctor = DefautKeyDown;
-      this.KeyPressFunctor = DefautKeyPress;
-      this.KeyUpFunctor = DefautKeyUp;
+      this.KeyDownFunctor = DefaultKeyDown;
+      this.KeyPressFunctor = DefaultKeyPress;
+      this.KeyUpFunctor = DefaultKeyUp;
     }
     #endregion Constructor
 
@@ -41,7 +41,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
     /// <summary>
     /// default Function to handle KeyDown Events for TreeView-Controls
     /// </summary>
-    private void DefautKeyDown( object sender, ViewControllerEventArgs eA)
+    private void DefaultKeyDown( object sender, ViewControllerEventArgs eA)
     {
       KeyEventArgs oKeyArgs = eA.OriginalEventArgs as KeyEventArgs;
       oKeyArgs.Handled = true;
@@ -97,7 +97,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 
             if (m_EventOriginator.ViewID == ( int) WND_PURPOSE.WorkingViewManager)
             {
-              m_EventOriginator.ConfigurationController.WindowManager.BringWorkingAreaToForce(treeSender.SelectionReadSet);
+              m_EventOriginator.ConfigurationController.WindowManager.BringWorkingAreaToFront(treeSender.SelectionReadSet);
               return;
             }
 
@@ -111,7 +111,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         case (int) Keys.Delete:
           if ((treeSender != null) && (m_EventOriginator.ViewID == (int) WND_PURPOSE.WorkingViewManager))
           {
-            ICollection<IArrangement> deletableArrangemnets = new List<IArrangement>();
+            ICollection<IArrangement> deletableArrangements = new List<IArrangement>();
             if (treeSender == null)
               return;
 
@@ -120,11 +120,11 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
               var selectObject = selectedObjs as IArrangement;
               if (selectObject != null)
               {
-                deletableArrangemnets.Add(selectObject);
+                deletableArrangements.Add(selectObject);
               }
             }
 
-            foreach (IArrangement arrangementToDel in deletableArrangemnets)
+            foreach (IArrangement arrangementToDel in deletableArrangements)
             {
               if ((arrangementToDel != null) && 
                 ((arrangementToDel.Name != DataModel.GlobalWorkingViewName) && 
@@ -182,7 +182,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
     /// <summary>
     /// default Function to handle KeyPress Events for TreeView-Controls
     /// </summary>
-    private void DefautKeyPress( object sender, ViewControllerEventArgs eA)
+    private void DefaultKeyPress( object sender, ViewControllerEventArgs eA)
     {
       DefaultViewControllerKey<object>.DefaultKeyPressEventHandler(sender, eA, "ConfigurationManager.DSBaseViewControllerKey");
     }
@@ -190,7 +190,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
     /// <summary>
     /// default Function to handle KeyUp Events for TreeView-Controls
     /// </summary>
-    private void DefautKeyUp( object sender, ViewControllerEventArgs eA)
+    private void DefaultKeyUp( object sender, ViewControllerEventArgs eA)
     {
       DefaultViewControllerKey<object>.DefaultKeyUpEventHandler(sender, eA, "ConfigurationManager.DSBaseViewControllerKey");
     }

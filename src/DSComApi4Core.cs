@@ -603,7 +603,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             }
         }
 
-        public static System.Windows.Forms.DialogResult GetFullPathByTORNETECOpenfileDialog(string directory, string filter, out string fullPath)
+        public static System.Windows.Forms.DialogResult GetFullPathByTORNETECOpenFileDialog(string directory, string filter, out string fullPath)
         {
             using (System.Windows.Forms.OpenFileDialog dialog = new System.Windows.Forms.OpenFileDialog())
             {

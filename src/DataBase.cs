@@ -94,7 +94,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                         IBlock blockCore = leftTopElementObj.CoreObject as IBlock;
                         subBlock.ID = blockCore.Id;
                         subBlock.ParentObject = ParentBlock;
-                        ParentBlock.AddLeftSublocks(subBlock);
+                        ParentBlock.AddLeftSubblocks(subBlock);
 
                         InitializeItem(subBlock, leftTopElementObj);
 
@@ -168,7 +168,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                         IBlock blockCore = rightTopElementObj.CoreObject as IBlock;
                         subBlock.ID = ParentBlock.ID + rightTopElementObj.ToString(); ;
                         subBlock.ParentObject = ParentBlock;
-                        ParentBlock.AddRightSublocks(subBlock);
+                        ParentBlock.AddRightSubblocks(subBlock);
 
                         InitializeItem(subBlock, rightTopElementObj);
 
@@ -192,7 +192,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             }
         }
 
-        public static String DefultColumnName
+        public static String DefaultColumnName
         {
             get
             {
@@ -367,7 +367,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             {
                 foreach (Block block in column.BlockList)
                 {
-                    block.WriteConnectedPinsTofile(textWriter);
+                    block.WriteConnectedPinsToFile(textWriter);
                 }
             }
         }

@@ -790,7 +790,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             ActionFactory actionFactory = new ActionFactory(this);
             foreach (CmdID id in Enum.GetValues(typeof(CmdID)))
                 actionFactory.CreateAction(id.ToString(), id);
-            Command.GetInstance.ConfigurationCotroller = this;
+            Command.GetInstance.ConfigurationController = this;
 
             //Create CoreAccess component; to communicate with Core
             this.m_CoreAccess = DSCoreAccess.CoreAccessInstance;
@@ -1959,12 +1959,12 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         public void CompareConfFileToApplicationType(string file, int ApplicationType, out bool bcompatible)
         {
             bcompatible = false;
-            IConfigurationCompare toplogyCompare = this.m_ConfigurationComparer.GetConfigurationComparer();
+            IConfigurationCompare topologyCompare = this.m_ConfigurationComparer.GetConfigurationComparer();
             object exInfo = null; // additional string
 
-            if (toplogyCompare == null)
+            if (topologyCompare == null)
                 return;
-            bcompatible = toplogyCompare.Match(file, ApplicationType, ref exInfo);
+            bcompatible = topologyCompare.Match(file, ApplicationType, ref exInfo);
             if (bcompatible == true)
                 return;
         }

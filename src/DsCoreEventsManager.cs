@@ -22,7 +22,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         private bool m_bregisteredForTreechangedEvent;
         private bool m_bregisteredForArrangementChanged;
         private bool m_bregisteredForProgressEvent;
-        private bool m_bregisterdForConfChangedEvent;
+        private bool m_bregisteredForConfChangedEvent;
         private bool m_bregisteredForBlockChangedEvent;
 
         public DsCoreEventsManager(DsConfigurationController con)
@@ -297,7 +297,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                     if (ica_iface != null)
                     {
                         ica_iface.ConfigurationDirty += new ICoreApplicationEvents_ConfigurationDirty(iCAPE_ConfigurationDirty);
-                        m_bregisterdForConfChangedEvent = true;
+                        m_bregisteredForConfChangedEvent = true;
                     }
                 }           
             }
@@ -316,7 +316,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         /// </summary>
         public void UnRegisterForConfigurationChangedEvents()
         {
-            if (m_bregisterdForConfChangedEvent)
+            if (m_bregisteredForConfChangedEvent)
             {
                 if (m_Controller.ActiveApplication != null)
                 {
@@ -327,7 +327,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                         if (ica_iface != null)
                         {
                             ica_iface.ConfigurationDirty -= new ICoreApplicationEvents_ConfigurationDirty(iCAPE_ConfigurationDirty);
-                            m_bregisterdForConfChangedEvent = false;
+                            m_bregisteredForConfChangedEvent = false;
                         }
                     }
                 }

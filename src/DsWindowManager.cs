@@ -521,7 +521,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 		}
 
         // show or create workingarea
-        public void BringWorkingAreaToForce(IEnumerable<object> selectedWorkingViews)
+        public void BringWorkingAreaToFront(IEnumerable<object> selectedWorkingViews)
         {
 
             string newWAName = "";

@@ -956,7 +956,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         private void PreferencesSelectionChanged(IReadSet<Object> rs)
         {
             UpdateDescriptionBox(String.Empty, String.Empty);
-            DSWorkingViewPreferencesBase builtInPref = GetBuildInPreferences();
+            DSWorkingViewPreferencesBase builtInPref = GetBuiltInPreferences();
             DSWorkingViewPreferencesBase currentPref = GetCurrentDefaultPreferences();
             m_btApplyToNewWorkingViews.Enabled = false;
             m_btRemove.Enabled = true;
@@ -982,10 +982,10 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         }
 
         /// <summary>
-        /// Returns the buid-in working view preferences.
+        /// Returns the built-in working view preferences.
         /// </summary>
-        /// <returns>The buit-in working view preferences.</returns>
-        private DSWorkingViewPreferencesBase GetBuildInPreferences()
+        /// <returns>The built-in working view preferences.</returns>
+        private DSWorkingViewPreferencesBase GetBuiltInPreferences()
         {
             foreach (DSWorkingViewPreferencesBase p in m_onWorkPreferences)
             {

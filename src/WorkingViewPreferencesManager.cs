@@ -212,7 +212,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews {
             }
 
             string fullpath;
-            if (Serializer.GetFullPathByTORNETECOpenfileDialog(strWorkingDirectory, FileFilter, out fullpath) == DialogResult.OK) {
+            if (Serializer.GetFullPathByTORNETECOpenFileDialog(strWorkingDirectory, FileFilter, out fullpath) == DialogResult.OK) {
 
                 List<DSWorkingViewPreferencesBase> importedPref = ReadFromFile(fullpath, Version, StorageCustomFileID);
                 if (importedPref != null && importedPref.Count > 0) { 

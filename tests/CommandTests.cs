@@ -29,7 +29,7 @@ namespace ConfigurationManagerViews.Tests
         private static ColumnSchematic<object> OpenWorkingArea(HostWindow host)
         {
             DsWindowManager windows = host.Controller.WindowManager;
-            windows.BringWorkingAreaToForce(new object[] { host.Controller.SystemConfiguration.GetArrangementByName("Brake") });
+            windows.BringWorkingAreaToFront(new object[] { host.Controller.SystemConfiguration.GetArrangementByName("Brake") });
             Commands.ExecuteCommand(CmdID.AutoFitWidthModeOff);
             return ((DSMDIGraphicalView)windows.TopWindow).ColumnSchematic;
         }

@@ -117,7 +117,7 @@ namespace ConfigurationManagerViews.Tests
         {
             DsWindowManager windows = host.Controller.WindowManager;
             foreach (IArrangement view in views)
-                windows.BringWorkingAreaToForce(new object[] { view });
+                windows.BringWorkingAreaToFront(new object[] { view });
             TreeView list = (TreeView)windows.WorkingViews.TreeView.TreeViewImplementation;
             Select(windows.WorkingViews.TreeView, views[0]);
             foreach (TreeNode node in list.Nodes.Cast<TreeNode>().Where(n => views.Skip(1).Any(view => view.Name == n.Text)))
@@ -216,7 +216,7 @@ namespace ConfigurationManagerViews.Tests
 
             DSMDIGraphicalView area = Assert.Single(windows.WorkingAreaList);
             Assert.Same(engine, area.UsedWorkingView);
-            windows.BringWorkingAreaToForce(new object[] { host.Controller.SystemConfiguration.GetArrangementByName("Brake") });
+            windows.BringWorkingAreaToFront(new object[] { host.Controller.SystemConfiguration.GetArrangementByName("Brake") });
             Assert.NotSame(area, windows.TopWindow);
             Form frame = host.MdiChildren.Single(f => f.Text == "Engine:1");
             frame.Activate();
@@ -302,7 +302,7 @@ namespace ConfigurationManagerViews.Tests
             DsWindowManager windows = host.Controller.WindowManager;
             IArrangement brake = host.Controller.SystemConfiguration.GetArrangementByName("Brake");
             IArrangement engine = host.Controller.SystemConfiguration.GetArrangementByName("Engine");
-            windows.BringWorkingAreaToForce(new object[] { brake });
+            windows.BringWorkingAreaToFront(new object[] { brake });
             Assert.Single(windows.WorkingAreaList);
 
             DeleteWorkingViews(host, brake, engine);
@@ -344,9 +344,9 @@ namespace ConfigurationManagerViews.Tests
             {
                 HostWindow host = Open("HilProject.xml");
                 DsWindowManager windows = host.Controller.WindowManager;
-                windows.BringWorkingAreaToForce(new object[] { host.Controller.SystemConfiguration.GetArrangementByName("Engine") });
+                windows.BringWorkingAreaToFront(new object[] { host.Controller.SystemConfiguration.GetArrangementByName("Engine") });
                 windows.ShowCnfTreeView("Table View", "Model Topology");
-                windows.BringWorkingAreaToForce(new object[] { host.Controller.SystemConfiguration.GetArrangementByName("Brake") });
+                windows.BringWorkingAreaToFront(new object[] { host.Controller.SystemConfiguration.GetArrangementByName("Brake") });
                 host.MdiChildren.Single(f => f.Text == "HWResouceBrowser").Activate();
                 string output = Output(exit ? (Action)host.Close : host.CloseProject);
                 Assert.DoesNotContain("Exception", output);
@@ -367,7 +367,7 @@ namespace ConfigurationManagerViews.Tests
             IBlock brake = host.Controller.SystemConfiguration.Blocks.Single(b => b.Name == "Brake");
             Select(windows.DeviceBrowser.TreeView, brake.TreeItem);
             Key(windows.DeviceBrowser.TreeView, Keys.Control | Keys.C);
-            windows.BringWorkingAreaToForce(new object[] { engine });
+            windows.BringWorkingAreaToFront(new object[] { engine });
             // Ctrl+V in the area's frame, as Windows Forms raises it there (the frame previews its controls' keys)
             Form frame = host.MdiChildren.Single(f => f.Text == "Engine:1");
             Raise(frame, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.V));

@@ -72,7 +72,7 @@ namespace ConfigurationManagerViews.Tests
             string saved = RoundTrip("HilProject.xml", controller =>
             {
                 foreach (object arrangement in controller.SystemConfiguration.GetArrangements().Take(2))
-                    controller.WindowManager.BringWorkingAreaToForce(new[] { arrangement });
+                    controller.WindowManager.BringWorkingAreaToFront(new[] { arrangement });
                 Place(controller.WindowManager.CreateCnfTreeView("Table View", "Model Topology"));
             });
             Assert.Contains("<Tew VNe=\"Table View\" Hhy=\"Model Topology\" Fgs=\"0\" Smd=\"1\"", saved);

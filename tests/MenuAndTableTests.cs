@@ -123,7 +123,7 @@ namespace ConfigurationManagerViews.Tests
         {
             HostWindow host = Open("HilProject.xml");
             DsWindowManager windows = host.Controller.WindowManager;
-            windows.BringWorkingAreaToForce(new object[] { host.Controller.SystemConfiguration.GetArrangementByName("Brake") });
+            windows.BringWorkingAreaToFront(new object[] { host.Controller.SystemConfiguration.GetArrangementByName("Brake") });
             ColumnSchematic<object> schematic = ((DSMDIGraphicalView)windows.TopWindow).ColumnSchematic;
             IPort pressure = Block(host, "Brake").Ports.Single();
             IPort input = Block(host, "BrakePressureIn").Ports.Single();

@@ -114,7 +114,7 @@ namespace ConfigurationManagerViews.Tests
         {
             HostWindow host = HostJobsTests.Open("HilProject.xml");
             IArrangement engine = host.Controller.SystemConfiguration.GetArrangementByName("Engine");
-            host.Controller.WindowManager.BringWorkingAreaToForce(new object[] { engine });
+            host.Controller.WindowManager.BringWorkingAreaToFront(new object[] { engine });
             DSMDIGraphicalView area = host.Controller.WindowManager.WorkingAreaList.Single();
             DSWorkingViewPreferencesBase forNewViews = null;
             OnShown<DSWorkingViewPreferencesDialog>(d =>
@@ -146,7 +146,7 @@ namespace ConfigurationManagerViews.Tests
             // A working view opens with its set, any other with the set for new working views (auto fit on in both).
             DsWindowManager windows = host.Controller.WindowManager;
             foreach (string view in new[] { "Brake", "Overview" })
-                windows.BringWorkingAreaToForce(new object[] { host.Controller.SystemConfiguration.GetArrangementByName(view) });
+                windows.BringWorkingAreaToFront(new object[] { host.Controller.SystemConfiguration.GetArrangementByName(view) });
             ColumnSchematic<object> brake = windows.WorkingAreaList[1].ColumnSchematic, overview = windows.WorkingAreaList[2].ColumnSchematic;
             Assert.Equal(new object[] { LayoutMode.PushBlocksUpMode, true, 0.5f }, new object[] { brake.BlockLayoutMode, brake.FitToWidthMode, brake.LengthScale });
             Assert.Equal(new object[] { LayoutMode.AlignBlocksMode, true, 1.5f }, new object[] { overview.BlockLayoutMode, overview.FitToWidthMode, overview.LengthScale });

@@ -33,7 +33,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.Datastructure
             }
             Controller = con;
         }
-        public void Refresh(bool recursiv)
+        public void Refresh(bool recursive)
         {
             try
             {
