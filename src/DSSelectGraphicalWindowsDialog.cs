@@ -51,10 +51,10 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         /// <summary>
         /// Constructor.
         /// </summary>
-        /// <param name="fW">true = for Graphical Windows, false = for Windows</param>
-        public DSSelectGraphicalWindowsDialog(bool fW)
+        /// <param name="graphicalWindows">true = for Graphical Windows, false = for Windows</param>
+        public DSSelectGraphicalWindowsDialog(bool graphicalWindows)
         {
-            m_bgraphWindows = fW;
+            m_bgraphWindows = graphicalWindows;
             InitializeComponent();
             m_TreeView = new TreeView<object>();
             m_TreeView.Dock = DockStyle.Fill;

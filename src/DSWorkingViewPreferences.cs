@@ -53,16 +53,16 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         /// <summary>
         /// Internal used method for cloning of preferences given by reference
         /// </summary>
-        /// <param name="b">Original preferenes</param>
-        internal void CloneFrom(DSWorkingViewPreferencesBase b)
+        /// <param name="source">Original preferenes</param>
+        internal void CloneFrom(DSWorkingViewPreferencesBase source)
         {
-            PreferencesSetName = b.PreferencesSetName;
-            CurrentLayout = b.CurrentLayout;
-            CurrentHighlight = b.CurrentHighlight;
-            CurrentPortFilter = b.CurrentPortFilter;
-            AutofitToWidth = b.AutofitToWidth;
-            ZoomFactor = b.ZoomFactor;
-            IsDefaultSet = b.IsDefaultSet;
+            PreferencesSetName = source.PreferencesSetName;
+            CurrentLayout = source.CurrentLayout;
+            CurrentHighlight = source.CurrentHighlight;
+            CurrentPortFilter = source.CurrentPortFilter;
+            AutofitToWidth = source.AutofitToWidth;
+            ZoomFactor = source.ZoomFactor;
+            IsDefaultSet = source.IsDefaultSet;
         }
         /// <summary>
         /// Name of the preferences set to be displayed in the file property box in the scalar signal path

@@ -35,7 +35,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         /// the user preferences dialog. It is used to obtain identical objects for the
         /// sets of selected preference objects at different times.
         /// </summary>
-        private class MyEqualityComparer : EqualityComparer<Object>
+        private class PropertyNameEqualityComparer : EqualityComparer<Object>
         {
             public override bool Equals(Object x, Object y)
             {
@@ -517,12 +517,12 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                 DSWorkingViewPreferencesBase s = null;
                 if (m_tvPreferences.SelectionReadSet.Count == 1)
                 {
-                    System.Collections.Generic.IEnumerator<Object> eMP = m_tvPreferences.SelectionReadSet.GetEnumerator();
-                    if (eMP.Current == null)
+                    System.Collections.Generic.IEnumerator<Object> enumerator = m_tvPreferences.SelectionReadSet.GetEnumerator();
+                    if (enumerator.Current == null)
                     {
-                        eMP.MoveNext();
+                        enumerator.MoveNext();
                     }
-                    s = eMP.Current as DSWorkingViewPreferencesBase;
+                    s = enumerator.Current as DSWorkingViewPreferencesBase;
                 }
                 return s;
             }
@@ -653,12 +653,12 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             {
                 return;
             }
-            System.Collections.Generic.IEnumerator<Object> eMP = m_tvPreferences.SelectionReadSet.GetEnumerator();
-            if (eMP.Current == null)
+            System.Collections.Generic.IEnumerator<Object> enumerator = m_tvPreferences.SelectionReadSet.GetEnumerator();
+            if (enumerator.Current == null)
             {
-                eMP.MoveNext();
+                enumerator.MoveNext();
             }
-            DSWorkingViewPreferencesBase p = eMP.Current as DSWorkingViewPreferencesBase;
+            DSWorkingViewPreferencesBase p = enumerator.Current as DSWorkingViewPreferencesBase;
             if (p == null)
             {
                 return;
@@ -717,10 +717,10 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             m_topNodeForestPreferences = new StoreTopNodesEnumerableForestBase<Object>();
             m_tvPreferences.Forest = m_topNodeForestPreferences;
 
-            IProperty<Object, Object> p1 = PropertyCreator.DotNetProperty1<Object, Object>(
+            IProperty<Object, Object> nameProperty = PropertyCreator.DotNetProperty1<Object, Object>(
                 typeof(DSWorkingViewPreferencesBase).GetProperty("PreferencesSetName"), null);
-            p1.SetAdditionalInformation("Caption", Properties.Resources.ColumnHeaderAvailableLayouts);
-            m_tvPreferences.AddColumn(p1);
+            nameProperty.SetAdditionalInformation("Caption", Properties.Resources.ColumnHeaderAvailableLayouts);
+            m_tvPreferences.AddColumn(nameProperty);
 
             m_tvPreferences.SelectionReadSet.Changed += SelectionReadSetPreferencesSetsChanged;
             m_tvPreferences.ColumnAutoWidth = true;
@@ -790,7 +790,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 
             // Properties tree view
             m_tvProperties = new TreeView<Object>(
-                CompareEnumerables.GetEqualityComparer<Object, Object>(new MyEqualityComparer()));
+                CompareEnumerables.GetEqualityComparer<Object, Object>(new PropertyNameEqualityComparer()));
             m_tvProperties.Parent = m_splitTreeDescription.Panel1;
             m_tvProperties.Dock = DockStyle.Fill;
 
@@ -800,28 +800,28 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 
             m_topNodeForestProperties = new StoreTopNodesEnumerableForestBase<Object>();
 
-            FoldForest<Object, Object> f1 = new FoldForest<Object, object>(m_topNodeForestProperties,
-                new MyEqualityComparer(), null, null);
-            m_tvProperties.Forest = f1;
+            FoldForest<Object, Object> foldForest = new FoldForest<Object, object>(m_topNodeForestProperties,
+                new PropertyNameEqualityComparer(), null, null);
+            m_tvProperties.Forest = foldForest;
 
-            SimpleProperty<Object, Object> p2 = SimpleProperty<Object, Object>.CreateWithDictionary();
-            p2.SetGetterFunction(CalculatePropertyDisplayName);
-            FoldProperty<Object, Object, Object, Object> pronly1 = new FoldProperty<Object, Object, Object, Object>(p2, null);
-            pronly1.SetAdditionalInformation("Caption", Properties.Resources.PreferencesColumnTitel);
-            m_tvProperties.AddColumn(pronly1);
+            SimpleProperty<Object, Object> displayNameProperty = SimpleProperty<Object, Object>.CreateWithDictionary();
+            displayNameProperty.SetGetterFunction(CalculatePropertyDisplayName);
+            FoldProperty<Object, Object, Object, Object> nameColumn = new FoldProperty<Object, Object, Object, Object>(displayNameProperty, null);
+            nameColumn.SetAdditionalInformation("Caption", Properties.Resources.PreferencesColumnTitel);
+            m_tvProperties.AddColumn(nameColumn);
 
-            IProperty<Object, Object> p3 = PropertyCreator.DotNetProperty<Object, Object>(
+            IProperty<Object, Object> valueProperty = PropertyCreator.DotNetProperty<Object, Object>(
                 null, CalculateITypeForProperty);
-            FoldProperty<Object, Object, Object, Object> pr1 = new FoldProperty<Object, Object, Object, Object>(p3, null);
-            pr1.SetAdditionalInformation("Caption", "Settings");
+            FoldProperty<Object, Object, Object, Object> settingsColumn = new FoldProperty<Object, Object, Object, Object>(valueProperty, null);
+            settingsColumn.SetAdditionalInformation("Caption", "Settings");
             // Width for the editor to be usable
-            pr1.SetAdditionalInformation("Width", 180);
-            m_tvProperties.AddColumn(pr1);
+            settingsColumn.SetAdditionalInformation("Width", 180);
+            m_tvProperties.AddColumn(settingsColumn);
 
             m_tvProperties.ColumnAutoWidth = true;
-            Set<Object> s1 = new OneValueSet<Object>();
-            m_tvProperties.SelectionChangeSet = s1;
-            m_tvProperties.SelectionReadSet = s1;
+            Set<Object> selectionSet = new OneValueSet<Object>();
+            m_tvProperties.SelectionChangeSet = selectionSet;
+            m_tvProperties.SelectionReadSet = selectionSet;
 
             m_tvProperties.SelectionReadSet.Changed += SelectionReadSetPropertiesChanged;
         }
@@ -971,14 +971,14 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                     m_btApplyToNewWorkingViews.Enabled = true;
                 }
             }
-            ObjectPropertiesForest<Object> f = new ObjectPropertiesForest<object>();
+            ObjectPropertiesForest<Object> propertiesForest = new ObjectPropertiesForest<object>();
 
-            FunctorApplyEnumerable<Object, IEnumerable<Object>> f1 =
-                new FunctorApplyEnumerable<object, IEnumerable<object>>(f.Children, rs);
+            FunctorApplyEnumerable<Object, IEnumerable<Object>> childrenPerSelection =
+                new FunctorApplyEnumerable<object, IEnumerable<object>>(propertiesForest.Children, rs);
 
-            JoinEnumerables<Object> e1 = new JoinEnumerables<object>(f1);
+            JoinEnumerables<Object> allChildren = new JoinEnumerables<object>(childrenPerSelection);
 
-            m_topNodeForestProperties.SetTopNodes(e1);
+            m_topNodeForestProperties.SetTopNodes(allChildren);
         }
 
         /// <summary>
@@ -1016,32 +1016,32 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         /// <summary>
         /// Invokes PreferencesSelectionChanged if another preferences object is selected.
         /// </summary>
-        /// <param name="t1">The changed left read set.</param>
-        /// <param name="t2"></param>
-        private void SelectionReadSetPreferencesSetsChanged(IReadSet<Object> t1, ReadSetChangedEventArgs<Object> t2)
+        /// <param name="readSet">The changed left read set.</param>
+        /// <param name="e"></param>
+        private void SelectionReadSetPreferencesSetsChanged(IReadSet<Object> readSet, ReadSetChangedEventArgs<Object> e)
         {
-            this.PreferencesSelectionChanged(t1);
+            this.PreferencesSelectionChanged(readSet);
         }
 
         /// <summary>
         /// Updated the description box of the right side of the dialog if another working view preferences object is selected.
         /// </summary>
         /// <param name="sender">The changed right read set.</param>
-        /// <param name="t2"></param>
-        private void SelectionReadSetPropertiesChanged(Object sender, ReadSetChangedEventArgs<Object> t2)
+        /// <param name="e"></param>
+        private void SelectionReadSetPropertiesChanged(Object sender, ReadSetChangedEventArgs<Object> e)
         {
             IReadSet<Object> rs = (IReadSet<Object>)sender;
-            long c1 = rs.Count;
-            if (c1 > 1 || c1 <= 0)
+            long count = rs.Count;
+            if (count > 1 || count <= 0)
             {
                 return;
             }
-            System.Collections.Generic.IEnumerator<Object> eMP = rs.GetEnumerator();
-            if (eMP.Current == null)
+            System.Collections.Generic.IEnumerator<Object> enumerator = rs.GetEnumerator();
+            if (enumerator.Current == null)
             {
-                eMP.MoveNext();
+                enumerator.MoveNext();
             }
-            System.Collections.Generic.IEnumerable<Object> col = eMP.Current as System.Collections.Generic.IEnumerable<Object>;
+            System.Collections.Generic.IEnumerable<Object> col = enumerator.Current as System.Collections.Generic.IEnumerable<Object>;
             if (col != null)
             {
                 System.Collections.Generic.IEnumerator<Object> eCol = col.GetEnumerator();
@@ -1103,8 +1103,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             {
                 return null;
             }
-            PropertyInfo pI = p.Second;
-            return this.GetPropertyDisplayName(pI);
+            return this.GetPropertyDisplayName(p.Second);
         }
 
         /// <summary>
@@ -1237,8 +1236,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         /// </summary>
         private void OnHelp()
         {
-            HelpEventArgs hEA = new HelpEventArgs(m_btHelp.Location);
-            OnHelpRequested(hEA);
+            OnHelpRequested(new HelpEventArgs(m_btHelp.Location));
         }
 
         /// <summary>
@@ -1246,8 +1244,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         /// </summary>
         private void OnAddPreferences()
         {
-            DSWorkingViewPreferences w1 = new DSWorkingViewPreferences();
-            AddPreferencesSet(w1);
+            AddPreferencesSet(new DSWorkingViewPreferences());
         }
 
         /// <summary>
@@ -1354,10 +1351,10 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             {
                 if (m_prefManager != null)
                 {
-                    QuestionDefaultPreferencesSetRemove previewQ = new QuestionDefaultPreferencesSetRemove(pref.PreferencesSetName);
-                    Object r = m_prefManager.ConfigurationController.messageWrapper.Submit(previewQ);
+                    QuestionDefaultPreferencesSetRemove question = new QuestionDefaultPreferencesSetRemove(pref.PreferencesSetName);
+                    Object answer = m_prefManager.ConfigurationController.messageWrapper.Submit(question);
 
-                    if ((DialogResultCode)r != DialogResultCode.Yes)
+                    if ((DialogResultCode)answer != DialogResultCode.Yes)
                     {
                         return;
                     }
