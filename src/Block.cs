@@ -288,7 +288,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                 if (BlockContainer != null)
                 {
                     BlockContainer.ParentObject = this;
-                    leftPins.Add(BlockContainer as SignalChainItem);
+                    leftPins.Add(BlockContainer);
                 }
 
             }
@@ -305,7 +305,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                 if (BlockContainer != null)
                 {
                     BlockContainer.ParentObject = this;
-                    rightPins.Add(BlockContainer as SignalChainItem);
+                    rightPins.Add(BlockContainer);
                 }
 
             }

@@ -47,9 +47,9 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             }
         }
 
-        private void InitializeItem(Block ParentBlock, IColumnSchematicItem<Object> obj)
+        private void InitializeItem(Block ParentBlock, IColumnSchematicItem<Object> blockItem)
         {
-            IForest<IColumnSchematicItem<Object>> leftForest = m_colSchem.LeftPinsOfBlock(obj);
+            IForest<IColumnSchematicItem<Object>> leftForest = m_colSchem.LeftPinsOfBlock(blockItem);
 
             if (leftForest != null && leftForest.TopNodes != null)
             {
@@ -102,7 +102,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                 }
             }
 
-            IForest<IColumnSchematicItem<Object>> rightForest = m_colSchem.RightPinsOfBlock(obj);
+            IForest<IColumnSchematicItem<Object>> rightForest = m_colSchem.RightPinsOfBlock(blockItem);
 
             if (rightForest != null && rightForest.TopNodes != null)
             {
@@ -258,11 +258,9 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             saveFile.Title = "Create an xml File";
             saveFile.Filter = "xml files (*.xml)|*.xml|All files(*.*)|*.*";
             
-            string fileName = string.Empty;
             if (saveFile.ShowDialog() == DialogResult.OK)
             {
-                fileName = saveFile.FileName;
-                CreateAndFillSignalchain(fileName);
+                CreateAndFillSignalchain(saveFile.FileName);
             }
         }
 
@@ -435,11 +433,9 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 
         private void AddColumns(int numberOfColumns)
         {
-            Column column = null;
             for(int i = 0; i < numberOfColumns; i++)
             {
-                column = new Column();
-                m_columnList.Add(column);
+                m_columnList.Add(new Column());
             }
         }
 

@@ -111,17 +111,14 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             if (parentObject == null)
                 return;
 
-            string s = "Right";
+            string side = "Right";
             if (isLeft)
-                s = "Left";
-
-            string a = s;
-            a += "Pins";
+                side = "Left";
             
             Block block = parentObject as Block;
             textWriter.WriteStartElement("ParentProperty");
             textWriter.WriteAttributeString("ID", ID);
-            textWriter.WriteAttributeString("Property", a);
+            textWriter.WriteAttributeString("Property", side + "Pins");
             textWriter.WriteString(block.ID);
             textWriter.WriteEndElement();
 
@@ -141,21 +138,21 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 
         public void WriteConnectedPinsToFile(XmlWriter textWriter)
         {
-            string pinIdPrefix = "SignalChainConnection_";
+            string connectionIdPrefix = "SignalChainConnection_";
             foreach (Pin pin in ConnectedPins)
             {
                 TestDataBase.ConnectionCounter++;
 
-                string pinId = pinIdPrefix + TestDataBase.ConnectionCounter.ToString();
+                string connectionId = connectionIdPrefix + TestDataBase.ConnectionCounter.ToString();
 
                 textWriter.WriteStartElement("ParentProperty");
-                textWriter.WriteAttributeString("ID", pinId);
+                textWriter.WriteAttributeString("ID", connectionId);
                 textWriter.WriteAttributeString("Property", "Pin1");
                 textWriter.WriteString(ID);
                 textWriter.WriteEndElement();
 
                 textWriter.WriteStartElement("ParentProperty");
-                textWriter.WriteAttributeString("ID", pinId);
+                textWriter.WriteAttributeString("ID", connectionId);
                 textWriter.WriteAttributeString("Property", "Pin2");
                 textWriter.WriteString(pin.ID);
                 textWriter.WriteEndElement();
