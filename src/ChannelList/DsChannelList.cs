@@ -77,14 +77,14 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.ChannelList
         {
             // acquire service provider to find env accessor
             torneTec.Common.ServiceProvider.ServiceProvider serviceProvider = new torneTec.Common.ServiceProvider.ServiceProvider();
-            IEnvironmentAccessor m_environmentAccessor = null;
-            object tmpObj = serviceProvider.GetService(typeof(IEnvironmentAccessor).GUID);
-            if (tmpObj != null)
+            IEnvironmentAccessor environmentAccessor = null;
+            object service = serviceProvider.GetService(typeof(IEnvironmentAccessor).GUID);
+            if (service != null)
             {
-                m_environmentAccessor = tmpObj as IEnvironmentAccessor;
-                if (m_environmentAccessor != null)
+                environmentAccessor = service as IEnvironmentAccessor;
+                if (environmentAccessor != null)
                 {
-                    return m_environmentAccessor.ApplicationSettingsPath;
+                    return environmentAccessor.ApplicationSettingsPath;
                 }
             }
             return string.Empty;
@@ -223,10 +223,10 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.ChannelList
                                                     continue;
                                                 }
 
-                                                bool val = sblock.IsUsed;
+                                                bool isUsed = sblock.IsUsed;
 
 
-                                                if (val)
+                                                if (isUsed)
                                                 {
                                                     lvi.Checked = true;
                                                 }
@@ -244,7 +244,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.ChannelList
 
                                                 Listview.CheckChanged = false;
 
-                                                if (Controller.FilterSelectedChannels == false || val)
+                                                if (Controller.FilterSelectedChannels == false || isUsed)
                                                 {
                                                     if (((int)module.Block.BlockState & 2) != 0)
                                                     {

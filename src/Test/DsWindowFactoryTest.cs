@@ -90,8 +90,8 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.Test
 
 		public void OnEraseBackground(Int32 left, Int32 top, Int32 right, Int32 bottom)
 		{
-			System.Drawing.Rectangle rectInflated = new System.Drawing.Rectangle(left, top, right - left, bottom - top);
-            this.Invalidate(rectInflated, true);
+			System.Drawing.Rectangle invalidRect = new System.Drawing.Rectangle(left, top, right - left, bottom - top);
+            this.Invalidate(invalidRect, true);
 		}
 
 		public void SetFocus()
