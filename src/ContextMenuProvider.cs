@@ -310,11 +310,11 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
          if (browser.CompareTo(fbName) == 0)
          {
             string fbPhys = " " + Resources.ResourceManager.GetString("FunctionPhysicalInterfaceDisplayName", m_cfgController.Language);
-            string fbBol = " " + Resources.ResourceManager.GetString("FunctionModelInterfaceDisplayName", m_cfgController.Language);
+            string fbModel = " " + Resources.ResourceManager.GetString("FunctionModelInterfaceDisplayName", m_cfgController.Language);
             AddShowInTableMenuItem(menu, env, "Open Physical Interface", browser + fbPhys, objectsToShow, false);
             AddShowInTableMenuItem(menu, env, "Open Physical Interface in new Window", browser + fbPhys, objectsToShow, true);
-            AddShowInTableMenuItem(menu, env, "Open Model Interface", browser + fbBol, objectsToShow, false);
-            AddShowInTableMenuItem(menu, env, "Open Model Interface in new Window", browser + fbBol, objectsToShow, true);
+            AddShowInTableMenuItem(menu, env, "Open Model Interface", browser + fbModel, objectsToShow, false);
+            AddShowInTableMenuItem(menu, env, "Open Model Interface in new Window", browser + fbModel, objectsToShow, true);
          }
          else
          {

@@ -33,34 +33,34 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
     {
       switch ( iD)
       {
-        case 3: //Arrangements
-        case 7: //Working views
+        case (int)WND_PURPOSE.WorkingViewManager: //Arrangements
+        case (int)WND_PURPOSE.TableView: //Working views
           CopyPasteHelper.InitCopyPasteDefault();
-          DefaultViewControllerDragDrop<object> dragDropTreeview1 = new DefaultViewControllerDragDrop<object>();
-          DefaultViewControllerDragDrop<object>.DragDropOnNode dropFunc1 = new DefaultViewControllerDragDrop<object>.DragDropOnNode();
-          dropFunc1.Install( dragDropTreeview1);
-          dropFunc1.SetDropOnFunctor( (t, v) =>
+          DefaultViewControllerDragDrop<object> dragDropTreeview = new DefaultViewControllerDragDrop<object>();
+          DefaultViewControllerDragDrop<object>.DragDropOnNode dropOnNode = new DefaultViewControllerDragDrop<object>.DragDropOnNode();
+          dropOnNode.Install( dragDropTreeview);
+          dropOnNode.SetDropOnFunctor( (t, v) =>
             {
-              IArrangement newArrangement = t as IArrangement;
+              IArrangement targetArrangement = t as IArrangement;
               IEnumerable<object> components = v as IEnumerable<object>;
-              if ((newArrangement == null) || (components == null))
+              if ((targetArrangement == null) || (components == null))
                 return;
 
-              torneTec.ConfigurationDesk.HCSAccess.ChangeData.SystemConfigurationChanger.DropOnWorkingView( newArrangement, components, m_EventOriginator.ConfigurationController.SystemConfiguration);
+              torneTec.ConfigurationDesk.HCSAccess.ChangeData.SystemConfigurationChanger.DropOnWorkingView( targetArrangement, components, m_EventOriginator.ConfigurationController.SystemConfiguration);
             }
           );
-          this.DragDropFunctor = dragDropTreeview1.DragDrop;
-          this.DragEnterFunctor = dragDropTreeview1.DragEnter;
-          this.DragLeaveFunctor = dragDropTreeview1.DragLeave;
-          this.GiveFeedbackDragFunctor = dragDropTreeview1.GiveFeedbackDrag;
-          this.QueryContinueDragFunctor = dragDropTreeview1.QueryContinueDrag;
-          this.StartDragFunctor = dragDropTreeview1.StartDrag;
+          this.DragDropFunctor = dragDropTreeview.DragDrop;
+          this.DragEnterFunctor = dragDropTreeview.DragEnter;
+          this.DragLeaveFunctor = dragDropTreeview.DragLeave;
+          this.GiveFeedbackDragFunctor = dragDropTreeview.GiveFeedbackDrag;
+          this.QueryContinueDragFunctor = dragDropTreeview.QueryContinueDrag;
+          this.StartDragFunctor = dragDropTreeview.StartDrag;
           this.DragOverFunctor = DefaultDragOverTreeview;          
           break;
 
-        case 4:
-        case 5:
-        case 6:
+        case (int)WND_PURPOSE.WorkingArea:
+        case (int)WND_PURPOSE.ChannelList:
+        case (int)WND_PURPOSE.HWResouceBrowser:
           this.StartDragFunctor = DefaultStartDragCS;
           this.DragOverFunctor = DefaultDragOverCS;         
           break;

@@ -54,11 +54,11 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         {
           case (int) Keys.C:
             #region
-            ISelectionProvider<object> rootBase = sender as ISelectionProvider<object>;
-            if (rootBase == null)
+            ISelectionProvider<object> selectionProvider = sender as ISelectionProvider<object>;
+            if (selectionProvider == null)
               return;
 
-            IReadSet<object> selectionReadSet = rootBase.SelectionReadSet;
+            IReadSet<object> selectionReadSet = selectionProvider.SelectionReadSet;
             if (selectionReadSet == null)
               return;
 
@@ -87,10 +87,10 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
       switch ( oKeyArgs.KeyValue)
       {
         case (int) Keys.Enter:
-          IEnumerable<object> idc3 = null;
+          IEnumerable<object> selection = null;
           if (treeSender != null)
           {
-            idc3 = treeSender.SelectionReadSet;
+            selection = treeSender.SelectionReadSet;
 
             if (treeSender.SelectionReadSet.Count > 1)
               break;
@@ -101,10 +101,10 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
               return;
             }
 
-            IEnumerator<object> idc3Enum = idc3.GetEnumerator();
-            if (idc3Enum.MoveNext())
+            IEnumerator<object> selectionEnum = selection.GetEnumerator();
+            if (selectionEnum.MoveNext())
             {
-              m_EventOriginator.ConfigurationController.Configure(idc3Enum.Current, Resources.ResourceManager.GetString("CONFIG_MGR", m_EventOriginator.ConfigurationController.Language));
+              m_EventOriginator.ConfigurationController.Configure(selectionEnum.Current, Resources.ResourceManager.GetString("CONFIG_MGR", m_EventOriginator.ConfigurationController.Language));
             }
           }
           return;
@@ -115,12 +115,12 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             if (treeSender == null)
               return;
 
-            foreach (object selectedObjs in treeSender.SelectionReadSet)
+            foreach (object selected in treeSender.SelectionReadSet)
             {
-              var selectObject = selectedObjs as IArrangement;
-              if (selectObject != null)
+              var arrangement = selected as IArrangement;
+              if (arrangement != null)
               {
-                deletableArrangements.Add(selectObject);
+                deletableArrangements.Add(arrangement);
               }
             }
 
@@ -143,9 +143,9 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             ContextMenuStrip cms = treeSender.ViewController.ContextMenu(sender, eA);
             if (cms != null)
             {
-              TreeList testTre = ((TreeViewBase)treeSender).TreeViewImplementation as TreeList;
-              System.Drawing.Point points = DsConfigurationController.GetContextMenuTopLeftForDevExpressBrowser(testTre);
-              cms.Show(testTre, points);
+              TreeList treeList = treeSender.TreeViewImplementation as TreeList;
+              System.Drawing.Point location = DsConfigurationController.GetContextMenuTopLeftForDevExpressBrowser(treeList);
+              cms.Show(treeList, location);
             }
           }
           return;
@@ -162,8 +162,8 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             {
               m_EventOriginator.ConfigurationController.WindowManager.WorkingViews.enableEditor = true;
                 
-              TreeList testTre = treeSender.TreeViewImplementation as TreeList;
-              testTre.ShowEditor();
+              TreeList treeList = treeSender.TreeViewImplementation as TreeList;
+              treeList.ShowEditor();
             }
             finally
             {                
