@@ -69,7 +69,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 
 		#region Constructor and methods related to Component tableview
 
-        private int count = 1;
+        private int nextWorkingViewNumber = 1;
 		///<summary> Main Constructor to initialize the <c>DSBaseTableWindow</c>. </summary>
 		///<param name="iD"> The IdConstant of the view. </param>
 		///<param name="controller"> The reference to the current controller. </param>
@@ -234,8 +234,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 			DataModel dataModel = DataModel.GetDataModel(datamodeliD);
 			PropData pd = dataModel.GetPropData("Browser");
 
-			ILevelledForest<object> f = dataModel.GetForest("Browser");
-			TreeView.LevelledForest = f;
+			TreeView.LevelledForest = dataModel.GetForest("Browser");
 
 			TreeView.ClearColumns();
 
@@ -314,8 +313,8 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                 ConfigurationController.WindowManager.WorkingViewTable.Clear();
                 foreach (IArrangement arrangement in arrangements)
                 {
-                    ConfigurationController.WindowManager.WorkingViewTable[arrangement] = count;
-                    count++;
+                    ConfigurationController.WindowManager.WorkingViewTable[arrangement] = nextWorkingViewNumber;
+                    nextWorkingViewNumber++;
                 }
             }
             (((TreeList)TreeView.TreeViewImplementation)).ShowingEditor += ShowingEditorEventHandler;
@@ -323,13 +322,13 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         }
 
 		/// <summary> Sets the look and feel style of the tree </summary>
-		/// <param name="newstyle">Lookandfeel style for tree</param>
+		/// <param name="styleName">Lookandfeel style for tree</param>
 		/// <param name="TreeView">Treeview</param>
-		private void SetTreeViewStyle(string newstyle, TreeView<object> TreeView)
+		private void SetTreeViewStyle(string styleName, TreeView<object> TreeView)
 		{
 			bool UseWindowsXPTheme = false;
 			DevExpress.LookAndFeel.LookAndFeelStyle newStyle = DevExpress.LookAndFeel.LookAndFeelStyle.Style3D;
-			switch (newstyle)
+			switch (styleName)
 			{
 				case "Default":
 				case "XP":
@@ -468,12 +467,11 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         /// <summary> Retrieves the icon state for the current item. </summary>
         /// <param name="pair">Pair containing the model item type and model item in the inner data.</param> 
         /// <returns>The image indicating the current state.</returns>
-        private object SetDefaultViewStateIcon(Pair<int, object> pair)
+        private object GetDefaultViewStateIcon(Pair<int, object> pair)
         {
-        	Pair<int, object> p = pair;
-            if (p != null)
+            if (pair != null)
             {
-                IArrangement a = p.Second as IArrangement;
+                IArrangement a = pair.Second as IArrangement;
                 if (a != null)
                 {
                     if (m_hasWorkingArea.ContainsKey(a) && m_hasWorkingArea[a] > 0)
@@ -499,7 +497,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             if (Prop == null)
             { // no default icon given -> set a default one
                 SimpleProperty<Pair<int, object>, object>  p = new SimpleProperty<Pair<int, object>, object>();
-                p.SetGetterFunction(delegate(Pair<int, object> pair) { return SetDefaultViewStateIcon(pair); });
+                p.SetGetterFunction(delegate(Pair<int, object> pair) { return GetDefaultViewStateIcon(pair); });
                 m_TreeView.StateIcon = p;
                 m_propIcon = p; // m_propIcon is used inside this event handler -> so it cant be replaced
             }
@@ -635,8 +633,8 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                 IArrangement arr = group as IArrangement;
                 if (arr != null)
                 {
-                    ConfigurationController.WindowManager.WorkingViewTable[arr] = count;
-                    count++;
+                    ConfigurationController.WindowManager.WorkingViewTable[arr] = nextWorkingViewNumber;
+                    nextWorkingViewNumber++;
                 }
             }
         }
@@ -662,23 +660,23 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         }
 
 		/// <summary>Implementation for Channel List tree</summary>
-		private void SelectionReadSet_Changed(torneTec.Common.Foundation.BasicDataStructureInterfaces.IReadSet<object> t1, torneTec.Common.Foundation.BasicDataStructureInterfaces.ReadSetChangedEventArgs<object> t2)
+		private void SelectionReadSet_Changed(torneTec.Common.Foundation.BasicDataStructureInterfaces.IReadSet<object> readSet, torneTec.Common.Foundation.BasicDataStructureInterfaces.ReadSetChangedEventArgs<object> e)
 		{
-			object[] tichild=new object[0];	
-			IEnumerator<object> uie = ((IEnumerable<object>)t1).GetEnumerator();
-			if (uie.MoveNext())
+			object[] treeItems=new object[0];	
+			IEnumerator<object> enumerator = ((IEnumerable<object>)readSet).GetEnumerator();
+			if (enumerator.MoveNext())
 			{
-				ITreeItem ti = uie.Current as ITreeItem;
+				ITreeItem ti = enumerator.Current as ITreeItem;
 				if(ti!=null)
 				{
-				GetTreeitem(ti,ref tichild);
+				CollectTreeItems(ti,ref treeItems);
 					if(ConfigurationController.WindowManager.ChannelList != null)
 					{
 						ISystemConfigurationComponent comp = ConfigurationController.SystemConfiguration.GetComponent( ComponentType.ComponentTypeHardware );
 						// if hardware not available channels can't be available 
 						if (comp.TreeRoots != null && comp.TreeRoots.Count > 0 )
 						{
-							ConfigurationController.WindowManager.ChannelList.ShowChannels((object[])tichild);
+							ConfigurationController.WindowManager.ChannelList.ShowChannels(treeItems);
 						}
 					}
 				}
@@ -689,25 +687,25 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 			}	
 		}
 		/// <summary> Collects a tree node and all of its sub nodes </summary>
-		/// <param name="tiParent">tree node.</param>
-		/// <param name="tichild">object array.</param>
-		private void GetTreeitem(ITreeItem tiParent, ref object[] tichild)
+		/// <param name="treeItem">tree node.</param>
+		/// <param name="treeItems">object array.</param>
+		private void CollectTreeItems(ITreeItem treeItem, ref object[] treeItems)
 		{
 			try {
-				Array.Resize<object>(ref tichild, tichild.Length+1);		// reserve a place for the new parameter object
-				tichild.SetValue(tiParent, tichild.Length-1);
+				Array.Resize<object>(ref treeItems, treeItems.Length+1);		// reserve a place for the new parameter object
+				treeItems.SetValue(treeItem, treeItems.Length-1);
 			}
 			catch
 			{}
 			try
 			{
-				if (tiParent != null)
+				if (treeItem != null)
 				{
-					if (tiParent.SubTreeItems != null)
+					if (treeItem.SubTreeItems != null)
 					{	
-						foreach ( ITreeItem tynode in tiParent.SubTreeItems)
+						foreach ( ITreeItem subTreeItem in treeItem.SubTreeItems)
 						{
-							GetTreeitem(tynode, ref tichild);
+							CollectTreeItems(subTreeItem, ref treeItems);
 						}
 					}
 				}

@@ -359,25 +359,25 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         private torneTec.Common.ColumnSchematic.ColumnSchematic<object> m_columnSchematic;
         private string m_title;
 
-        public DSMDIGraphicalView(int id, DsConfigurationController con, IEnumerable<object> wVs) : base(id, con)
+        public DSMDIGraphicalView(int id, DsConfigurationController con, IEnumerable<object> workingViews) : base(id, con)
         {
 
             WindowCounter = 1;
 
-            if (wVs != null)
+            if (workingViews != null)
             {
 
                 m_workingViewList = new Common.Foundation.BasicDataStructures.Containers.Set<SystemConfiguration.IArrangement>();
 
-                foreach (object wV in wVs)
+                foreach (object item in workingViews)
                 {
-                    SystemConfiguration.IArrangement wv;
+                    SystemConfiguration.IArrangement workingView;
 
-                    wv = wV as SystemConfiguration.IArrangement;
-                    if (wv != null)
+                    workingView = item as SystemConfiguration.IArrangement;
+                    if (workingView != null)
                     {
-                        m_workingViewList.Add(wv);
-                        m_workingView = wv;
+                        m_workingViewList.Add(workingView);
+                        m_workingView = workingView;
                     }
                 }
             }
@@ -668,10 +668,10 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 
         internal class MessageInfo
         {
-            internal MessageInfo(SystemConfiguration.IMessageParameters mps, ContextInfo sc)
+            internal MessageInfo(SystemConfiguration.IMessageParameters messageParameters, ContextInfo contextInfo)
             {
-                m_messageParameters = mps;
-                m_contextInfo = sc;
+                m_messageParameters = messageParameters;
+                m_contextInfo = contextInfo;
             }
 
             public SystemConfiguration.IMessageParameters MessageParameters
@@ -773,7 +773,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 
         private ContextInfo GetContextInfoById(string contextId)
         {
-            IEnumerator<ContextInfo> contextInfos = (m_contextsStack.GetEnumerator() as IEnumerator<ContextInfo>);
+            IEnumerator<ContextInfo> contextInfos = m_contextsStack.GetEnumerator();
             ContextInfo contextInfo = null;
             contextInfos.Reset();
             contextInfos.MoveNext();
@@ -813,8 +813,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 
         public void AddMessage(SystemConfiguration.IMessageParameters msg)
         {
-            MessageInfo messageInfo = new MessageInfo(msg, m_contextsStack.Peek());
-            m_messageInfos.Add(messageInfo);
+            m_messageInfos.Add(new MessageInfo(msg, m_contextsStack.Peek()));
         }
 
         public void CloseMatch(SystemConfiguration.IBlock block)
@@ -858,13 +857,13 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 
         public void CloseComponent(SystemConfiguration.ISystemConfigurationComponent component)
         {
-            string str = String.Empty;
-            if (!m_SystemConfigurationComponentContextIds.TryGetValue(component, out str))
+            string contextId = String.Empty;
+            if (!m_SystemConfigurationComponentContextIds.TryGetValue(component, out contextId))
             {
                 throw new ArgumentException("no valid argument for close component");
             }
             m_SystemConfigurationComponentContextIds.Remove(component);
-            this.CloseContextById(str);
+            this.CloseContextById(contextId);
         }
 
 
