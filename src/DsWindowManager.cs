@@ -198,9 +198,9 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 		}
 
         //virtual constructors
-        public static DSMDIGraphicalView CreateGraphicalView(int iD, DsConfigurationController con, IEnumerable<object> wVs)
+        public static DSMDIGraphicalView CreateGraphicalView(int iD, DsConfigurationController con, IEnumerable<object> workingViews)
 		{
-			return new DSMDIGraphicalView(iD, con, wVs);
+			return new DSMDIGraphicalView(iD, con, workingViews);
 		}
 
 		// dispose
@@ -272,7 +272,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 		/// <returns>the new working area, or null if it could not be created.</returns>
         public DSMDIGraphicalView CreateWorkingArea(IEnumerable<object> workingViews)
 		{
-            int windowID = 4;
+            int windowID = (int)WND_PURPOSE.WorkingArea;
             try
             {
                 IEnumerable<object> activeWorkingViews = null;
@@ -281,8 +281,8 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                     if (e.MoveNext())
                         activeWorkingViews = new List<object>{ e.Current };
                 }
-                string newWAName = "";
-                DSMDIGraphicalView newWA = CreateGraphicalView(4, ConfigurationController, activeWorkingViews);
+                string newWATitle = "";
+                DSMDIGraphicalView newWA = CreateGraphicalView((int)WND_PURPOSE.WorkingArea, ConfigurationController, activeWorkingViews);
                 newWA.ViewController.ContextMenuFunctor = ConfigurationController.ContextMenuProvider.ProvideMDIGraphicalViewContextMenu;
                 newWA.ColumnSchematic.ViewController = newWA.ViewController;
                 if (newWA.CombineWorkingArea == false)
@@ -319,20 +319,20 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                 });
 
 
-                string newWAFrameTitle;
-                newWAName = CreateWorkingAreaTitle(activeWorkingViews, newWA, out newWAFrameTitle, true);
-                newWA.Name = newWAFrameTitle;
-                newWA.Title = newWAName;
+                string newWAName;
+                newWATitle = CreateWorkingAreaTitle(activeWorkingViews, newWA, out newWAName, true);
+                newWA.Name = newWAName;
+                newWA.Title = newWATitle;
                 IntPtr hWnd;
                 using(IEnumerator<object> e = activeWorkingViews.GetEnumerator())
                 if (e.MoveNext())
                 {
-                    IArrangement speArrang = e.Current as IArrangement;
-                    if(speArrang != null && speArrang.Name == HCSAccess.DataModelAccess.DataModel.GlobalWorkingViewName) 
-                        windowID = 8;
+                    IArrangement arrangement = e.Current as IArrangement;
+                    if(arrangement != null && arrangement.Name == HCSAccess.DataModelAccess.DataModel.GlobalWorkingViewName) 
+                        windowID = (int)WND_PURPOSE.GlobalWorkingView;
                 }
 
-                WindowFactory.Create((IntPtr)windowID, newWAName, newWA, out hWnd);
+                WindowFactory.Create((IntPtr)windowID, newWATitle, newWA, out hWnd);
                 NativeMethods.SetParent(newWA.Handle, hWnd);
                 newWA.ParentHandle = hWnd;
                 WorkingAreaList.Add(newWA);
@@ -474,7 +474,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 			DSBaseTableWindow confTreeView = null;
 			string tempName = name;
 
-			confTreeView = CreateTableWindow(7, ConfigurationController, name, browser);
+			confTreeView = CreateTableWindow((int)WND_PURPOSE.TableView, ConfigurationController, name, browser);
 			
 			// set the controller callbacks
 			confTreeView.ViewController.ContextMenuFunctor = ConfigurationController.ContextMenuProvider.ProvideMDITableViewContextMenu;
@@ -495,7 +495,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 			tempName = tempName + ":" + confTreeView.WindowCounter.ToString();
 
 			IntPtr hWnd;
-            ConfigurationController.WindowManager.WindowFactory.Create((IntPtr)7, tempName, confTreeView, out hWnd);
+            ConfigurationController.WindowManager.WindowFactory.Create((IntPtr)WND_PURPOSE.TableView, tempName, confTreeView, out hWnd);
 			NativeMethods.SetParent(confTreeView.Handle, hWnd);
 			confTreeView.ParentHandle = hWnd;
 
@@ -535,14 +535,14 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 			SortedList sortedList = new SortedList();
 			foreach (object obj in selectedWorkingViews)
 			{
-                IArrangement speArrang = obj as IArrangement;
-                if (speArrang == null)
+                IArrangement arrangement = obj as IArrangement;
+                if (arrangement == null)
                     return;
-			    object oWVNo = WorkingViewTable[speArrang];
+			    object oWVNo = WorkingViewTable[arrangement];
 				if (oWVNo == null)
 					return;
 
-                string viewString = speArrang.GetHierarchicalName();
+                string viewString = arrangement.GetHierarchicalName();
                 sortedList.Add(oWVNo, viewString);
 			}
 
@@ -582,19 +582,19 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 			DSBaseTableWindow bw = CreateTableWindow(ViewId, ConfigurationController);
 			switch (ViewId)
 			{
-				case 0:
+				case (int)WND_PURPOSE.DeviceBrowser:
 					deviceBrowser = bw;
 					break;
-				case 1:
+				case (int)WND_PURPOSE.FunctionBrowser:
 					functionBrowser = bw;
 					break;
-				case 6:
+				case (int)WND_PURPOSE.HWResouceBrowser:
 					hwresourceBrowser = bw;
 					break;
-				case 2:
+				case (int)WND_PURPOSE.ModelBrowser:
 					modelBrowser = bw;
 					break;
-				case 3:
+				case (int)WND_PURPOSE.WorkingViewManager:
 					workingViews = bw;
 					break;             	                    
 			}
@@ -602,7 +602,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             NativeMethods.SetParent(bw.Handle, Parent);				// Attach delegated view to MDI-Frame
             bw.ParentHandle = Parent;
 			
-            WindowEvents = (IDsWindowEvents)bw;
+            WindowEvents = bw;
 			Handle = bw.Handle;
 		}
 	
@@ -614,7 +614,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 			
             NativeMethods.SetParent(ChannelList.Handle, Parent);
 
-			WindowEvents = (IDsWindowEvents)ChannelList;
+			WindowEvents = ChannelList;
 			Handle = ChannelList.Handle;
 			channelList.ParentHandle = Parent;
 		}
@@ -625,7 +625,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 		{
 			DsDummyWindow testWindow = new DsDummyWindow(this.ConfigurationController);
 			IntPtr hWnd;
-			this.WindowFactory.Create((IntPtr)4, strTitle, testWindow, out hWnd);
+			this.WindowFactory.Create((IntPtr)WND_PURPOSE.WorkingArea, strTitle, testWindow, out hWnd);
 			testWindow.Parent = hWnd;
 			
 			this.dummyList.Add(hWnd, testWindow);

@@ -2,8 +2,8 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 {
     public interface INotifySerialize : ISerialize
     {
-        void Serialize(SerializeSections s);
-        void DeSerialize(SerializeSections s);
+        void Serialize(SerializeSections section);
+        void DeSerialize(SerializeSections section);
 
     }
 }

@@ -233,7 +233,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews {
             if (dialog == null) {
                 return;
             }
-            List<DSMDIGraphicalView> selectedWindows = ShowSelectGraphicalWindowsDialog(true, ((Control)dialog).Handle);
+            List<DSMDIGraphicalView> selectedWindows = ShowSelectGraphicalWindowsDialog(true, dialog.Handle);
             if (selectedWindows.Count > 0) {
                 List<DSWorkingViewPreferencesBase> existingPrefs = GetPreferencesFromExistingGraphicalWindows(selectedWindows);
                 foreach (DSWorkingViewPreferencesBase pref in existingPrefs) {
@@ -259,7 +259,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews {
                 return;
             }
 
-            List<DSMDIGraphicalView> selectedWindows = ShowSelectGraphicalWindowsDialog(true, ((Control)dialog).Handle);
+            List<DSMDIGraphicalView> selectedWindows = ShowSelectGraphicalWindowsDialog(true, dialog.Handle);
             if (selectedWindows.Count > 0) {
 
                 foreach (DSMDIGraphicalView selectedWindow in selectedWindows) {
@@ -392,8 +392,8 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews {
             selectionDialog.Text = torneTec.ConfigurationDesk.ConfigurationManagerViews.Properties.Resources.SelectGraphicalWindowsCaption;
 
             List<string> windowList = new List<string>();
-            foreach (DSMDIGraphicalView windows in allGraphWindows.Values) {
-                windowList.Add(windows.Title);
+            foreach (DSMDIGraphicalView window in allGraphWindows.Values) {
+                windowList.Add(window.Title);
             }
             selectionDialog.DialogListItems = windowList;
 
@@ -564,13 +564,13 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews {
         /// <summary>
         /// Update preferences member by preferences provided by preferences dialog
         /// </summary>
-        /// <param name="lP"> Changed preferences set</param>
-        private void PerformUpdatePreferences(List<DSWorkingViewPreferencesBase> lP) {
+        /// <param name="preferencesSets"> Changed preferences set</param>
+        private void PerformUpdatePreferences(List<DSWorkingViewPreferencesBase> preferencesSets) {
             lock (s_lockObject) {
                 m_prefUndoList.Clear();
                 s_prefAllPreferences.Clear();
 
-                foreach (DSWorkingViewPreferencesBase pref in lP) {
+                foreach (DSWorkingViewPreferencesBase pref in preferencesSets) {
                     DSWorkingViewPreferencesBase undoPref = (DSWorkingViewPreferencesBase)pref.Clone();
                     m_prefUndoList.Add(undoPref, pref);
                     s_prefAllPreferences.Add(pref);
@@ -622,7 +622,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews {
             }
         }
 
-        private void SaveGlobalPreferencesDataToFile(string path, string Version, Guid StFileID, List<DSWorkingViewPreferencesBase> pList) { 
+        private void SaveGlobalPreferencesDataToFile(string path, string version, Guid fileID, List<DSWorkingViewPreferencesBase> pList) { 
             
             // Store configuration
             if (!string.IsNullOrEmpty(path)) {
@@ -635,10 +635,10 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews {
 
                     writer.WriteStartElement("Serializer");
                     writer.WriteStartAttribute("SerializerVersion");
-                    writer.WriteValue(Version);
+                    writer.WriteValue(version);
                     writer.WriteEndAttribute();
                     writer.WriteStartAttribute("SID");
-                    writer.WriteValue(StFileID.ToString());
+                    writer.WriteValue(fileID.ToString());
                     writer.WriteEndAttribute();
 
                     writer.WriteComment(torneTec.ConfigurationDesk.ConfigurationManagerViews.Properties.Resources.ResourceManager.GetString("FileEditWarning"));
@@ -657,7 +657,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews {
                     writer.Close();
                 } catch (Exception) {
 
-                    if (StFileID == StorageCustomFileID) {
+                    if (fileID == StorageCustomFileID) {
                         m_configurationController.messageWrapper.Submit(new Messages.ErrorExportingGlobalPreferencesFile());
                     } else {
                         m_configurationController.messageWrapper.Submit(new Messages.ErrorWritingPreferencesData());
@@ -695,7 +695,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews {
             }
         }
 
-        private List<DSWorkingViewPreferencesBase> ReadFromFile(string path, string Version, Guid _StFileID) { 
+        private List<DSWorkingViewPreferencesBase> ReadFromFile(string path, string version, Guid fileID) { 
         
             List<DSWorkingViewPreferencesBase> prefs = new List<DSWorkingViewPreferencesBase>();
             XmlReader reader = null;
@@ -731,7 +731,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews {
 
                     if (reader.Name == "Pas") {
                         // a file of another kind or version
-                        if (fileVersion != Version || !String.Equals(fileSID, _StFileID.ToString(), StringComparison.OrdinalIgnoreCase)) {
+                        if (fileVersion != version || !String.Equals(fileSID, fileID.ToString(), StringComparison.OrdinalIgnoreCase)) {
                             throw new XmlException();
                         }
                         preferenceReader = reader.ReadSubtree();
@@ -740,7 +740,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews {
                                 DSWorkingViewPreferences pref = new DSWorkingViewPreferences();
                                 pref.DeSerialize(preferenceReader);
 
-                                if (StorageCustomFileID == _StFileID && pref.IsDefaultSet) {
+                                if (StorageCustomFileID == fileID && pref.IsDefaultSet) {
                                     pref.IsDefaultSet = false;
                                 }
 
@@ -750,7 +750,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews {
                     }
                 }
             } catch (Exception) {
-                if (_StFileID == StorageCustomFileID) {
+                if (fileID == StorageCustomFileID) {
                     m_configurationController.messageWrapper.Submit(new Messages.ErrorImportingGlobalPreferencesFile());
                 } else { 
                     m_configurationController.messageWrapper.Submit(new Messages.ErrorReadingGlobalPreferencesFile());
@@ -779,40 +779,40 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews {
         /// <summary>
         /// Register relevant event handler
         /// </summary>
-        /// <param name="pD"> Preferences dialog object which raised the events</param>
-        private void RegisterEventListener(DSWorkingViewPreferencesDialog pD) {
-            if (pD != null) {
+        /// <param name="dialog"> Preferences dialog object which raised the events</param>
+        private void RegisterEventListener(DSWorkingViewPreferencesDialog dialog) {
+            if (dialog != null) {
 
                 // Events
-                pD.SelectGraphicalWindows += new EventHandler<EventArgs>(SelectGraphicalWindowsRequested);
-                pD.GetPreferences += new EventHandler<EventArgs>(GetPreferencesFromExistingWindowsRequested);
-                pD.ImportPreferences += new EventHandler<EventArgs>(ImportPreferencesRequested);
-                pD.ExportPreferences += new EventHandler<EventArgs>(ExportPreferencesRequested);
-                pD.SelectWorkingViews += new EventHandler<EventArgs>(SelectWorkingViewsRequested);
-                pD.DialogApplied += new EventHandler<EventArgs>(OnPreferencesDialogApplied);
+                dialog.SelectGraphicalWindows += new EventHandler<EventArgs>(SelectGraphicalWindowsRequested);
+                dialog.GetPreferences += new EventHandler<EventArgs>(GetPreferencesFromExistingWindowsRequested);
+                dialog.ImportPreferences += new EventHandler<EventArgs>(ImportPreferencesRequested);
+                dialog.ExportPreferences += new EventHandler<EventArgs>(ExportPreferencesRequested);
+                dialog.SelectWorkingViews += new EventHandler<EventArgs>(SelectWorkingViewsRequested);
+                dialog.DialogApplied += new EventHandler<EventArgs>(OnPreferencesDialogApplied);
                 
                 // Help
-                pD.HelpRequested += new HelpEventHandler(HelpRequested);
+                dialog.HelpRequested += new HelpEventHandler(HelpRequested);
             }
         }
 
         /// <summary>
         /// Unregister relevant event handler
         /// </summary>
-        /// <param name="pD"> Preferences dialog object which raised the events</param>
-        private void UnregisterEventListener(DSWorkingViewPreferencesDialog pD) {
-            if (pD != null) {
+        /// <param name="dialog"> Preferences dialog object which raised the events</param>
+        private void UnregisterEventListener(DSWorkingViewPreferencesDialog dialog) {
+            if (dialog != null) {
 
                 // Events
-                pD.SelectGraphicalWindows -= new EventHandler<EventArgs>(SelectGraphicalWindowsRequested);
-                pD.GetPreferences -= new EventHandler<EventArgs>(GetPreferencesFromExistingWindowsRequested);
-                pD.ImportPreferences -= new EventHandler<EventArgs>(ImportPreferencesRequested);
-                pD.ExportPreferences -= new EventHandler<EventArgs>(ExportPreferencesRequested);
-                pD.SelectWorkingViews -= new EventHandler<EventArgs>(SelectWorkingViewsRequested);
-                pD.DialogApplied -= new EventHandler<EventArgs>(OnPreferencesDialogApplied);
+                dialog.SelectGraphicalWindows -= new EventHandler<EventArgs>(SelectGraphicalWindowsRequested);
+                dialog.GetPreferences -= new EventHandler<EventArgs>(GetPreferencesFromExistingWindowsRequested);
+                dialog.ImportPreferences -= new EventHandler<EventArgs>(ImportPreferencesRequested);
+                dialog.ExportPreferences -= new EventHandler<EventArgs>(ExportPreferencesRequested);
+                dialog.SelectWorkingViews -= new EventHandler<EventArgs>(SelectWorkingViewsRequested);
+                dialog.DialogApplied -= new EventHandler<EventArgs>(OnPreferencesDialogApplied);
 
                 // Help
-                pD.HelpRequested -= new HelpEventHandler(HelpRequested);
+                dialog.HelpRequested -= new HelpEventHandler(HelpRequested);
             }
         }
 
@@ -919,9 +919,9 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews {
         /// <summary>
         /// Handle callback from Serialization
         /// </summary>
-        /// <param name="s"> Serialization section which raised the event (serialize)</param>
-        public void Serialize(SerializeSections s) {
-            if (s == SerializeSections.WorkingViewPreferences) {
+        /// <param name="section"> Serialization section which raised the event (serialize)</param>
+        public void Serialize(SerializeSections section) {
+            if (section == SerializeSections.WorkingViewPreferences) {
                 Serialize();
             }
         }
@@ -929,9 +929,9 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews {
         /// <summary>
         /// Handle callback from Serialization
         /// </summary>
-        /// <param name="s"> Serialization section which raised the event (deserialize)</param>
-        public void DeSerialize(SerializeSections s) {
-            if (s == SerializeSections.WorkingViewPreferences) {
+        /// <param name="section"> Serialization section which raised the event (deserialize)</param>
+        public void DeSerialize(SerializeSections section) {
+            if (section == SerializeSections.WorkingViewPreferences) {
                DeSerializeGlobalPreferencesData();
             }
         }
