@@ -142,7 +142,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                     }
                 case ConfigurationType.Hardware:
                     {
-                        if (GetTopologyComponent(ComponentType.Hardware) is ITopologyComponent iTC3 && iTC3 is ITopologySetter iTS)
+                        if (GetTopologyComponent(ComponentType.Hardware) is ITopologySetter iTS)
                         {
                             iTS.RemoveTopology();
                             DevicesObserver.GetDevicesObserver().CancelObservation();
@@ -383,17 +383,17 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             {
                 foreach (object o in readList)
                 {
-                    if (o is ITreeItem i)
+                    if (o is ITreeItem treeItem)
                     {
                         // add every found topology
-                        iTC.AddToTopology(i);
+                        iTC.AddToTopology(treeItem);
                     }
                 }
                 retval = AccessResult.Succeeded;
 
                 if (ct == ComponentType.Hardware)
                 {
-                    m_ConfigurationController.ConfigurationObserver.SetConnectionState(1);
+                    m_ConfigurationController.ConfigurationObserver.SetConnectionState(DSSetupMode.Offline);
 
                     // Find equal topology
                     FindEqualDevice(true, out _);
@@ -718,7 +718,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             }
 
             var procStat = m_ConfigurationController.CheckProcessorState();
-            bIdle = procStat == ProcessorState.Idle;
+            bIdle = procStat == ProcessorState.modeIdle;
             retval = AccessResult.Succeeded;
         }
 
@@ -760,8 +760,8 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             retval = AccessResult.Failed;
             bdeviceFound = false;
 
-            if (m_ConfigurationController.ConfigurationObserver.ConnectionState != 2
-                && m_ConfigurationController.ConfigurationObserver.ConnectionState != 3)
+            if (m_ConfigurationController.ConfigurationObserver.ConnectionState != DSSetupMode.Online
+                && m_ConfigurationController.ConfigurationObserver.ConnectionState != DSSetupMode.ModuleSetup)
             {
                 bdeviceFound = FindEqualDevice(assigned, out retval);
             }
@@ -804,12 +804,12 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 
             TopologyComparisonDifferenceCollector tcdc = new TopologyComparisonDifferenceCollector();
 
-            if (iHI is not ComAccessHardwareItem iHI3)
+            if (iHI is not ComAccessHardwareItem comInventory)
             {
                 return;
             }
 
-            ishc.CheckCompatibility(iSCC, iHI3, tcdc);
+            ishc.CheckCompatibility(iSCC, comInventory, tcdc);
             tcdc.SubmitCollectedMessages(true, parentWindow);
 
             retval = AccessResult.Succeeded;
@@ -849,7 +849,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             }
 
             // Check the connection state
-            if (m_ConfigurationController.ConfigurationObserver.ConnectionState != 2)
+            if (m_ConfigurationController.ConfigurationObserver.ConnectionState != DSSetupMode.Online)
             {
                 return;
             }
@@ -907,7 +907,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             //Set level zero, no restriction!
             if (DevicesObserver.GetDevicesObserver().OnlineDevice is not IRpDeviceHandle iRDH)
             {
-                m_ConfigurationController.ConfigurationObserver.SetConnectionState(1);
+                m_ConfigurationController.ConfigurationObserver.SetConnectionState(DSSetupMode.Offline);
                 return;
             }
 
@@ -923,7 +923,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             retval = AccessResult.Succeeded;
             // We have to set this here else the subscriptions will not be removed
             // and you can not disable a device
-            m_ConfigurationController.ConfigurationObserver.SetConnectionState(2);
+            m_ConfigurationController.ConfigurationObserver.SetConnectionState(DSSetupMode.Online);
         }
 
         /// <summary>
@@ -1069,11 +1069,11 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                 return null;
             }
 
-            var capturedProcessors = m_ConfigurationController.CoreEventsManager.ListOfConnectedDevices;
+            var connectedDevices = m_ConfigurationController.CoreEventsManager.ListOfConnectedDevices;
 
-            if (capturedProcessors != null)
+            if (connectedDevices != null)
             {
-                foreach (ICommonDeviceHandle device in capturedProcessors)
+                foreach (ICommonDeviceHandle device in connectedDevices)
                 {
                     IHardwareItem inventory = device.Inventory;
                     if (inventory == null || !inventory.UpdateRequired)
@@ -1087,9 +1087,9 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                         if (itec != null)
                         {
                             retval = AccessResult.Succeeded;
-                            if (inventory is ComAccessHardwareItem inventory2)
+                            if (inventory is ComAccessHardwareItem comInventory)
                             {
-                                if (itec.MatchTreeRoot(itreeroot, inventory2))
+                                if (itec.MatchTreeRoot(itreeroot, comInventory))
                                 {
                                     return device;
                                 }
@@ -1158,10 +1158,10 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                     ITopologyEqualCompare itec = m_ConfigurationController.ComparerObject.GetTopologyEqualComparer();
                     if (itec != null)
                     {
-                        if (inventory is ComAccessHardwareItem inventory2)
+                        if (inventory is ComAccessHardwareItem comInventory)
                         {
                             // Is the HW the one HW we are looking for?
-                            if (itec.MatchTreeRoot(itreeroot, inventory2))
+                            if (itec.MatchTreeRoot(itreeroot, comInventory))
                             {
                                 if (bTakeOver)
                                 {
@@ -1388,7 +1388,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                 its.SetTopology(iHI);
                 DevicesObserver.GetDevicesObserver().Observe(iCDH);
                 // Set online
-                m_ConfigurationController.ConfigurationObserver.SetConnectionState(2);
+                m_ConfigurationController.ConfigurationObserver.SetConnectionState(DSSetupMode.Online);
             }
             catch
             {
