@@ -672,7 +672,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 				CollectTreeItems(ti,ref treeItems);
 					if(ConfigurationController.WindowManager.ChannelList != null)
 					{
-						ISystemConfigurationComponent comp = ConfigurationController.SystemConfiguration.GetComponent( ComponentType.ComponentTypeHardware );
+						ISystemConfigurationComponent comp = ConfigurationController.SystemConfiguration.GetComponent( ComponentType.Hardware );
 						// if hardware not available channels can't be available 
 						if (comp.TreeRoots != null && comp.TreeRoots.Count > 0 )
 						{

@@ -204,7 +204,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
         {
             ProcessorState state = ProcessorState.notSet;
             if (this.SystemConfiguration != null)
-                state = ((IComTopology)((IComHWSystem)(IHWSystem)this.SystemConfiguration.GetComponent(ComponentType.hardwareSystem)).Topology).ReadProcessorMode();
+                state = ((IComTopology)((IComHWSystem)(IHWSystem)this.SystemConfiguration.GetComponent(ComponentType.Hardware)).Topology).ReadProcessorMode();
             return state;
         }
 
@@ -1728,7 +1728,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                                     cnt = this.messageWrapper.CreateContext(msg);
                                     if (prState == ProcessorState.modeIdle)
                                     {
-                                        ((IHardwareSystem)this.SystemConfiguration.GetComponent(ComponentType.hardwareSystem)).WriteConfiguration(e.DataSource);
+                                        ((IHardwareSystem)this.SystemConfiguration.GetComponent(ComponentType.Hardware)).WriteConfiguration(e.DataSource);
                                         Messages.InfoLog msgSucceed = new Messages.InfoLog(Properties.Resources.ResourceManager.GetString("Download_Succeeded", this.Language));
                                         this.messageWrapper.Submit(msgSucceed);
                                     }
@@ -1740,7 +1740,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                                         {
                                             Messages.InfoLog AdvLog = new Messages.InfoLog(Properties.Resources.ResourceManager.GetString("AdvancedCfg", this.Language));
                                             this.messageWrapper.Submit(AdvLog);
-                                            ((IHardwareSystem)this.SystemConfiguration.GetComponent(ComponentType.hardwareSystem)).WriteConfiguration(e.DataSource);
+                                            ((IHardwareSystem)this.SystemConfiguration.GetComponent(ComponentType.Hardware)).WriteConfiguration(e.DataSource);
                                             Messages.InfoLog msgAdvSucceed = new Messages.InfoLog(Properties.Resources.ResourceManager.GetString("Download_Succeeded", this.Language));
                                             this.messageWrapper.Submit(msgAdvSucceed);
                                         }
@@ -1748,7 +1748,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                                         {
                                             Messages.WriteCfgError writeMsg = new Messages.WriteCfgError();
                                             this.messageWrapper.Submit(writeMsg);
-                                            ((IHardwareSystem)this.SystemConfiguration.GetComponent(ComponentType.hardwareSystem)).ReadConfiguration(e.DataSource);
+                                            ((IHardwareSystem)this.SystemConfiguration.GetComponent(ComponentType.Hardware)).ReadConfiguration(e.DataSource);
                                         }
                                     }
                                 }

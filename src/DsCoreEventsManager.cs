@@ -252,7 +252,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             {
                 return;
             }
-            IHWSystem ihws = sc.GetComponent(ComponentType.HwTree) as IHWSystem;
+            IHWSystem ihws = sc.GetComponent(ComponentType.Hardware) as IHWSystem;
 
             if (ihws != null)
             {
@@ -273,7 +273,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                 {
                     return;
                 }
-                IHWSystem ihws = sc.GetComponent(ComponentType.HwTree) as IHWSystem;
+                IHWSystem ihws = sc.GetComponent(ComponentType.Hardware) as IHWSystem;
 
                 if (ihws != null)
                 {

@@ -182,7 +182,7 @@ namespace ConfigurationManagerViews.Tests
             InSettingsFolder(dir, () => host = Open("PsscProject.xml"));
             DsWindowManager windows = host.Controller.WindowManager;
             Assert.Equal(2, windows.ChannelList.Listview.Columns[0].DisplayIndex);
-            ISystemConfigurationComponent hardware = host.Controller.SystemConfiguration.GetComponent(ComponentType.HardwareComponent);
+            ISystemConfigurationComponent hardware = host.Controller.SystemConfiguration.GetComponent(ComponentType.Hardware);
             ITreeItem module = ((ITreeItem)hardware.TreeRoots[0]).SubTreeItems[0];
             Select(windows.HWResourceBrowser.TreeView, module);
             windows.ChannelList.Refresh();

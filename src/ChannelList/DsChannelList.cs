@@ -129,7 +129,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.ChannelList
 
             if (Controller.ApplicationType == 2)
             {
-                ISystemConfigurationComponent hardware = Controller.SystemConfiguration.GetComponent(ComponentType.HardwareComponent);
+                ISystemConfigurationComponent hardware = Controller.SystemConfiguration.GetComponent(ComponentType.Hardware);
                 IChangeSet<object> selectionchange = Controller.WindowManager.HWResourceBrowser.TreeView.SelectionChangeSet;
                 if (hardware.TreeRoots.Count > 0)
                 {
@@ -312,7 +312,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.ChannelList
                 IChangeSet<object> selectionChange = hardwarebrowsertree.SelectionChangeSet;
                 if (selectionList.Count == 0)
                 {
-                    ISystemConfigurationComponent hardware = Controller.SystemConfiguration.GetComponent(ComponentType.HardwareComponent);
+                    ISystemConfigurationComponent hardware = Controller.SystemConfiguration.GetComponent(ComponentType.Hardware);
                     if (hardware.TreeRoots.Count > 0)
                     {
                         selectionChange.BeginTransaction(false);

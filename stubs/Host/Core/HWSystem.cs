@@ -10,8 +10,7 @@ namespace torneTec.HostCoreServer.HWSystem
     public enum ProcessorState
     {
         notSet,
-        modeIdle,
-        Idle = modeIdle
+        modeIdle
     }
 
     public enum HWTCompatibility

@@ -13,11 +13,7 @@ namespace torneTec.HostCoreServer.SystemConfiguration
         Model,
         DeviceSimulation,
         ExternalWiring,
-        Hardware,
-        hardwareSystem = Hardware,
-        HwTree = Hardware,
-        HardwareComponent = Hardware,
-        ComponentTypeHardware = Hardware
+        Hardware
     }
 
     public enum TreeModification
