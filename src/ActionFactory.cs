@@ -277,7 +277,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 
         private bool IsHilApplication()
         {
-            return m_Controller.ApplicationType == 3L;
+            return m_Controller.ApplicationType == (int)DsConfigurationController.AppType.HIL;
         }
     }
 }

@@ -253,7 +253,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 
         private void InitializeBrowserView()
         {
-            if (ApplicationType == 3) //HIL
+            if (ApplicationType == (int)AppType.HIL)
             {
                 if (WindowManager.WorkingViews != null && WindowManager.WorkingViews.TreeView != null)
                 {
@@ -299,22 +299,22 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             {
                 case (int)ConfigurationType.DeviceView:
                    viewArgs.SetOriginalEventArgs(keyEventArgs);
-                   (this.WindowManager.DeviceBrowser.TreeView).ViewControllerKey.KeyDown(this.WindowManager.DeviceBrowser.TreeView, viewArgs);
+                   this.WindowManager.DeviceBrowser.TreeView.ViewControllerKey.KeyDown(this.WindowManager.DeviceBrowser.TreeView, viewArgs);
                 break;
 
                 case (int)ConfigurationType.ModelView:
                     viewArgs.SetOriginalEventArgs(keyEventArgs);
-                    (this.WindowManager.ModelBrowser.TreeView).ViewControllerKey.KeyDown(this.WindowManager.ModelBrowser.TreeView, viewArgs);
+                    this.WindowManager.ModelBrowser.TreeView.ViewControllerKey.KeyDown(this.WindowManager.ModelBrowser.TreeView, viewArgs);
                 break;
 
                 case (int)ConfigurationType.FunctionView:
                     viewArgs.SetOriginalEventArgs(keyEventArgs);
-                    (this.WindowManager.FunctionBrowser.TreeView).ViewControllerKey.KeyDown(this.WindowManager.FunctionBrowser.TreeView, viewArgs);
+                    this.WindowManager.FunctionBrowser.TreeView.ViewControllerKey.KeyDown(this.WindowManager.FunctionBrowser.TreeView, viewArgs);
                 break;
 
                 case (int)ConfigurationType.HardwareView:
                     viewArgs.SetOriginalEventArgs(keyEventArgs);
-                    (this.WindowManager.HWResourceBrowser.TreeView).ViewControllerKey.KeyDown(this.WindowManager.HWResourceBrowser.TreeView, viewArgs);
+                    this.WindowManager.HWResourceBrowser.TreeView.ViewControllerKey.KeyDown(this.WindowManager.HWResourceBrowser.TreeView, viewArgs);
                 break;
 
                 case (int)ConfigurationType.WorkingView:
@@ -355,9 +355,9 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 
                   if (dirs.Length == 1)
                   {
-                    foreach (FileInfo cbg in dirs[0].GetFiles("*GUI.xml"))
+                    foreach (FileInfo guiFile in dirs[0].GetFiles("*GUI.xml"))
                     {
-                      interpreter.SimpleInterpreter.Interpret(cbg.FullName);
+                      interpreter.SimpleInterpreter.Interpret(guiFile.FullName);
                     }
                   }
                   this.InitConfiguratorDialog();
@@ -373,7 +373,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 
                 this.CoreEventsManager.RegisterForTreeChangedEvents();
 
-                if (ApplicationType == 2) //PSSC
+                if (ApplicationType == (int)AppType.PSSC)
                 {
                     this.CoreEventsManager.RegisterForprogressevents();
                     this.CoreEventsManager.RegisterForBlockChangedEvent();
@@ -383,7 +383,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
               {
                 this.CoreEventsManager.UnRegisterForTreeChangedEvents();
 
-                if (ApplicationType == 3) //HIL
+                if (ApplicationType == (int)AppType.HIL)
                 {
                     this.CoreEventsManager.UnRegisterForArrangementChangedEvent();
                     if (this.WindowManager.WorkingViews != null)
@@ -395,7 +395,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                     if (this.WindowManager.ModelBrowser != null)
                       this.WindowManager.ModelBrowser.DeleteView();
                 }
-                else if (ApplicationType == 2) //PSSC
+                else if (ApplicationType == (int)AppType.PSSC)
                 {
                     this.CoreEventsManager.UnregisterForprogressevents();
                     this.CoreEventsManager.UnregisterForBlockChangedEvent();
@@ -1078,7 +1078,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             {
                 try
                 {
-                    if (ApplicationType == 2)
+                    if (ApplicationType == (int)AppType.PSSC)
                     {
                         PropertyConfigurator.ConfigurationDirty += new ConfigurationDirtyEventHandler(PropertyConfigurator_ConfigurationDirty);
 
@@ -1133,7 +1133,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
 
                 try
                 {
-                    if (ApplicationType == 3)
+                    if (ApplicationType == (int)AppType.HIL)
                     {
                         Cursor.Current = Cursors.WaitCursor;
                         PropertyConfigurator.ShowDialog(Datasource, null, title);
@@ -1169,22 +1169,22 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
             return returnValue;
         }
 
-        internal static Point GetContextMenuTopLeftForDevExpressBrowser(TreeList tL)
+        internal static Point GetContextMenuTopLeftForDevExpressBrowser(TreeList treeList)
         {
             Point tmpPoint = new Point(0, 0);
-            if (tL != null)
+            if (treeList != null)
             {
                 int x = 0;
                 int y = 0;
-                if (tL.FocusedNode != null)
+                if (treeList.FocusedNode != null)
                 {
-                    int rowHandle = tL.MakeNodeVisible(tL.FocusedNode);
-                    Rectangle nodebounds = tL.ViewInfo.SetFocusedRowActive(rowHandle, true);
+                    int rowHandle = treeList.MakeNodeVisible(treeList.FocusedNode);
+                    Rectangle nodebounds = treeList.ViewInfo.SetFocusedRowActive(rowHandle, true);
                     {
                         x = nodebounds.Left;
                         y = nodebounds.Bottom;
 
-                        int OffsetX = (tL.FocusedNode.Level + 2) * tL.TreeLevelWidth;// get the padding of the node
+                        int OffsetX = (treeList.FocusedNode.Level + 2) * treeList.TreeLevelWidth;// get the padding of the node
                         x += OffsetX;
 
                     }
@@ -1720,12 +1720,12 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                         {
                             if (this.SystemConfiguration != null)
                             {
-                                IContext cnt = null;
+                                IContext context = null;
                                 try
                                 {
                                     ProcessorState prState = CheckProcessorState();
                                     Messages.InfoLog msg = new Messages.InfoLog(Properties.Resources.ResourceManager.GetString("On_Download", this.Language));
-                                    cnt = this.messageWrapper.CreateContext(msg);
+                                    context = this.messageWrapper.CreateContext(msg);
                                     if (prState == ProcessorState.modeIdle)
                                     {
                                         ((IHardwareSystem)this.SystemConfiguration.GetComponent(ComponentType.Hardware)).WriteConfiguration(e.DataSource);
@@ -1759,8 +1759,8 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews
                                 }
                                 finally
                                 {
-                                    if (cnt != null)
-                                        cnt.Dispose();
+                                    if (context != null)
+                                        context.Dispose();
                                 }
                             }
                             break;

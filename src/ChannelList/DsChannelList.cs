@@ -127,7 +127,7 @@ namespace torneTec.ConfigurationDesk.ConfigurationManagerViews.ChannelList
         public void HWTreeChangedEventHandler(Object sender, TreesChangedEventArgs e)
         {
 
-            if (Controller.ApplicationType == 2)
+            if (Controller.ApplicationType == (int)DsConfigurationController.AppType.PSSC)
             {
                 ISystemConfigurationComponent hardware = Controller.SystemConfiguration.GetComponent(ComponentType.Hardware);
                 IChangeSet<object> selectionchange = Controller.WindowManager.HWResourceBrowser.TreeView.SelectionChangeSet;
